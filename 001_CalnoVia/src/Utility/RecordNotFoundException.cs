@@ -1,0 +1,11 @@
+using System;
+
+namespace CalnoVia.Utility
+{
+    public class RecordNotFoundException : Exception
+    {
+        public RecordNotFoundException() { }
+        public RecordNotFoundException(string message) : base(message) { }
+        public RecordNotFoundException(string message, Exception inner) : base(message, inner) { }
+    }
+}

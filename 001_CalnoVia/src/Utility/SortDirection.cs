@@ -1,0 +1,7 @@
+namespace CalnoVia.Utility
+{
+    /// <summary>
+    /// None means no ordering is applied.
+    /// </summary>
+    public enum SortDirection { None, Ascending, Descending }
+}

@@ -1,0 +1,14 @@
+namespace CalnoVia.Properties
+{
+    public class PropertyButtonHandlerDefault : IPropertyButtonHandler
+    {
+        /// <summary>
+        /// Arguments are accepted to match the handler constructor shape and are not stored; both
+        /// click defaults stay no-ops.
+        /// </summary>
+        public PropertyButtonHandlerDefault(PropertiesContext properttesContext, PropertyDefinitionButton pdButton)
+        {
+
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace CalnoVia.Genealogy;
+
+/// <summary>
+/// Sets up a person filter.
+/// </summary>
+public interface IPersonFilterInitializer
+{
+    void Initialize(PersonFilter personFilter);
+}

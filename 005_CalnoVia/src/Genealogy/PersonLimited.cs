@@ -1,0 +1,11 @@
+namespace CalnoVia.Genealogy
+{
+	public enum PersonLimited
+	{
+		/// <summary>
+		/// Unlimited is zero and is the default.
+		/// </summary>
+		Unlimited = 0,
+		Limited = 1
+	}
+}
