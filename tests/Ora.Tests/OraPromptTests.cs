@@ -1,0 +1,78 @@
+using System.Diagnostics;
+using Xunit;
+
+namespace Ora.Tests;
+
+/// <summary>OraPrompt started as OraHost starts it, its dialog answered as a person would (xdotool).</summary>
+public class OraPromptTests
+{
+    private static string Run(Action<Process>? answer, params string[] args)
+    {
+        string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "OraPrompt.exe");
+        var info = new ProcessStartInfo("mono", "\"" + exe + "\" " + string.Join(" ", args.Select(a => "\"" + a + "\"")))
+        { UseShellExecute = false };
+        using var process = Process.Start(info)!;
+        answer?.Invoke(process);
+        Assert.True(process.WaitForExit(60000), "OraPrompt did not finish");
+        return File.ReadAllText(args[0]);
+    }
+
+    private static string NewFolder()
+    {
+        string folder = Path.Combine(Path.GetTempPath(), "oraprompt-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(folder);
+        return folder;
+    }
+
+    /// <summary>Waits for the file dialog, types a name into it and presses Return.</summary>
+    private static void TypeNameAndReturn(Process process, string name)
+    {
+        for (int i = 0; i < 100 && !process.HasExited; i++)
+        {
+            var search = Process.Start(new ProcessStartInfo("xdotool", "search --onlyvisible --name \"Export Settings\"")
+            { UseShellExecute = false, RedirectStandardOutput = true })!;
+            string id = search.StandardOutput.ReadToEnd().Trim().Split('\n').Last();
+            search.WaitForExit();
+            if (id.Length > 0)
+            {
+                Thread.Sleep(1000);
+                Process.Start("xdotool", $"windowactivate --sync {id}")!.WaitForExit();
+                Process.Start("xdotool", $"type --delay 50 {name}")!.WaitForExit();
+                Process.Start("xdotool", "key Return")!.WaitForExit();
+                return;
+            }
+            Thread.Sleep(300);
+        }
+    }
+
+    [Fact]
+    public void ChosenFileIsWrittenAsOk()
+    {
+        string folder = NewFolder();
+        string response = Path.Combine(folder, "response.txt");
+        string text = Run(p => TypeNameAndReturn(p, "mine.ora-settings"), response, folder, "exportSettings");
+        Assert.Equal("OK " + Path.Combine(folder, "Settings", "mine.ora-settings"), text);
+    }
+
+    [Fact]
+    public void CancelledDialogWritesEmptyFile()
+    {
+        string folder = NewFolder();
+        string response = Path.Combine(folder, "response.txt");
+        string text = Run(p =>
+        {
+            Thread.Sleep(3000);
+            Process.Start("xdotool", "search --onlyvisible --name \"Import ORA Settings\" windowactivate --sync key Escape")!.WaitForExit();
+        }, response, folder, "importSettings");
+        Assert.Equal("", text);
+    }
+
+    [Fact]
+    public void UnknownOrMissingCodeWritesErr()
+    {
+        string folder = NewFolder();
+        string response = Path.Combine(folder, "response.txt");
+        Assert.Equal("ERR Unrecognized PromptCode 'nothing'", Run(null, response, folder, "nothing"));
+        Assert.Equal("ERR PromptCode parameter is missing.", Run(null, response, folder));
+    }
+}
