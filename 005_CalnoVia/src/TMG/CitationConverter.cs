@@ -65,12 +65,12 @@ namespace CalnoVia.TMG
                 Sequence = row.Sequence
             };
 
-            _ = citations.AddItem(citation, row.ID);
+            citations.AddItem(citation, row.ID);
             _printerCodes.Source = $"citation to source #{source.ID}";
 
-            _ = Memo.GetSplitParts(_printerCodes, citation.Parts, "CD", row.CitationDetail, _project);
-            _ = Memo.GetSplitParts(_printerCodes, citation.Parts, "CM", row.CitationMemo, _project);
-            _ = Memo.GetPart(_printerCodes, citation.Parts, "CREF", row.CitationReference, _project);
+            Memo.GetSplitParts(_printerCodes, citation.Parts, "CD", row.CitationDetail, _project);
+            Memo.GetSplitParts(_printerCodes, citation.Parts, "CM", row.CitationMemo, _project);
+            Memo.GetPart(_printerCodes, citation.Parts, "CREF", row.CitationReference, _project);
 
             citation.FindHrefPart();
 

@@ -52,8 +52,8 @@ public sealed class PrinterCodes : IPrinterCodes {
         }
         // A line break directly before [CENTER:] or [LIND:] is dropped rather than turned into
         // [NL]. These codes open a div of their own.
-        text = text.Replace("\r\n[CENTER:]", "[CENTER:]", StringComparison.OrdinalIgnoreCase);
-        text = text.Replace("\r\n[LIND:]", "[LIND:]", StringComparison.OrdinalIgnoreCase);
+        text = text.ReplaceIgnoreCase("\r\n[CENTER:]", "[CENTER:]");
+        text = text.ReplaceIgnoreCase("\r\n[LIND:]", "[LIND:]");
         try {
             var result = Parser.ParseFormat(text);
             var sb = StringBuilderPool.Get();
@@ -83,7 +83,7 @@ public sealed class PrinterCodes : IPrinterCodes {
             return text;
         }
         if (text.Length >= 64) {
-            text = string.Concat(text.AsSpan(0, 64), "...".AsSpan());
+            text = text.Substring(0, 64) + "...";
         }
         if (text.IndexOfAny(crlf) != -1) {
             text = text.Replace("\r", "\\r");

@@ -23,8 +23,8 @@ public sealed partial class PrinterCodesParser : Parser {
     /// </summary>
     public PrinterCodesParser(): base() {
         tokenTypeByChar = new Dictionary<char, TokenType>();
-        SetTokenCharacter('[', TokenType.BracketOpen);
-        SetTokenCharacter(']', TokenType.BracketClose);
+        SetTokenCharacter('[', TokenType.VariableStart);
+        SetTokenCharacter(']', TokenType.VariableEnd);
         escapeCharacter = '\\';
         SetSymbolCharacters();
         // Adds the application's own codes on the first construction, or the first after a reset.
@@ -265,7 +265,7 @@ public sealed partial class PrinterCodesParser : Parser {
                 // [SS-L-LINKS] wrapped in a hide pair is unwrapped, and empty hide pairs are
                 // removed.
                 if (template.IndexOf("[HIDB]") != -1) {
-                    template = template.Replace("[HIDB][SS-L-LINKS][HIDE]", "[SS-L-LINKS]", StringComparison.OrdinalIgnoreCase);
+                    template = template.ReplaceIgnoreCase("[HIDB][SS-L-LINKS][HIDE]", "[SS-L-LINKS]");
                     template = template.Replace("[HIDB][HIDE]", "");
                 }
             }
@@ -280,11 +280,11 @@ public sealed partial class PrinterCodesParser : Parser {
     /// <summary>
     /// \G pins the match to the start index, and the lazy group stops at the first closing code.
     /// </summary>
-    [GeneratedRegex(@"\G\[pagelink:\](.*?)\[:pagelink\]", RegexOptions.IgnoreCase, "en-US")]
-    private static partial Regex PageLinkAndParametersRe();
+    private static readonly Regex pageLinkRe = new(@"\G\[pagelink:\](.*?)\[:pagelink\]", RegexOptions.IgnoreCase | RegexOptions.CultureInvariant);
+    private static Regex PageLinkAndParametersRe() => pageLinkRe;
 
-    [GeneratedRegex(@"\G\[pagehref:\](.*?)\[:pagehref\]", RegexOptions.IgnoreCase, "en-US")]
-    private static partial Regex PageHRefAndParametersRe();
+    private static readonly Regex pageHRefRe = new(@"\G\[pagehref:\](.*?)\[:pagehref\]", RegexOptions.IgnoreCase | RegexOptions.CultureInvariant);
+    private static Regex PageHRefAndParametersRe() => pageHRefRe;
 
     /// <summary>
     /// Returns the index of the last consumed character, because the caller's loop increments it.

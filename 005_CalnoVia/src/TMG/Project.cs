@@ -203,7 +203,7 @@ public sealed partial class Project
         Version = iniFile.GetString("Stamp.PjcVersion", "0");
         int rule = iniFile.GetInteger("Advanced.SourceRule", 0);
         SourceRule = rule.ToRuleSet();
-        if (SourceRule == RuleSet.Invalid)
+        if (SourceRule == RuleSet.None)
         {
             log.Error("Project file {0} is invalid: {1}",
                 "Advanced.SourceRule", rule);
@@ -215,7 +215,7 @@ public sealed partial class Project
 
     bool VerifyVersion()
     {
-        (string part1, _) = Version.SplitAt('.');
+        (string part1, _, _) = Version.SplitAt('.');
         // Only major version 11 is accepted. "11.2" passes, while "110" or "1.11" do not.
         return part1.Equals("11");
     }
@@ -850,10 +850,8 @@ public sealed partial class Project
             record.Parts[@"Raw" + partName] = stringValue.RawValue;
     }
 
-#pragma warning disable SYSLIB1045 // Convert to 'GeneratedRegexAttribute'.
-    [GeneratedRegex(@"&(?:#\d+|#x[a-fA-F0-9]+);", RegexOptions.Compiled)]
-    private static partial Regex _entityRe();
-#pragma warning restore SYSLIB1045 // Convert to 'GeneratedRegexAttribute'.
+    private static readonly Regex entityRe = new(@"&(?:#\d+|#x[a-fA-F0-9]+);", RegexOptions.Compiled);
+    private static Regex _entityRe() => entityRe;
 
     static string ReplaceHtmlEntities(string value)
     {

@@ -145,13 +145,13 @@ namespace CalnoVia.TMG
             {
                 if (sourceType.Formatter == null)
                 {
-                    var foot = PrinterCodesParser.AdjustTmgTemplate(sourceType.Foot, adjustMissingLastElement: true);
-                    var @short = PrinterCodesParser.AdjustTmgTemplate(sourceType.Short, adjustMissingLastElement: true);
+                    var foot = PrinterCodesParser.AdjustTmgTemplate(sourceType.Foot, allowSpacesInVariables: true);
+                    var @short = PrinterCodesParser.AdjustTmgTemplate(sourceType.Short, allowSpacesInVariables: true);
                     if (_project.ShortFootnoteSurnamesOnly)
                     {
                         @short = UpdateNameReferences(@short);
                     }
-                    var bib = PrinterCodesParser.AdjustTmgTemplate(sourceType.Bib, adjustMissingLastElement: true);
+                    var bib = PrinterCodesParser.AdjustTmgTemplate(sourceType.Bib, allowSpacesInVariables: true);
                     sourceType.Formatter = new(_project.Parser, _project.SourceDispatcher, this.elementAliases, foot, @short, bib, sourceType.Name);
                 }
                 source.Formatter = sourceType.Formatter;
@@ -160,13 +160,13 @@ namespace CalnoVia.TMG
             {
                 // If any one template is overridden, the source gets its own formatter; empty ones
                 // fall back to the type's template through GetTemplate.
-                var foot = PrinterCodesParser.AdjustTmgTemplate(GetTemplate(row.Foot, sourceType.Foot), adjustMissingLastElement: true);
-                var @short = PrinterCodesParser.AdjustTmgTemplate(GetTemplate(row.Short, sourceType.Short), adjustMissingLastElement: true);
+                var foot = PrinterCodesParser.AdjustTmgTemplate(GetTemplate(row.Foot, sourceType.Foot), allowSpacesInVariables: true);
+                var @short = PrinterCodesParser.AdjustTmgTemplate(GetTemplate(row.Short, sourceType.Short), allowSpacesInVariables: true);
                 if (_project.ShortFootnoteSurnamesOnly)
                 {
                     @short = UpdateNameReferences(@short);
                 }
-                var bib = PrinterCodesParser.AdjustTmgTemplate(GetTemplate(row.Bib, sourceType.Bib), adjustMissingLastElement: true);
+                var bib = PrinterCodesParser.AdjustTmgTemplate(GetTemplate(row.Bib, sourceType.Bib), allowSpacesInVariables: true);
                 source.Formatter = new FormatSourceWithTemplate(_project.Parser, _project.SourceDispatcher, this.elementAliases, foot, @short, bib, $"Src#{source.ID}");
             }
         }
@@ -363,7 +363,7 @@ namespace CalnoVia.TMG
             var person = _project.PersonConverter.ByPersonNumber(personNumber);
             // A person number with no converted person leaves the element unset.
             if (person == null) return;
-            source.Parts[elementName] = person.Name.Format(format: null);
+            source.Parts[elementName] = person.Name.Format(nameFormatter: null);
         }
 
         /// <summary>
@@ -693,7 +693,7 @@ namespace CalnoVia.TMG
         {
             _ruleSet = row.RuleSet.ToRuleSet();
             // An unknown rule set is logged and treated as Custom.
-            if (this.RuleSet == RuleSet.Unassigned)
+            if (this.RuleSet == RuleSet.None)
             {
                 log.Error("Invalid RuleSet '{0}' for SourceType '{1}'", row.RuleSet.ToString(), row.Name);
                 _ruleSet = RuleSet.Custom;

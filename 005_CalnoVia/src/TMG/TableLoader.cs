@@ -41,8 +41,12 @@ namespace CalnoVia.TMG
                     SkipDeleted = true,
                     UserObject = project
                 };
+                // Rows of another dataset than the project's are left out; dataset 0 is shared.
+                var dsidProperty = project?.DSID > 0 ? typeof(T).GetProperty("DSID") : null;
                 while (table.Read(record))
                 {
+                    if (dsidProperty is not null && System.Convert.ToInt32(dsidProperty.GetValue(record.Record)) is int dsid && dsid != 0 && dsid != project!.DSID)
+                        continue;
                     recordID = record.Record.ID;
                     // Rows without their own ID, shown by -1, are numbered by load order starting
                     // at 1.

@@ -21,7 +21,7 @@ internal static class Memo
             parts[baseName] = codes.Replace(value);
             return;
         }
-        var segments = value.Split("||", System.StringSplitOptions.TrimEntries);
+        var segments = value.Split(["||"], System.StringSplitOptions.None);
         for (var index = 0; index < segments.Length; index++)
         {
             var name = index == 0 ? baseName : baseName + (index + 1).ToString();
