@@ -24,21 +24,23 @@ public class OraPromptTests
         return folder;
     }
 
-    /// <summary>Waits for the file dialog, types a name into it and presses Return.</summary>
-    private static void TypeNameAndReturn(Process process, string name)
+    /// <summary>Waits for the dialog with this title, focuses it and types the keys as a person would.</summary>
+    private static void Answer(Process process, string title, params string[] xdotoolCommands)
     {
         for (int i = 0; i < 100 && !process.HasExited; i++)
         {
-            var search = Process.Start(new ProcessStartInfo("xdotool", "search --onlyvisible --name \"Export Settings\"")
+            var search = Process.Start(new ProcessStartInfo("xdotool", $"search --onlyvisible --name \"^{title}$\"")
             { UseShellExecute = false, RedirectStandardOutput = true })!;
-            string id = search.StandardOutput.ReadToEnd().Trim().Split('\n').Last();
+            string id = search.StandardOutput.ReadToEnd().Trim().Split('\n').First();
             search.WaitForExit();
             if (id.Length > 0)
             {
                 Thread.Sleep(1000);
-                Process.Start("xdotool", $"windowactivate --sync {id}")!.WaitForExit();
-                Process.Start("xdotool", $"type --delay 50 {name}")!.WaitForExit();
-                Process.Start("xdotool", "key Return")!.WaitForExit();
+                Process.Start("xdotool", $"windowfocus --sync {id}")!.WaitForExit();
+                foreach (string command in xdotoolCommands)
+                {
+                    Process.Start("xdotool", command)!.WaitForExit();
+                }
                 return;
             }
             Thread.Sleep(300);
@@ -50,7 +52,7 @@ public class OraPromptTests
     {
         string folder = NewFolder();
         string response = Path.Combine(folder, "response.txt");
-        string text = Run(p => TypeNameAndReturn(p, "mine.ora-settings"), response, folder, "exportSettings");
+        string text = Run(p => Answer(p, "Export ORA Settings", "key ctrl+a", "type mine.ora-settings", "key Return"), response, folder, "exportSettings");
         Assert.Equal("OK " + Path.Combine(folder, "Settings", "mine.ora-settings"), text);
     }
 
@@ -59,11 +61,7 @@ public class OraPromptTests
     {
         string folder = NewFolder();
         string response = Path.Combine(folder, "response.txt");
-        string text = Run(p =>
-        {
-            Thread.Sleep(3000);
-            Process.Start("xdotool", "search --onlyvisible --name \"Import ORA Settings\" windowactivate --sync key Escape")!.WaitForExit();
-        }, response, folder, "importSettings");
+        string text = Run(p => Answer(p, "Import ORA Settings", "key Escape"), response, folder, "importSettings");
         Assert.Equal("", text);
     }
 
