@@ -143,13 +143,14 @@ public sealed class TextParser : ITextParser
     /// <summary>
     /// Move parser position past whitespace characters in string.
     /// </summary>
-    public void MovePastWhitespace()
+    public bool MovePastWhitespace()
     {
         // Stops at the end, since NullChar is not whitespace.
         while (char.IsWhiteSpace(Peek()))
         {
             MoveAhead();
         }
+        return !EndOfText;
     }
 
     public void MoveTo(char c)

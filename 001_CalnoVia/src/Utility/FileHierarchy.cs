@@ -2,19 +2,19 @@ using System.Diagnostics;
 
 namespace CalnoVia.Utility;
 
-[DebuggerDisplay("FileHierarchy, {Count} folders")]
-public sealed class FileHierarchy
+[DebuggerDisplay("FolderSet, {Count} folders")]
+public sealed partial class FolderSet
 {
 	/// <summary>
 	/// Search order is list order: index zero is searched first.
 	/// </summary>
 	private readonly List<string> folders = new List<string>();
 
-	public FileHierarchy()
+	public FolderSet()
 	{
 	}
 
-	public FileHierarchy(string folder)
+	public FolderSet(string folder)
 	{
 		// A folder that does not exist is silently skipped, leaving the hierarchy empty.
 		AddFolder(folder, 0);

@@ -110,8 +110,8 @@ public static class FileUtility
             // out-of-range values such as month 13 still throw.
             return new DateTime(
                 int.Parse(text.Substring(0, 4)),
-                int.Max(int.Parse(text.Substring(5, 2)), 1),
-                int.Max(int.Parse(text.Substring(8, 2)), 1)
+                Math.Max(int.Parse(text.Substring(5, 2)), 1),
+                Math.Max(int.Parse(text.Substring(8, 2)), 1)
                 );
         }
         // MinValue means no date was found in the name.

@@ -5,6 +5,8 @@ namespace CalnoVia.Utility
     /// </summary>
     public interface IPager<T>
     {
+        void RenderCollection();
+        int ItemsPerPage { get; }
         T Item { get; }
         int ItemCount { get; }
         int PageCount { get; }

@@ -4,65 +4,6 @@ using System.Linq;
 
 namespace CalnoVia.Utility;
 
-public interface IPager<T>
-{
-    void RenderCollection();
-    int ItemsPerPage { get; }
-
-    /// <summary>
-    /// Gets the one item/row of the datasource. This is the object that corresponds to the current iteration within this IEnumerable&lt;T&gt; datasource. This
-    /// </summary>
-    /// <returns>The object instance that is the CURRENT item/row of the datasource.</returns>
-    T Item { get; }
-
-    /// <summary>
-    /// Gets the numbwer of items in this datasource.
-    /// <para>Note: The CURRENT item/row correspond to "Item[x]" in the IEnumerable&lt;T&gt; datasource, where index is the (CurrentItemNumber - 1).</para>
-    /// </summary>
-    int ItemCount { get; }
-
-    /// <summary>
-    /// Gets the number of pages ((ItemCount / ItemsPerPage) + (remainder? 1 : 0)) that are necessary to convey all items/rows of the datasource.
-    /// </summary>
-    int PageCount { get; }
-
-    /// <summary>
-    /// Gets the FirstPage number of pages (this always equal one).
-    /// </summary>
-    int FirstPage { get; }
-
-    /// <summary>
-    /// Gets the PreviousPage pages.
-    /// </summary>
-    int PreviousPage { get; }
-
-    /// <summary>
-    /// Gets the CurrentPage of pages.
-    /// </summary>
-    int CurrentPage { get; }
-
-    /// <summary>
-    /// Gets the NextPage pages.
-    /// </summary>
-    int NextPage { get; }
-
-    /// <summary>
-    /// Gets the LastPage number of pages that is equivalent to IPager.PageCount.
-    /// </summary>
-    int LastPage { get; }
-}
-
-public interface IPagedItemHandler<T>
-{
-    void CollectionStart(IPager<T> pager, IEnumerable<T> collection);
-    void CollectionEnd(IPager<T> pager, IEnumerable<T> collection);
-    void PageStart(IPager<T> pager, IEnumerable<T> collection, int nextPage, int firstRowOnPage, int lastRowOnPage);
-    void PageEnd(IPager<T> pager, IEnumerable<T> collection, int nextPage, int firstRowOnPage, int lastRowOnPage);
-    void RenderItem(IPager<T> pager, IEnumerable<T> collection, T itemData);
-
-    int ItemsPerPage { get; }
-}
-
 public class Pager<T> : IPager<T>
 {
     private readonly IPagedItemHandler<T> pageHandler;

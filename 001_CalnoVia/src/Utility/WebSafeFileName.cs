@@ -13,7 +13,7 @@ public class WebSafeFileName
     {
         // Chars not added below become '-', both through the replacement and through the
         // outside-range default.
-        TranslateAscii ascii = new TranslateAscii(replacement: '-')
+        TranslateAscii ascii = new TranslateAscii(insideRangeDefault: '-')
         {
             OutsideRangeOption = TranslateOutsideRange.UseDefault,
             OutsideRangeDefault = '-'

@@ -1,4 +1,3 @@
-using CalnoVia.Collections;
 using CalnoVia.Utility;
 using System.Diagnostics;
 

@@ -1,5 +1,3 @@
-using System.Buffers;
-
 namespace CalnoVia.VariableFormatter;
 
 /// <summary>
@@ -11,7 +9,7 @@ public class PunctuationHandlerEnglish : IPunctuationHandler
 	/// <summary>
 	/// A space counts as punctuation here, so it also takes part in seam checks.
 	/// </summary>
-	readonly SearchValues<char> _punctuation = SearchValues.Create([',', '.', ':', ';', '!', '?', ')', ' ']);
+	readonly string _punctuation = ",.:;!?) ";
 
 	public bool IsPunctuation(char right)
 	{

@@ -38,7 +38,7 @@ namespace CalnoVia.Xml
     {
       try
       {
-        return HttpRequest.Get(url, null, Timeout);
+        return HttpRequest.Get(url, UserAgent, Timeout);
       }
       catch (WebException ex)
       {
