@@ -13,5 +13,13 @@ public enum ExplicitBoolean : byte
     ImplicitFalse = 0x00,
     ExplicitFalse = 0x01,
     ImplicitTrue = 0x02,
-    ExplicitTrue = 0x04
+    ExplicitTrue = 0x04,
+    // Names other parts use: True and False are the explicit values; an unset value is the
+    // implicit false; a Preferred value was chosen, not stated, so it is the implicit true.
+    True = ExplicitTrue,
+    False = ExplicitFalse,
+    NotSet = ImplicitFalse,
+    Unassigned = ImplicitFalse,
+    Unspecified = ImplicitFalse,
+    Preferred = ImplicitTrue
 }

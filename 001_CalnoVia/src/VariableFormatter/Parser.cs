@@ -750,17 +750,21 @@ public class Parser : IParser
                 else if ( c == '\r' && parser.Peek( 1 ) == '\n' )
                 {
                     lastChar = c;
+                    // Text before the pair ends here; the first character of a CR LF or LF CR
+                    // pair is skipped, so each pair yields a single NewLine token.
+                    if ( parser.Position > start )
+                        AddToken( tokens, new Token( TokenType.Text, parser.Substring( start, parser.Position - start ) ) );
                     parser.MoveAhead();
-                    // The first character of a CR LF or LF CR pair is skipped, so each pair yields
-                    // a single NewLine token.
-                    start++;
+                    start = parser.Position;
                     break;
                 }
                 else if ( c == '\n' && parser.Peek( 1 ) == '\r' )
                 {
                     lastChar = c;
+                    if ( parser.Position > start )
+                        AddToken( tokens, new Token( TokenType.Text, parser.Substring( start, parser.Position - start ) ) );
                     parser.MoveAhead();
-                    start++;
+                    start = parser.Position;
                     break;
                 }
                 else

@@ -33,6 +33,8 @@ namespace CalnoVia.VariableFormatter
         VariableEnd = 0x100,
         Text = 0x200,
         NewLine = 0x400,
-        FunctionCall = 0x800
+        FunctionCall = 0x800,
+        BracketOpen = 0x1000,
+        BracketClose = 0x2000
     };
 }
