@@ -126,12 +126,7 @@ public sealed class AnselEncoding : Encoding
             }
             else
             {
-                EncodingChar c = AnselEncoding.GetUCSIndex(chars[index + i]);
                 i++;
-                if (c >= kMarc8CombinerStart)
-                {
-                    i++;
-                }
             }
         }
         return i;
@@ -147,19 +142,14 @@ public sealed class AnselEncoding : Encoding
         int i = 0;
         for (int idx = 0; idx < s.Length; idx++)
         {
-            // Each char counts one byte, and a combining mark counts two.
+            // Each char counts one byte, as GetBytes writes one byte per char.
             if (s[idx] <= 127)
             {
                 i++;
             }
             else
             {
-                EncodingChar c = AnselEncoding.GetUCSIndex(s[idx]);
                 i++;
-                if (c >= kMarc8CombinerStart)
-                {
-                    i++;
-                }
             }
         }
         return i;

@@ -15,7 +15,10 @@ public static class TextDecoder
     /// </summary>
     static TextDecoder()
     {
+#if NETCOREAPP
+        // .NET Framework has the code pages built in; Mono fails on the provider's ANSI lookup.
         Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
+#endif
     }
 
     public static Encoding? DetectAndDecode(string filepath, out string? text, int bytesToInspect = DefaultBytesToInspect)
@@ -77,6 +80,9 @@ public static class TextDecoder
 
         // fall back to ANSI
         encoding = Encoding.GetEncoding(0);
+        // Where the system has no ANSI code page (Mono on Linux gives UTF-8), Windows-1252 stands in.
+        if (encoding.CodePage == Encoding.UTF8.CodePage)
+            encoding = Encoding.GetEncoding(1252);
         text = encoding.GetString(buffer);
         return encoding;
     }
