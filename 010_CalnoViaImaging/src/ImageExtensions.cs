@@ -31,7 +31,7 @@ namespace CalnoVia.Imaging
             ImageCodecInfo jpegEncoder = GetJpegEncoder();
             using (EncoderParameters encoderParameters = new EncoderParameters(1))
             {
-                encoderParameters.Param[0] = new EncoderParameter(Encoder.Quality, quality);
+                encoderParameters.Param[0] = new EncoderParameter(System.Drawing.Imaging.Encoder.Quality, quality);
                 image.Save(path, jpegEncoder, encoderParameters);
             }
         }

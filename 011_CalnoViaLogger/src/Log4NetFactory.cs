@@ -108,7 +108,7 @@ namespace CalnoVia.Logger
         {
             if (!_initialized)
                 InitializeLog4net();
-            ILog log = LogManager.GetLogger(name);
+            ILog log = log4net.LogManager.GetLogger(name);
             // log4net returns the same ILog for the same name, so repeated names reuse one wrapper
             // and its counts.
             if (_loggers.TryGetValue(log, out ILogger Out))

@@ -1,0 +1,10 @@
+namespace CalnoVia.Utility
+{
+    /// <summary>
+    /// Creates the loggers LogManager hands out.
+    /// </summary>
+    public interface ILoggerFactory
+    {
+        ILogger GetLogger(string name);
+    }
+}
