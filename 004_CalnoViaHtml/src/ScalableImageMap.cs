@@ -6,7 +6,7 @@ using System.Xml;
 
 namespace CalnoVia.Html;
 
-public sealed partial class ScalableImageMap : IHtmlImageMap
+public partial class ScalableImageMap : IHtmlImageMap
 {
     private static int _nextMapId = 0;
     private static Regex? _hidRe = null;

@@ -19,7 +19,7 @@ namespace System.Text.RegularExpressions
 
 namespace CalnoVia.Html
 {
-    public sealed partial class ScalableImageMap
+    public partial class ScalableImageMap
     {
         private static readonly Regex _hidReInstance = new("(</map>)?\\[:?HID:?\\](<map)?");
         private static readonly Regex _hrefReInstance = new(" href=\"([^\"]+)\"");
