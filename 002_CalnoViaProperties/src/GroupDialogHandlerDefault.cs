@@ -1,6 +1,3 @@
-using CalnoVia.Dialogs;
-using WF = System.Windows.Forms;
-
 namespace CalnoVia.Properties
 {
     /// <summary>
@@ -18,7 +15,7 @@ namespace CalnoVia.Properties
         {
         }
 
-        public void PropertyValueChanged(object sender, WF.PropertyValueChangedEventArgs e)
+        public void PropertyValueChanged(object? sender, PropertyValueChangedEventArgs e)
         {
         }
 

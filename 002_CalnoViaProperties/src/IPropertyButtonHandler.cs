@@ -4,20 +4,12 @@ namespace CalnoVia.Properties
 {
     public interface IPropertyButtonHandler
     {
-        /// <summary>
-        /// Default interface bodies do nothing, so implementers override only the click style they
-        /// use.
-        /// </summary>
-        void Click(object sender)
-        {
-        }
+        void Click(object sender);
 
         /// <summary>
-        /// Default completes synchronously, letting callers always await it.
+        /// Handlers with nothing to do asynchronously complete at once, letting callers always
+        /// await it.
         /// </summary>
-        Task ClickAsync(object sender)
-        {
-            return Task.CompletedTask;
-        }
+        Task ClickAsync(object sender);
     }
 }

@@ -10,5 +10,14 @@ namespace CalnoVia.Properties
         {
 
         }
+
+        public void Click(object sender)
+        {
+        }
+
+        public Task ClickAsync(object sender)
+        {
+            return Task.CompletedTask;
+        }
     }
 }

@@ -1,3 +1,4 @@
+using CalnoVia.Xml;
 using System.Globalization;
 
 namespace CalnoVia.Properties;

@@ -1,3 +1,6 @@
+using CalnoVia.Html;
+using CalnoVia.Xml;
+
 namespace CalnoVia.Properties;
 
 public class PropertyDefinitionText : PropertyDefinition

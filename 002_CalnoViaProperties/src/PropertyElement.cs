@@ -1,3 +1,5 @@
+using CalnoVia.Xml;
+
 namespace CalnoVia.Properties;
 
 /// <summary>

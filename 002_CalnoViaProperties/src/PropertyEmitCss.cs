@@ -2,6 +2,7 @@ using System.Reflection;
 using System.Text;
 
 using CalnoVia.Colors;
+using CssColor = CalnoVia.Colors.CssColor;
 using CalnoVia.Utility;
 
 namespace CalnoVia.Properties;

@@ -17,6 +17,11 @@ namespace CalnoVia.Genealogy.Forms
             _titleKey = pdButton.Attributes["title"];
         }
 
+        public Task ClickAsync(object sender)
+        {
+            return Task.CompletedTask;
+        }
+
         public void Click(object? sender)
         {
             // Without an owner control the dialog opens unowned instead of failing.

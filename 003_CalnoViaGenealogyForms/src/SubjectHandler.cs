@@ -24,6 +24,11 @@ namespace CalnoVia.Genealogy.Forms
             }
         }
 
+        public Task ClickAsync(object sender)
+        {
+            return Task.CompletedTask;
+        }
+
         public void Click(object? sender)
         {
             // Clicks without a Control sender, or when no pick-list is loaded, are ignored.
