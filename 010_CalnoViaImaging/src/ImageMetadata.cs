@@ -137,11 +137,10 @@ namespace CalnoVia.Imaging
                         if (xmpDir != null)
                         {
                             SetAltText(xmpDir);
+                            // XMP values are not directory tags: caption and date come from the
+                            // XMP properties. The caption overwrites an earlier one.
+                            SetXmpCaptionAndDate(xmpDir);
                         }
-                        // The caption is always overwritten by the last directory containing the
-                        // tag.
-                        SetCaption(metadataDirectory, ImageMetadata.XmpTagDescription);
-                        SetDate(metadataDirectory, ImageMetadata.XmpTagCreateDate, false);
                         break;
 
                     default:
@@ -183,12 +182,41 @@ namespace CalnoVia.Imaging
             }
         }
 
+        private void SetXmpCaptionAndDate(XmpDirectory xmpDirectory)
+        {
+            IXmpMeta? xmpMeta = xmpDirectory.XmpMeta;
+            if (xmpMeta != null)
+            {
+                try
+                {
+                    IXmpProperty? description = xmpMeta.GetLocalizedText(XmpNamespaceDublinCore, "description", null, "x-default");
+                    if (description != null)
+                    {
+                        Caption = description.Value;
+                    }
+                    // As with the other sources, an earlier date is kept.
+                    if (Date == DateTime.MinValue && xmpMeta.DoesPropertyExist(XmpNamespaceXmp, "CreateDate"))
+                    {
+                        IXmpDateTime date = xmpMeta.GetPropertyDate(XmpNamespaceXmp, "CreateDate");
+                        Date = new DateTime(date.Year, date.Month, date.Day);
+                        DateAssigned = true;
+                    }
+                }
+                catch (Exception ex)
+                {
+                    log.Error("Error reading XMP caption or date: " + ex.Message);
+                }
+            }
+        }
+
         private void SetAuthor(MetadataExtractor.Directory directory, int tagType, bool replace)
         {
             // The non-short-circuit | still gives (empty or replace), evaluated after ContainsTag.
             if (directory.ContainsTag(tagType) && (Author.Length == 0) | replace)
             {
-                Author = directory.GetString(tagType) ?? string.Empty;
+                // The description decodes the WinXP author's UTF-16 bytes; for text tags it is the
+                // text itself.
+                Author = directory.GetDescription(tagType) ?? string.Empty;
             }
         }
 
@@ -255,8 +283,8 @@ namespace CalnoVia.Imaging
         private const int IptcTagCaptionWriter = 0x027A;
         private const int IptcTagDateCreated = 0x0237;
 
-        private const int XmpTagCreateDate = 0x0202;
-        private const int XmpTagDescription = 0x1004;
+        private const string XmpNamespaceDublinCore = "http://purl.org/dc/elements/1.1/";
+        private const string XmpNamespaceXmp = "http://ns.adobe.com/xap/1.0/";
 
         private const int ExifIfd0TagImageDateTime = 306;
         private const int ExifIfd0TagNameArtist = 315;

@@ -105,8 +105,8 @@ namespace CalnoVia.Imaging
             OptimizeResults results = ShouldOptimize(inputFilePath, null);
             if (!results.Modified)
             {
-                // Input file doesn't need optimization: didn't change size/width/height/etc.  (Only remove the result from the cache.)
-                RemoveCachedFile(inputFilePath);
+                // Input file doesn't need optimization: didn't change size/width/height/etc. Nothing
+                // is removed: with a cache, the input is itself the cached file.
                 return results;
             }
 
@@ -208,7 +208,10 @@ namespace CalnoVia.Imaging
                 {
                     using (Bitmap resizedImage = new Bitmap(image, optimizeResults.Width, optimizeResults.Height))
                     {
-                        resizedImage.SetResolution(image.HorizontalResolution, image.VerticalResolution);
+                        // Under Mono, libgdiplus reports 0 dpi for a JPEG without a dpi density
+                        // (its own JPEGs among them) and SetResolution(0) throws: keep the default.
+                        if (image.HorizontalResolution > 0 && image.VerticalResolution > 0)
+                            resizedImage.SetResolution(image.HorizontalResolution, image.VerticalResolution);
 
                         long length;
                         do
