@@ -1,5 +1,6 @@
 using System.Reflection;
 using CalnoVia.Utility;
+using Timer = CalnoVia.Utility.Timer;
 
 namespace CalnoVia.Genealogy;
 

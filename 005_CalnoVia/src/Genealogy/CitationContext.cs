@@ -23,7 +23,7 @@ namespace CalnoVia.Genealogy {
         public CitationReferences NewContext(PropertiesContext propertiesContext) {
             // Each new context takes its own properties context and goes on top, so it becomes
             // what CurrentContext returns until released.
-            CitationReferences newcr = new CitationReferences(propertiesContext);
+            CitationReferences newcr = new CitationReferences(CitationRepository.GetCitationRepositories(propertiesContext));
             this.stack.Push(newcr);
             return newcr;
             } //End method

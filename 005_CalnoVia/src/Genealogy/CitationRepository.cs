@@ -51,7 +51,7 @@ public sealed class CitationRepository
             throw new ArgumentException("idField is null or empty", nameof(idField));
         }
 
-        return [.. idField.Split(';', StringSplitOptions.TrimEntries | StringSplitOptions.RemoveEmptyEntries)];
+        return [.. idField.Split(';').Select(f => f.Trim()).Where(f => f.Length > 0)];
     }
 
     /// <summary>
@@ -147,7 +147,7 @@ public sealed class CitationRepository
         var children = parents.GetNodeList("p[@k='citation-repository']");
         foreach (XmlElement child in children)
         {
-            if (!pf.GetValueBoolean(child, "item.enabled", defaultValue: false))
+            if (!pf.GetValueBoolean(child, "item.enabled", required: false))
             {
                 continue;
             }

@@ -89,8 +89,8 @@ public sealed class FormatNameForGendex : IPartsFormat {
         if ((formatType == PartsFormatType.SortKey) || (formatType == PartsFormatType.Surname)) {
             var emit = new Emit(sb);
 
-            // Surname layout starts with the comma-space before the given name; SortKey adds
-            // pre-surname and surname first.
+            // Surname layout starts with the given name (Emit writes no leading separator);
+            // SortKey adds pre-surname and surname first.
             if (formatType == PartsFormatType.SortKey) {
                 emit.Append(parts["PreSurname"]);
                 EmitPartOrMissing(emit, kSpace, parts["Surname"], _missingSurname);

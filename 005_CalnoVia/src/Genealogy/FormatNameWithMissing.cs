@@ -91,7 +91,7 @@ public sealed class FormatNameWithMissing : INameFormat, IPartsFormat {
                 EmitPartOrMissing(emit, kSpace, parts["Surname"], _missingSurname);
             }
 
-            // In the Surname layout this comma-space starts the output, with no surname before it.
+            // In the Surname layout the given name starts the output; Emit writes no leading comma-space.
             EmitPartOrMissing(emit, kCommaSpace, parts["Given"], _missingGiven);
 
             string sepCommaSpace = kCommaSpace;

@@ -109,8 +109,8 @@ public sealed partial class FormatSourceWithNames
         return sb;
     }
 
-    [GeneratedRegex(@"\r\n?|\n")]
-    private static partial Regex NewLineRe();
+    private static readonly Regex _newLineRe = new(@"\r\n?|\n");
+    private static Regex NewLineRe() => _newLineRe;
 
     #endregion
 }

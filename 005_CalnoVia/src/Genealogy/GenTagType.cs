@@ -60,10 +60,9 @@ namespace CalnoVia.Genealogy {
 		/// <returns>Return found TagTypeGroup or TagTypeGroup.Other.</returns>
 		public static TagGroup GetTagGroup(string groupName) {
 			TagGroup group = TagGroup.Other;
-			// An empty name or an unknown name gives Other; TryGetValue sets group to its default
-			// when the lookup fails, which this code takes as Other.
-			if (groupName.Length > 0) {
-				TagGroupNames.TryGetValue(groupName, out group);
+			// An empty name or an unknown name gives Other.
+			if (groupName.Length > 0 && !TagGroupNames.TryGetValue(groupName, out group)) {
+				group = TagGroup.Other;
 			}
 			return group;
 		}

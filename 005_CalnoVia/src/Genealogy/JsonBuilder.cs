@@ -210,7 +210,7 @@ public sealed class JsonBuilder
 		sb.Append('u').Append(":[");
 		// Only fully included persons get group and page. Otherwise the lone comma leaves both
 		// slots empty before the ID.
-		if (person.Included == PersonIncluded.Full)
+		if (person.Included == PersonIncluded.Included)
 		{
 			sb.JsonAppend(groupAndPage.Group);
 			sb.JsonAppend(',', groupAndPage.Page);
@@ -253,8 +253,8 @@ public sealed class JsonBuilder
 
 	private static string GetYear(TagEvent? tagEvent)
 	{
-		// A date whose range type is Undefined gives no year.
-		if (tagEvent?.Date != null && tagEvent.Date.RangeType != RangeType.Undefined)
+		// A date whose range type is Unassigned gives no year.
+		if (tagEvent?.Date != null && tagEvent.Date.RangeType != GenDateRangeType.Unassigned)
 		{
 			int year = tagEvent.Date.Year;
 			year = 2100 - year;

@@ -29,7 +29,7 @@ namespace CalnoVia.Genealogy
 			{
 				// Example: culture "en" and application "myapp" give
 				// Languages\en-myapp-source-templates.xml.
-				string path = $@"Languages\{culture}-{sourceApplication}-source-templates.xml";
+				string path = Path.Combine("Languages", $"{culture}-{sourceApplication}-source-templates.xml");
 				string absPath = rtPath.GetPath(path);
 				if (File.Exists(absPath))
 				{
@@ -49,7 +49,7 @@ namespace CalnoVia.Genealogy
 				{
 					throw new XmlException("No DocumentElement in " + filepath);
 				}
-				XmlElementList elements = xdoc.DocumentElement.GetNodeList("p/p[@k=\"source-template\"]");
+				XmlNodeList elements = xdoc.DocumentElement.GetNodeList("p/p[@k=\"source-template\"]");
 				foreach (XmlElement element in elements)
 				{
 					LoadType(element, formatters);
@@ -81,7 +81,7 @@ namespace CalnoVia.Genealogy
 		private static NameAlias GetAliases(XmlElement parent)
 		{
 			NameAlias elementAliases = new NameAlias();
-			XmlElementList elements = parent.GetNodeList("p[@k=\"field\"]");
+			XmlNodeList elements = parent.GetNodeList("p[@k=\"field\"]");
 			foreach (XmlElement element in elements)
 			{
 				string name = element.GetAttributeOrElementText("name");

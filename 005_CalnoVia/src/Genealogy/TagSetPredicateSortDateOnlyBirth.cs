@@ -51,7 +51,7 @@ namespace CalnoVia.Genealogy {
 			}
 			Place place = tagEvent.Place;
 			// A place that formats to an empty string counts as no place.
-			if (place != null && place.Format(null).Length > 0) {
+			if (place != null && place.Format().Length > 0) {
 				return true;
 			}
 			// A non-empty note is enough to keep the birth.

@@ -1,5 +1,3 @@
-using CalnoVia.Genealogy.Repositories;
-
 namespace CalnoVia.Genealogy.Criteria {
   public static class CriteriaConstants {
 

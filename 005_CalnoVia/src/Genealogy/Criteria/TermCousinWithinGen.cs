@@ -65,7 +65,7 @@ namespace CalnoVia.Genealogy.Criteria
             var ancestors = aancestors.GetAncestors();
             foreach (var a in ancestors)
             {
-                log.Info("Anc = {0} {1}", a.ID, a.Name.Format(null));
+                log.Info("Anc = {0} {1}", a.ID, a.Name.Format());
             }
 
             // A depth of 999 is used as a practical "no limit". Including those ancestors

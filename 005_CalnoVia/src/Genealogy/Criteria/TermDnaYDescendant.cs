@@ -5,6 +5,7 @@ using System.Text;
 using System.Xml;
 using CalnoVia.Properties;
 using CalnoVia.Utility;
+using Timer = CalnoVia.Utility.Timer;
 
 namespace CalnoVia.Genealogy.Criteria
 {
@@ -98,7 +99,7 @@ namespace CalnoVia.Genealogy.Criteria
                 log.Error("Person {0} not found for 'Y DNA Descendant of' term", _subjectId.ToString());
             }
 
-            long tms = timer.Stop(logResult: false);
+            long tms = timer.Stop(false);
             log.Info("Found ~{0} descendants of #{1} in {2}ms", count.ToString(), _subjectId.ToString(), tms.ToString("N0", CultureInfo.InvariantCulture));
         }
 

@@ -9,7 +9,7 @@ namespace CalnoVia.Genealogy.Criteria
     sealed class TermNameCount : TermTagCount
     {
         public TermNameCount(PropertiesContext context, XmlElement valueElement)
-            : base(context, valueElement, allowApproximate: false)
+            : base(context, valueElement, isEventCount: false)
         {
         }
 

@@ -16,7 +16,7 @@ namespace CalnoVia.Genealogy.Criteria
         {
             // An unassigned change date becomes the unassigned range rather than a date, so the
             // base date test can treat it specially.
-            if (person.ChangeDate.Depth == GenDate.DateDepth.Unassigned)
+            if (person.ChangeDate.Depth == DateDepth.None)
             {
                 return GenDateRange.Unassigned;
             }

@@ -35,7 +35,7 @@ namespace CalnoVia.Genealogy.Criteria
 
             XmlElement criteriaTree = GetCriteriaTree(valueElement);
 
-            _andTerm = new TermAndOr(context, criteriaTree, isImplicit: true);
+            _andTerm = new TermAndOr(context, criteriaTree, isRootTerm: true);
             _andTerm.IsAnd = true;
         }
 

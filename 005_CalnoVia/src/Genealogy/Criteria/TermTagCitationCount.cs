@@ -60,7 +60,7 @@ namespace CalnoVia.Genealogy.Criteria
 
         static TermAndOr InitializeAndTerm(PropertiesContext propertiesContext, XmlElement valueElement)
         {
-            TermAndOr andTerm = new(propertiesContext, valueElement, isImplicit: true);
+            TermAndOr andTerm = new(propertiesContext, valueElement, isRootTerm: true);
             andTerm.IsAnd = true;
 
             return andTerm;

@@ -109,7 +109,7 @@ namespace CalnoVia.Genealogy.Criteria
           return textPredicate.Filter(string.Empty);
           }
 
-        var fullName = tagName.Format(null);
+        var fullName = tagName.Format();
         return textPredicate.Filter(fullName);
         }
       }

@@ -142,7 +142,7 @@ namespace CalnoVia.Genealogy.Criteria
         // Parts are trimmed and empty ones dropped. For "Springfield, , Clark, Ohio" the parts are
         // Springfield, Clark and Ohio: part 1 is Springfield, part -1 is Ohio, and part 4 is
         // empty.
-        string[] parts = place.Format().Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries);
+        string[] parts = place.Format().Split(',').Select(p => p.Trim()).Where(p => p.Length > 0).ToArray();
         int index = (_partNumber > 0) ? (_partNumber - 1) : parts.Length + _partNumber;
         if (index >= 0 && index < parts.Length)
           {

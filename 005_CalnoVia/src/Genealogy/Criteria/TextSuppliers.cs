@@ -34,7 +34,7 @@ internal static class TextSuppliers
         // Walks the NextPlace chain until null, stopping at the first place that passes.
         for (Place? place = tagEvent.Place; place is not null; place = place.NextPlace)
         {
-            if (textPredicate.Filter(place.Format(null)))
+            if (textPredicate.Filter(place.Format()))
             {
                 return true;
             }
@@ -66,7 +66,7 @@ internal static class TextSuppliers
 
         Place? place = tagEvent.Place.GetPlaceByIndex(placeIndex);
         return place is not null
-            ? textPredicate.Filter(place.Format(null))
+            ? textPredicate.Filter(place.Format())
             : textPredicate.Filter(string.Empty);
     }
 
