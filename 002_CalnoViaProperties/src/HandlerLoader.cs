@@ -5,7 +5,7 @@ namespace CalnoVia.Properties;
 /// <summary>
 /// Makes a handler named in the definitions: the type is found by its full name (or an
 /// assembly-qualified name) in the loaded assemblies, or by its plain name in this library, and
-/// made with the arguments given.
+/// made with the arguments given (or with none when it has no constructor for them).
 /// </summary>
 public static class HandlerLoader<T> where T : class
 {
@@ -16,6 +16,14 @@ public static class HandlerLoader<T> where T : class
         if (!typeof(T).IsAssignableFrom(type))
         {
             throw new InvalidCastException($"Handler type '{typeName}' is not a {typeof(T).Name}");
+        }
+        // A handler that keeps no state, such as GroupDialogHandlerDefault, may have no
+        // constructor taking the arguments; it is made with none.
+        Type[] argTypes = args.Select(a => a?.GetType() ?? typeof(object)).ToArray();
+        if (args.Length > 0 && type.GetConstructor(argTypes) is null && type.GetConstructor(Type.EmptyTypes) is not null
+            && !type.GetConstructors().Any(c => c.GetParameters().Length == args.Length))
+        {
+            return (T)Activator.CreateInstance(type)!;
         }
         return (T)Activator.CreateInstance(type, args)!;
     }
