@@ -20,7 +20,7 @@ public class ExternalPropertyFileMerger(string masterPath, string transactionPat
     #region XPath Selectors
     private const string kSelectTransactions = "/p/p/p";
     private const string kSelectParentElement = "/p/p";
-    private const string kSelectExistingElement = "p[p[@k='{0}.name' and @v='{1}']]";
+    private const string kSelectExistingElement = "p[p[@k='{0}.name' and @v={1}]]";
     private const string kSelectNameElement = "p[@k='{0}.name']";
     #endregion
 
@@ -75,7 +75,7 @@ public class ExternalPropertyFileMerger(string masterPath, string transactionPat
             return;
         }
 
-        string selectElement = string.Format(kSelectExistingElement, recordKey, declaration);
+        string selectElement = string.Format(kSelectExistingElement, recordKey, declaration.XPathQuotedTerm());
         XmlElement? masterElement = masterParent?.SelectSingleElement(selectElement);
 
         if (masterElement != null)

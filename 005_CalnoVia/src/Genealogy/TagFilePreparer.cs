@@ -35,6 +35,8 @@ namespace CalnoVia.Genealogy
 			{
 				// The standard tag types file can be used; no merging with user-specific data is required.
 				OriginalFilePath = standard;
+				// The standard file is edited in place; CleanUp clears its change marks.
+				temporaryFilePath = standard;
 				_usingTemporaryFile = false;
 				return standard;
 			}
