@@ -18,7 +18,7 @@ public class PagerByGroups<T> : IPager<T>
 
         public int GetHashCode(string obj)
         {
-            return obj.GetHashCode();
+            return obj.ToUpper(_culture).GetHashCode();
         }
     }
 
