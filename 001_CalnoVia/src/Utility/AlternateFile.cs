@@ -183,11 +183,11 @@ public class AlternateFile : IAlternateFile
 	private string GetRelativePath(string folderPath, string fileName)
 	{
 		// A trailing separator makes the last folder name end like the others.
-		folderPath += '\\';
+		folderPath += Path.DirectorySeparatorChar;
 		var tp = new TextParser(folderPath);
 
 		int startpos;
-		// Only drive-letter and UNC paths are accepted; relative or "/"-rooted paths are logged
+		// Only drive-letter, UNC and "/"-rooted paths are accepted; relative paths are logged
 		// and give no result. Paths under two characters would throw here.
 		if (folderPath[1] == ':')  // Disk drive?
 		{
@@ -196,6 +196,11 @@ public class AlternateFile : IAlternateFile
 		else if (folderPath[0] == '\\' && folderPath[1] == '\\')
 		{
 			startpos = SkipPastHost(tp);
+		}
+		else if (folderPath[0] == '/')  // Unix root
+		{
+			tp.MoveAhead();
+			startpos = tp.Position;
 		}
 		else
 		{
