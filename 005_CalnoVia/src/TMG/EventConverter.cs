@@ -77,7 +77,7 @@ internal class EventConverter
                 _printerCodes.Source = $"{tagType.Label} (event){GetIDsForMessage(row.PER1, row.PER2)}";
                 Memo.GetSplitParts(_printerCodes, tagEvent.Memo, "Note", row.Note, _project);
             }
-            // PER1 and PER2 become non-primary WithTag participants; a zero or unresolved number
+            // PER1 and PER2 become non-primary Principal participants; a zero or unresolved number
             // adds nothing.
             AddParticipant(tagEvent, row.PER1);
             AddParticipant(tagEvent, row.PER2);
@@ -130,7 +130,7 @@ internal class EventConverter
         var person = _people.ByPersonNumber(personNumber);
         if (person == null)
             return false;
-        var participant = new CalnoVia.Genealogy.Participant(person, CalnoVia.Genealogy.ParticipantCode.WithTag, false, null);
+        var participant = new CalnoVia.Genealogy.Participant(person, CalnoVia.Genealogy.ParticipantCode.Principal, false, null);
         tagEvent.Participants.Add(participant);
         return true;
     }
@@ -194,12 +194,12 @@ internal class EventConverter
             Memo.GetSplitParts(_printerCodes, tagEvent.Memo, name, row.Memo, _project);
         }
         // A person already added from PER1/PER2 is updated in place: primary is taken from this
-        // row and Sequence is reset to 0. A new person is added as Independent, non-primary, with
+        // row and Sequence is reset to 0. A new person is added as Witness, non-primary, with
         // the row's sequence.
         participant = tagEvent.Participants.Get(person);
         if (participant != null)
         {
-            var newParticipant = new CalnoVia.Genealogy.Participant(person, CalnoVia.Genealogy.ParticipantCode.WithTag, primary, roleName, role.Label)
+            var newParticipant = new CalnoVia.Genealogy.Participant(person, CalnoVia.Genealogy.ParticipantCode.Principal, primary, roleName, role.Label)
             {
                 Sentence = sentence,
                 Sequence = 0
@@ -217,7 +217,7 @@ internal class EventConverter
         }
         else
         {
-            participant = new CalnoVia.Genealogy.Participant(person, CalnoVia.Genealogy.ParticipantCode.Independent, false, roleName, role.Label)
+            participant = new CalnoVia.Genealogy.Participant(person, CalnoVia.Genealogy.ParticipantCode.Witness, false, roleName, role.Label)
             {
                 Sentence = sentence,
                 Sequence = row.Sequence

@@ -1,4 +1,3 @@
-using CalnoVia.Genealogy.FamilyHistorian.FTF;
 using CalnoVia.Utility;
 
 namespace CalnoVia.TMG

@@ -48,7 +48,7 @@ namespace CalnoVia.TMG
             {
                 var place = _project.PlaceConverter[row.PlaceID];
                 repository.Place = place;
-                repository.Parts["Address"] = place.Format(null);
+                repository.Parts["Address"] = place.Format((IPartsFormat?)null);
             }
 
             _repositories.AddItem(repository, repository.ID);
@@ -82,7 +82,7 @@ namespace CalnoVia.TMG
             if (person is null)
                 return string.Empty;
 
-            return person.Name.Format(null, default(PartsFormatType));
+            return person.Name.Format((IPartsFormat)null, default(PartsFormatType));
         }
     }
 }

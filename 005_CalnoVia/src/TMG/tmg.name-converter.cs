@@ -84,7 +84,7 @@ internal sealed class NameConverter
                 tagName.SortDate = tagName.Date;
             else
                 tagName.SortDate = TmgDate.GetGenDate(sortDateValue);
-            var participant = new CalnoVia.Genealogy.Participant(person, CalnoVia.Genealogy.ParticipantCode.WithTag, row.Primary, "00001")
+            var participant = new CalnoVia.Genealogy.Participant(person, CalnoVia.Genealogy.ParticipantCode.Principal, row.Primary, "00001")
             {
                 Excluded = exclude
             };
