@@ -419,7 +419,8 @@ public static partial class StringExtensions
 
     public static string GetInternedOrAdd(this string s)
     {
-        return string.Intern(s);
+        // A null (no role or label) stays null.
+        return s is null ? null! : string.Intern(s);
     }
 
     #endregion

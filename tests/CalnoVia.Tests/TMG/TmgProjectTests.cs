@@ -1,0 +1,107 @@
+using CalnoVia.Genealogy;
+using CalnoVia.Properties;
+using CalnoVia.TMG;
+using Xunit;
+
+namespace CalnoVia.Tests.TMG;
+
+public class TmgProjectTests : IDisposable
+{
+    private const string kSentences = "[LABELS:][RL=00001][L=ENGLISH]Principal[RL=00002][L=ENGLISH]Witness[:LABELS]"
+        + "[L=ENGLISH][R=00001][P] <[D]> <[L]>[R=00002][W] was there";
+    private readonly string _dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "tmg-" + Guid.NewGuid().ToString("N"))).FullName;
+
+    public TmgProjectTests()
+    {
+        ApplicationInformation.ApplicationCode = "GS";
+        ApplicationInformation.RtPath = new RuntimeConfigurationPath(_dir);
+    }
+
+    public void Dispose() => Directory.Delete(_dir, true);
+
+    private static string Date(string yyyymmdd) => ("1" + yyyymmdd + "00").PadRight(30, '0');
+
+    private static Project OpenProject(string pjcPath, int dsid = 1)
+    {
+        var document = new XmlDocument();
+        document.LoadXml("<p><p k='tmg.place-l3' v='1'/></p>");
+        var definitions = new PropertyDefinitions();
+        var english = new GenDateFormatInformationEnglish();
+        return new Project(pjcPath, dsid, "en", "en", new PrinterCodes(CalnoVia.VariableFormatter.PunctuationHandlerFactory.GetHandler("en")),
+            new PropertiesContext(definitions, new PropertyFile(definitions, document)),
+            new DateFormatterContext(new GenDateFormat("Aaaa d Mmm yyy"), english, english));
+    }
+
+    [Fact]
+    public void GetDatasets_ListsTheDatasetTable()
+    {
+        var writer = new TmgProjectWriter(_dir);
+        writer.Write(new() { ["D"] = [[1, "Main", "C:\\tmg", "", 1, 2], [DbfWriter.Deleted, 2, "Gone", "", "", 1, 2], [3, "Second", "", "note", 1, 2]] });
+
+        var datasets = Project.GetDatasets(writer.PjcPath);
+
+        Assert.Equal(["Main (#1)", "Second (#3)"], datasets.Select(d => $"{d.Name} (#{d.ID})").ToArray());
+    }
+
+    [Fact]
+    public void LoadAndConvert_BuildsPeopleEventsFamilyPlaceAndSourceCitation()
+    {
+        var writer = new TmgProjectWriter(_dir);
+        writer.Write(new()
+        {
+            ["T"] = [
+                [1, true, 1, 37, 1, "Name", "NAME", "", "", false, "", true, false, ""],
+                [1, true, 2, 2, 4, "Birth", "BIRT", kSentences, "", false, "", true, false, ""],
+                [1, true, 3, 3, 6, "Marriage", "MARR", kSentences, "", false, "", true, false, ""]],
+            ["C"] = [[1, "Checked", "FLAG1", "YN", 1, "", true]],
+            ["$"] = [
+                [1, 1, 10, "ref-a", 'M', 'N', "", ' ', ' ', '0', '0', new DateTime(2020, 1, 2), "Y"],
+                [1, 2, 20, "", 'F', 'Y', "", ' ', ' ', '0', '0', null, "N"],
+                [2, 3, 10, "other dataset", 'M', 'N', "", ' ', ' ', '0', '0', null, "N"]],
+            ["ST"] = [
+                [1, 1, "Standard name", "Title,Prefix,Given,PreSurname,Surname,Suffix,Other", "[Given] [Surname]", 'N'],
+                [1, 2, "Standard place", "Addressee,Detail,City,County,State,Country,Postal,Phone,LatLong,Temple", "[City]", 'P']],
+            ["N"] = [
+                [1, 1, 1, "", "", true, "", 1, 1, "", false, false],
+                [1, 2, 1, "", "", true, "", 1, 2, "", false, false]],
+            ["ND"] = [[1, "John"], [2, "Smith"], [3, "Mary"], [4, "Jones"]],
+            ["NPV"] = [[1, 1, 3, 0, 1], [1, 2, 5, 0, 1], [1, 3, 3, 0, 2], [1, 4, 5, 0, 2]],
+            ["P"] = [[1, 2, 2, "", ""]],
+            ["PD"] = [[5, "Springfield"]],
+            ["PPV"] = [[1, 5, 3, 0, 2]],
+            ["G"] = [
+                [1, 2, 1, 0, Date("19000101"), Date("19000101"), 2, "Born at home||-private", 1, ""],
+                [1, 3, 1, 2, Date("19250615"), Date("19250615"), 0, "", 2, ""]],
+            ["E"] = [[1, 1, 1, "00001", true, 1, "", "", 0], [1, 1, 2, "00001", true, 1, "", "", 0], [1, 2, 2, "00001", true, 2, "", "", 0]],
+            ["A"] = [[1, 3, 1, 0, "Book", "[AUTHOR], [TITLE]", "[TITLE]", "[TITLE]", "", "", "", true]],
+            ["U"] = [[1, "[AUTHOR]", 6], [1, "[TITLE]", 1]],
+            ["M"] = [[1, 1, 7, "Parish register", 0, "", "$!&$!&$!&$!&$!&J. Clerk", "", "", "", 0, 0, 0, 0, 0, 0, ""]],
+            ["S"] = [[1, 'E', 1, 1, "page 12", 1, "", false, 1, ""]],
+        });
+
+        var project = OpenProject(writer.PjcPath);
+        project.LoadTables(async: false);
+        project.Convert();
+
+        var people = project.PersonConverter.People;
+        Assert.Equal(2, people.Count);
+        var (john, mary) = (people[10], people[20]);
+        Assert.Equal(("John", "Smith", 'M', "Y"), (john.Name.Parts["Given"], john.Name.Parts["Surname"], john.Gender, john.Attributes["Checked"]));
+        Assert.Equal(("Mary", "Jones"), (mary.Name.Parts["Given"], mary.Name.Parts["Surname"]));
+
+        var birth = Assert.IsType<TagEvent>(john.Birth);
+        Assert.Equal((1900, "Springfield"), (birth.Date.Year, birth.Place.Parts["City"]));
+        Assert.Equal("Born at home", birth.Memo["Note"]);
+        Assert.Equal("", birth.Memo["Note2"]);
+
+        var family = Assert.Single(john.Families);
+        Assert.Same(family, Assert.Single(mary.Families));
+        Assert.Equal("Marriage", family.Marriage.TagType.Name);
+
+        var source = Assert.Single(project.SourceConverter.Sources);
+        Assert.Equal(("Parish register", "J. Clerk"), (source.Parts["Title"], source.Parts["Author"]));
+        var citation = Assert.Single(birth.Citations);
+        Assert.Same(source, citation.Source);
+        Assert.Equal("page 12", citation.Parts["CD"]);
+    }
+}
