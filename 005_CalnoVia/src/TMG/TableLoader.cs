@@ -14,7 +14,10 @@ namespace CalnoVia.TMG
         /// </summary>
         static TableLoader()
         {
+#if NETCOREAPP
+            // .NET Framework has the code pages built in; Mono fails on the provider's ANSI lookup.
             Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
+#endif
         }
         internal static IIndexById<T> Load<T>(string dataFilePath)
             where T : class, IXBaseRowClass, new()

@@ -80,7 +80,7 @@ public class TmgProjectTests : IDisposable
         });
 
         var project = OpenProject(writer.PjcPath);
-        project.LoadTables(async: false);
+        project.LoadTables(async: true);
         project.Convert();
 
         var people = project.PersonConverter.People;
