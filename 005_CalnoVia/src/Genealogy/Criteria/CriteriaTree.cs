@@ -53,6 +53,17 @@ public class CriteriaTree : CriteriaTerm
     }
 
     /// <summary>
+    /// Check if a citation matches the filter
+    /// </summary>
+    /// <param name="citation">The citation to check</param>
+    /// <returns>True if the citation matches</returns>
+    public override bool Evaluate(Citation citation)
+    {
+        // With no terms every citation matches.
+        return _andTerm == null || _andTerm.Evaluate(citation);
+    }
+
+    /// <summary>
     /// Describe how the filter works
     /// </summary>
     /// <param name="sb">StringBuilder to append to</param>
