@@ -107,7 +107,7 @@ public sealed class FormatPlaceReverse : IPartsFormat
             _emit.Append(Delimiter, parts["Addressee"]);
         }
 
-        sb.Append(Delimiter).Trim();
+        sb.Trim();
         return sb;
     }
 

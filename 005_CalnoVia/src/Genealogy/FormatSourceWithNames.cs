@@ -101,8 +101,7 @@ public sealed partial class FormatSourceWithNames
             // Matches CRLF, a lone CR or a lone LF, so each break becomes exactly one ", ":
             // "a\r\nb\nc" gives "a, b, c".
             value = NewLineRe().Replace(value, kCommaSpace);
-            // Each part starts on a new line indented four spaces, so output begins with a line
-            // break.
+            // Each part after the first starts on a new line indented four spaces.
             emit.Append(kNewlinePrefix,
                 key + ":[", value, "]");
         }
