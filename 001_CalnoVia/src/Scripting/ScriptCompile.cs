@@ -32,13 +32,13 @@ namespace CalnoVia.Scripting
         {
             log.Info("Compiling '{0}'", reference.ScriptName);
             var compilerResults = csharpProvider.CompileAssemblyFromSource(parameters, new[] { script });
-            if (compilerResults.Errors.Count > 0)
+            if (compilerResults.Errors.HasErrors)
             {
                 log.Error("Prepared script:\n{0}", script);
                 ShowErrors(compilerResults.Errors, reference);
             }
 
-            reference.IsCompiled = (compilerResults.Errors.Count == 0);
+            reference.IsCompiled = !compilerResults.Errors.HasErrors;
             // ScriptClass must be the fully qualified name. GetType returns null rather than
             // throwing if the name is not found.
             reference.TheType = compilerResults.CompiledAssembly.GetType(reference.ScriptClass);

@@ -15,10 +15,7 @@ public static class TextDecoder
     /// </summary>
     static TextDecoder()
     {
-#if NETCOREAPP
-        // .NET Framework has the code pages built in; Mono fails on the provider's ANSI lookup.
         Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
-#endif
     }
 
     public static Encoding? DetectAndDecode(string filepath, out string? text, int bytesToInspect = DefaultBytesToInspect)
@@ -79,8 +76,10 @@ public static class TextDecoder
         }
 
         // fall back to ANSI
-        encoding = Encoding.GetEncoding(0);
-        // Where the system has no ANSI code page (Mono on Linux gives UTF-8), Windows-1252 stands in.
+        // Encoding.Default is the ANSI code page on .NET Framework; GetEncoding(0) would go to the
+        // code page provider, which fails on Mono. Where the system has no ANSI code page (Mono on
+        // Linux gives UTF-8), Windows-1252 stands in.
+        encoding = Encoding.Default;
         if (encoding.CodePage == Encoding.UTF8.CodePage)
             encoding = Encoding.GetEncoding(1252);
         text = encoding.GetString(buffer);
