@@ -92,7 +92,7 @@ public abstract class PropertyDefinition
     public bool EvaluateEnabledDependency(PropertiesContext context)
         => PropertyDependency.EvaluateDependencies(context, _enabledDependencies);
 
-    public PropertyGroupAndSubkey SplitKeyIntoGroupAndSubkey() => new(Key);
+    public PropertyKey SplitKeyIntoGroupAndSubkey() => new(Key);
 
     public virtual bool IsPath() => false;
 

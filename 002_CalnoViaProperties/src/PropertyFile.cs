@@ -70,7 +70,7 @@ public sealed class PropertyFile
         => GetValueString(DocumentElement!, key, asLiteral);
 
     public string GetValueString(XmlElement parent, string group, string subkey, bool asLiteral)
-        => GetValueString(parent, PropertyGroupAndSubkey.Combine(group, subkey), asLiteral);
+        => GetValueString(parent, PropertyKey.Combine(group, subkey), asLiteral);
 
     /// <summary>
     /// The value of the key under the parent element, or the definition's default value when the
