@@ -1,7 +1,7 @@
 using System.ComponentModel;
 using System.Diagnostics;
 
-namespace CalnoVia.Controls
+namespace FlatCake.Controls
 {
     /// <summary>
     /// Carries the proposed text. Handlers set Cancel to reject it.
