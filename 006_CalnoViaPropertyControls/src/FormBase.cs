@@ -79,12 +79,12 @@ namespace CalnoVia.PropertyControls
         {
             // Binary mode (dark/light): use the preference when set; fall back
             // to querying the OS when the preference is Auto.
-            if (ApplicationInformation.UserInterfaceColorMode != ColorModeType.Auto)
+            if ((ColorModeType)ApplicationInformation.UserInterfaceColorMode != ColorModeType.Auto)
             {
                 // An explicit preference wins over the OS setting; any value other than Light
                 // selects Dark here.
                 FlatOptions.Options.SetInitialMode(
-                    ApplicationInformation.UserInterfaceColorMode == ColorModeType.Light
+                    (ColorModeType)ApplicationInformation.UserInterfaceColorMode == ColorModeType.Light
                         ? FlatMode.Light : FlatMode.Dark);
             }
             else

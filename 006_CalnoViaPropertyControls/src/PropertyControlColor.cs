@@ -1,5 +1,6 @@
 using FlatCake.Controls;
 using CalnoVia.Colors;
+using CssColor = CalnoVia.Colors.CssColor;
 using CalnoVia.Properties;
 using CalnoVia.Text;
 using System.ComponentModel;
