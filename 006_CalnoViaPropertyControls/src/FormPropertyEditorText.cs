@@ -9,7 +9,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Media;
 using System.Windows.Forms;
-using static System.ArgumentNullException;
+using static Polyfills.Polyfill;
 
 namespace CalnoVia.PropertyControls
 {
