@@ -22,6 +22,8 @@ public class PropertiesControl : UserControl {
 	private readonly List<Panel> _pages = [];
 	private readonly Dictionary<string, PropertyControl> _rows = [];
 	private int _currentGroup = -1;
+	// The definitions the glyph icon lists were last built from.
+	private static PropertyDefinitions? _iconDefinitions;
 
 	public event EventHandler<PropertyValueChangedEventArgs>? PropertyValueChanged;
 	public event EventHandler<int>? GroupChanged;
@@ -64,6 +66,11 @@ public class PropertiesControl : UserControl {
 	/// between its menu and its buttons, and makes it the context's PropertiesControl.
 	/// </summary>
 	public static PropertiesControl AddPropertiesControl(Form form, PropertiesContext pc) {
+		// Tree rows show the groups' glyph icons from these lists.
+		if (_iconDefinitions != pc.Definitions) {
+			PropertyFontIcons.Initialize(pc);
+			_iconDefinitions = pc.Definitions;
+		}
 		PropertiesControl control = new(pc) {
 			Dock = DockStyle.Fill,
 		};
