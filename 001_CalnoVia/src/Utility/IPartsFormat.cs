@@ -7,7 +7,7 @@ namespace CalnoVia.Utility
     /// </summary>
     public enum PartsFormatType { Normal, Sort, SortNoSurname, FullFootnote, ShortFootnote, Bibliography,
         // The template's output-name items; then flags that sources and citations combine.
-        OutputName, Parts = 0x10, NoParens = 0x20, CitationOnly = 0x40, OmitNotes = 0x80,
+        OutputName = Normal, Parts = 0x10, NoParens = 0x20, CitationOnly = 0x40, OmitNotes = 0x80,
         // Names other parts use for the values above.
         Default = Normal, Full = Normal, SortKey = Sort, Surname = SortNoSurname };
     public interface IPartsFormat

@@ -390,7 +390,7 @@ public sealed class FormatNameWithTemplate : INameFormat, IPartsFormat
     /// <summary>
     /// Splits a text item at '('. The text before it becomes the previous variable's Suffix, and
     /// '(' plus the rest becomes the next variable's Prefix. For example, ", (" between Given and
-    /// Nickname gives Given:Suffix:, and Nickname:Prefix:(.
+    /// Nickname gives Given:SUFFIX:, and Nickname:PREFIX:(.
     /// </summary>
     static void GetItemPrefixSuffix(List<I> items, int index)
     {
@@ -421,13 +421,13 @@ public sealed class FormatNameWithTemplate : INameFormat, IPartsFormat
         // Text with no variable beside it on that side is kept as text, not lost.
         if (suffix.Length > 0 && prev is not null)
         {
-            items[index - 1] = new EmitVariable($"{prev.VariableText}:Suffix:{suffix}");
+            items[index - 1] = new EmitVariable($"{prev.VariableText}:SUFFIX:{suffix}");
             suffix = string.Empty;
         }
 
         if (prefix.Length > 0 && next is not null)
         {
-            items[index + 1] = new EmitVariable($"{next.VariableText}:Prefix:{prefix}");
+            items[index + 1] = new EmitVariable($"{next.VariableText}:PREFIX:{prefix}");
             prefix = string.Empty;
         }
 

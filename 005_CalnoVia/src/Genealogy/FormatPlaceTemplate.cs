@@ -310,7 +310,7 @@ public sealed class FormatPlaceTemplate : IPartsFormat
                             return null;
                         }
 
-                        return new EmitVariable($"{part.VariableText}:OUP:Prefix:{text.Text}");
+                        return new EmitVariable($"{part.VariableText}:OUP:PREFIX:{text.Text}");
                     }
                 }
             }
@@ -335,7 +335,7 @@ public sealed class FormatPlaceTemplate : IPartsFormat
                             return null;
                         }
 
-                        return new EmitVariable($"{part.VariableText}:OUP:Suffix:{text.Text}");
+                        return new EmitVariable($"{part.VariableText}:OUP:SUFFIX:{text.Text}");
                     }
                 }
             }
