@@ -1,0 +1,94 @@
+using System.Xml;
+using CalnoVia.Genealogy;
+using CalnoVia.Genealogy.Criteria;
+using CalnoVia.Properties;
+using CalnoVia.Xml;
+using Xunit;
+
+namespace CalnoVia.Tests.Genealogy;
+
+[Collection("Genealogy database")]
+public class CriteriaTests
+{
+    private static PropertiesContext Context(out PropertyDefinitions definitions)
+    {
+        var document = new XmlDocument();
+        document.LoadXml("<definitions><p k='page.filter' name='People shown' type='text'/></definitions>");
+        definitions = new PropertyDefinitions();
+        definitions.Load(document, new XmlResolveInclude());
+        var file = new PropertyFile(definitions);
+        return new PropertiesContext(definitions, file) { ParentElement = file.DocumentElement };
+    }
+
+    private static XmlElement Criteria(string xml)
+    {
+        var document = new XmlDocument();
+        document.LoadXml(xml);
+        return document.DocumentElement!;
+    }
+
+    // Women, except person 3, who have a birth or a death on record.
+    private const string PeopleCriteria = """
+        <p k="criteria-tree">
+          <p k="criteria-person-gender"><p k="criteria.gender" v="female"/></p>
+          <p k="criteria-not">
+            <p k="criteria-person-id"><p k="criteria.subject" v="3"/><p k="criteria-person-id.operator" v="equal-to"/></p>
+          </p>
+          <p k="criteria-and-or">
+            <p k="criteria.operator-boolean" v="or"/>
+            <p k="criteria-primary-birth"><p k="criteria-tree-events"/></p>
+            <p k="criteria-primary-death"><p k="criteria-tree-events"/></p>
+          </p>
+        </p>
+        """;
+
+    [Fact]
+    public void CriteriaTree_FiltersPeopleTagsAndCitations()
+    {
+        PropertiesContext pc = Context(out _);
+        var tree = new Tree();
+        Person mary = tree.Person(1, 'F', "Mary", "Smith", born: "1850");
+        Person john = tree.Person(2, 'M', "John", "Smith", born: "1848");
+        Person ann = tree.Person(3, 'F', "Ann", "Smith", born: "1875");
+        Person jane = tree.Person(4, 'F', "Jane", "Smith");
+        tree.Finish();
+
+        CriteriaTerm people = CriteriaTree.GetFilter(pc, Criteria(PeopleCriteria));
+        Assert.Equal([1], Database.People.Cast<Person>().Where(people.Evaluate).Select(p => p.ID));
+        Assert.True(CriteriaTree.GetFilter(pc, null).Evaluate(jane));
+
+        CriteriaTerm births = CriteriaTree.GetFilter(pc, Criteria("""
+            <p k="criteria-tree-events">
+              <p k="criteria-event-group"><p k="criteria-event-group.operator" v="equals"/><p k="criteria-event-group.group" v="Birth"/></p>
+            </p>
+            """));
+        Assert.Equal([TagGroup.Birth], mary.Tags.Where(t => births.Evaluate(mary, t)).Select(t => t.TagType.Group));
+
+        CriteriaTerm citations = CriteriaTree.GetFilter(pc, Criteria("""
+            <p k="criteria-tree-citations">
+              <p k="criteria-citation-part">
+                <p k="criteria-citation-part.part" v="Title"/><p k="criteria-citation-part.from" v="citation-or-source"/>
+                <p k="criteria-citation-part.operator" v="contains"/><p k="criteria-citation-part.comparand" v="Census"/>
+              </p>
+            </p>
+            """));
+        var census = new Source(1);
+        census.Parts["Title"] = "1851 Census";
+        Assert.True(citations.Evaluate(new Citation(census)));
+        Assert.False(citations.Evaluate(new Citation(new Source(2))));
+    }
+
+    [Fact]
+    public void TreeExplainer_DescribesTheTerms()
+    {
+        PropertiesContext pc = Context(out PropertyDefinitions definitions);
+        string text = new TreeExplainer().Explain(pc, definitions["page.filter"]!, Criteria(PeopleCriteria));
+        string[] lines = text.Split(["\r\n", "\n"], StringSplitOptions.None);
+        Assert.Equal("People shown", lines[0]);
+        Assert.Equal("", lines[1]);
+        Assert.Contains("Genders: F=True, M=False, U=False", lines);
+        Assert.Contains("\t\tOperator: equal-to", lines);
+        Assert.Contains("At least one must pass (OR)", lines);
+        Assert.Contains("\tPrimary Birth: ", lines);
+    }
+}
