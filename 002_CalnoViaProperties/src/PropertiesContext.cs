@@ -131,14 +131,11 @@ public sealed class PropertiesContext
     /// </summary>
     public void AddDataList(string key, List<IPropertySourceListItem> list) => _dataLists[key] = list;
 
+    /// <summary>
+    /// The list named by the key; empty when none was added (e.g. no database is loaded yet).
+    /// </summary>
     public List<IPropertySourceListItem> GetDataList(string key)
-    {
-        if (!_dataLists.TryGetValue(key, out List<IPropertySourceListItem>? list))
-        {
-            throw new KeyNotFoundException("Data list " + key + " not found");
-        }
-        return list;
-    }
+        => _dataLists.TryGetValue(key, out List<IPropertySourceListItem>? list) ? list : [];
 
     public bool ResourceInUse(string key) => ResourceInUseHandler?.Invoke(key) ?? false;
 }
