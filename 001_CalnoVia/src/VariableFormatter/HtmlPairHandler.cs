@@ -32,6 +32,18 @@ public sealed class HtmlPairHandler : IVariableHandler
 
                        { "UND", "<u>" },
                        { "/UND", "</u>" },
+
+                       { "EM", "<em>" },
+                       { "/EM", "</em>" },
+
+                       { "STRONG", "<strong>" },
+                       { "/STRONG", "</strong>" },
+
+                       { "SUB", "<sub>" },
+                       { "/SUB", "</sub>" },
+
+                       { "SUP", "<sup>" },
+                       { "/SUP", "</sup>" },
                    };
     }
 

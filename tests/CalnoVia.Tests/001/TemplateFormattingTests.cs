@@ -68,7 +68,7 @@ public class TemplateFormattingTests
         Assert.Equal("Smith.", Format("[Surname],[STOP]", true, ("Surname", "Smith")));
         Assert.Equal("Done!", Format("[Surname][STOP]", true, ("Surname", "Done!")));
         Assert.Equal("yes", Format("<[IF:Given;John;yes;no]>", true, ("Given", "John")));
-        Assert.Equal("x<b>y</b>", Format("x[BOLD]y[/BOLD]", true));
+        Assert.Equal("x<b>y</b> <em>z</em>H<sub>2</sub>", Format("x[BOLD]y[/BOLD] [EM]z[/EM]H[SUB]2[/SUB]", true));
         Assert.Equal("a:b", Format("[LIT:a:b]", true));
     }
 }
