@@ -443,10 +443,10 @@ public class Parser : IParser
         // only send one token to the switch parser code.
         for ( var idx = 2; (index + idx < tokens.Count) && (tokens[index + idx].TokenType == TokenType.Text); idx++ )
         {
-            // Consecutive text tokens split by escapes are merged into the first one, and that
-            // token is marked Ignore.
+            // Consecutive text tokens split by escapes are merged into the first one, and each
+            // merged token is marked Ignore.
             firstToken.Text += tokens[index + idx].Text;
-            firstToken.TokenType = TokenType.Ignore;
+            tokens[index + idx].TokenType = TokenType.Ignore;
         }
 
         // Pass the text of the token following the expression start token to the Switch parser.
