@@ -280,14 +280,12 @@ public static partial class StringExtensions
     }
 
     /// <summary>
-    /// The text before the first (or, when <paramref name="fromLast"/>, the last) occurrence of
-    /// <paramref name="value"/>; unchanged when it is absent.
+    /// The text before the first occurrence of <paramref name="value"/> ("_ATTR-X-IA" cut at "-"
+    /// gives "_ATTR"); unchanged when it is absent.
     /// </summary>
-    public static string RemoveFrom(this string s, string value, bool fromLast = false)
+    public static string RemoveFrom(this string s, string value, bool ignoreCase = false)
     {
-        int index = fromLast
-            ? s.LastIndexOf(value, StringComparison.Ordinal)
-            : s.IndexOf(value, StringComparison.Ordinal);
+        int index = s.IndexOf(value, ignoreCase ? StringComparison.OrdinalIgnoreCase : StringComparison.Ordinal);
         return index == -1 ? s : s.Substring(0, index);
     }
 

@@ -34,7 +34,8 @@ namespace CalnoVia.VariableFormatter
         Text = 0x200,
         NewLine = 0x400,
         FunctionCall = 0x800,
-        BracketOpen = 0x1000,
-        BracketClose = 0x2000
+        // Names a parser with bracket variables uses for the variable delimiters.
+        BracketOpen = VariableStart,
+        BracketClose = VariableEnd
     };
 }
