@@ -280,14 +280,12 @@ public static partial class StringExtensions
     }
 
     /// <summary>
-    /// The text before the first (or, when <paramref name="fromLast"/>, the last) occurrence of
-    /// <paramref name="value"/>; unchanged when it is absent.
+    /// The text before the first occurrence of <paramref name="value"/> ("_ATTR-X-IA" cut at "-"
+    /// gives "_ATTR"); unchanged when it is absent.
     /// </summary>
-    public static string RemoveFrom(this string s, string value, bool fromLast = false)
+    public static string RemoveFrom(this string s, string value, bool ignoreCase = false)
     {
-        int index = fromLast
-            ? s.LastIndexOf(value, StringComparison.Ordinal)
-            : s.IndexOf(value, StringComparison.Ordinal);
+        int index = s.IndexOf(value, ignoreCase ? StringComparison.OrdinalIgnoreCase : StringComparison.Ordinal);
         return index == -1 ? s : s.Substring(0, index);
     }
 
@@ -490,6 +488,52 @@ public static partial class StringExtensions
         for (int i = 0; i < count; i++)
             sb.Append(value);
         return sb;
+    }
+
+    /// <summary>
+    /// The builder's characters laid into the mask: each '*' takes the next character, any other
+    /// mask character is copied, so "0123abcd" with "****-****" gives "0123-abcd".
+    /// </summary>
+    public static string FormatWithMask(this StringBuilder sb, string mask)
+    {
+        var result = new StringBuilder(mask.Length);
+        int next = 0;
+        foreach (char m in mask)
+        {
+            if (m != '*')
+                result.Append(m);
+            else if (next < sb.Length)
+                result.Append(sb[next++]);
+        }
+
+        return result.ToString();
+    }
+
+    public static StringBuilder JsonAppend(this StringBuilder sb, int value)
+    {
+        return sb.Append(value.ToString(CultureInfo.InvariantCulture));
+    }
+
+    public static StringBuilder JsonAppend(this StringBuilder sb, char separator, int value)
+    {
+        return sb.Append(separator).JsonAppend(value);
+    }
+
+    /// <summary>Appends "key":"value" as a JSON object member.</summary>
+    public static StringBuilder JsonFieldEncode(this StringBuilder sb, string key, string value)
+    {
+        return sb.Append('"').Append(System.Text.Json.JsonEncodedText.Encode(key).ToString())
+            .Append("\":\"").Append(System.Text.Json.JsonEncodedText.Encode(value ?? string.Empty).ToString()).Append('"');
+    }
+
+    /// <summary>The members of the JSON object in the builder (as written by JsonFieldEncode) as named parts.</summary>
+    public static INamedParts JsonFieldsDecode(this StringBuilder sb)
+    {
+        var parts = new NamedParts();
+        using var document = System.Text.Json.JsonDocument.Parse(sb.ToString());
+        foreach (var property in document.RootElement.EnumerateObject())
+            parts[property.Name] = property.Value.GetString() ?? string.Empty;
+        return parts;
     }
 
     public static void RemoveSignalCharacters(this StringBuilder sb, int start, bool removeLowBinary, bool removeEscapes)
