@@ -23,8 +23,8 @@ public sealed partial class PrinterCodesParser : Parser {
     /// </summary>
     public PrinterCodesParser(): base() {
         tokenTypeByChar = new Dictionary<char, TokenType>();
-        SetTokenCharacter('[', TokenType.VariableStart);
-        SetTokenCharacter(']', TokenType.VariableEnd);
+        SetTokenCharacter('[', TokenType.BracketOpen);
+        SetTokenCharacter(']', TokenType.BracketClose);
         escapeCharacter = '\\';
         SetSymbolCharacters();
         // Adds the application's own codes on the first construction, or the first after a reset.

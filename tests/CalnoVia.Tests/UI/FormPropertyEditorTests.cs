@@ -16,7 +16,7 @@ public class FormPropertyEditorTests
         form.Show();
         Ui.Pump();
         var rows = Ui.Find<PropertyControl>(form).ToDictionary(r => r.PropertyKey);
-        Ui.Pump(); Shot.Take("editor");
+        Ui.Pump();
         foreach (Control c in form.Controls) Console.WriteLine($"DBG {c.GetType().Name} {c.Bounds} vis={c.Visible}");
         foreach (var b in Ui.Find<Button>(form)) Console.WriteLine($"DBG {b.Text} {b.Bounds} vis={b.Visible} parent={b.Parent.GetType().Name} {b.Parent.Bounds}");
         Console.WriteLine($"DBG wide enabled={rows["settings.wide"].Enabled} cb={Ui.Find<CheckBox>(rows["settings.wide"]).First().Enabled}");
