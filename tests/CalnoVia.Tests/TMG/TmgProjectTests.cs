@@ -73,7 +73,7 @@ public class TmgProjectTests : IDisposable
                 [1, 2, 1, 0, Date("19000101"), Date("19000101"), 2, "Born at home||-private", 1, ""],
                 [1, 3, 1, 2, Date("19250615"), Date("19250615"), 0, "", 2, ""]],
             ["E"] = [[1, 1, 1, "00001", true, 1, "", "", 0], [1, 1, 2, "00001", true, 1, "", "", 0], [1, 2, 2, "00001", true, 2, "", "", 0]],
-            ["A"] = [[1, 3, 1, 0, "Book", "[AUTHOR], [TITLE]", "[TITLE]", "[TITLE]", "", "", "", true]],
+            ["A"] = [[1, 3, 1, 0, "Book", "[AUTHOR], [TITLE], [EDITOR]<, [VOLUME]>", "[TITLE]", "[TITLE]", "", "", "", true]],
             ["U"] = [[1, "[AUTHOR]", 6], [1, "[TITLE]", 1]],
             ["M"] = [[1, 1, 7, "Parish register", 0, "", "$!&$!&$!&$!&$!&J. Clerk", "", "", "", 0, 0, 0, 0, 0, 0, ""]],
             ["S"] = [[1, 'E', 1, 1, "page 12", 1, "", false, 1, ""]],
@@ -86,8 +86,9 @@ public class TmgProjectTests : IDisposable
         var people = project.PersonConverter.People;
         Assert.Equal(2, people.Count);
         var (john, mary) = (people[10], people[20]);
-        Assert.Equal(("John", "Smith", 'M', "Y"), (john.Name.Parts["Given"], john.Name.Parts["Surname"], john.Gender, john.Attributes["Checked"]));
-        Assert.Equal(("Mary", "Jones"), (mary.Name.Parts["Given"], mary.Name.Parts["Surname"]));
+        // Names are shown through their TMG name style.
+        Assert.Equal(("John Smith", 'M', "Y"), (john.Name.FormatN(), john.Gender, john.Attributes["Checked"]));
+        Assert.Equal("Mary Jones", mary.Name.FormatN());
 
         var birth = Assert.IsType<TagEvent>(john.Birth);
         Assert.Equal((1900, "Springfield"), (birth.Date.Year, birth.Place.Parts["City"]));
@@ -99,7 +100,8 @@ public class TmgProjectTests : IDisposable
         Assert.Equal("Marriage", family.Marriage.TagType.Name);
 
         var source = Assert.Single(project.SourceConverter.Sources);
-        Assert.Equal(("Parish register", "J. Clerk"), (source.Parts["Title"], source.Parts["Author"]));
+        // The source type's footnote template; a missing element outside a conditional is named.
+        Assert.Equal("J. Clerk, Parish register, unknown editor.", source.Formatter.Format(source.Parts, PartsFormatType.FullFootnote));
         var citation = Assert.Single(birth.Citations);
         Assert.Same(source, citation.Source);
         Assert.Equal("page 12", citation.Parts["CD"]);
