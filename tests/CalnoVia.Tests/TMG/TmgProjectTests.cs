@@ -44,7 +44,7 @@ public class TmgProjectTests : IDisposable
     }
 
     [Fact]
-    public void LoadAndConvert_BuildsPeopleEventsFamilyPlaceAndSourceCitation()
+    public void LoadAndConvert_BuildsPeopleEventsFamiliesPlaceAndSourceCitation()
     {
         var writer = new TmgProjectWriter(_dir);
         writer.Write(new()
@@ -52,20 +52,25 @@ public class TmgProjectTests : IDisposable
             ["T"] = [
                 [1, true, 1, 37, 1, "Name", "NAME", "", "", false, "", true, false, ""],
                 [1, true, 2, 2, 4, "Birth", "BIRT", kSentences, "", false, "", true, false, ""],
-                [1, true, 3, 3, 6, "Marriage", "MARR", kSentences, "", false, "", true, false, ""]],
+                [1, true, 3, 3, 6, "Marriage", "MARR", kSentences, "", false, "", true, false, ""],
+                [1, true, 4, 4, 2, "Father-Biological", "", "", "", false, "", true, false, ""],
+                [1, true, 5, 5, 3, "Mother-Biological", "", "", "", false, "", true, false, ""]],
             ["C"] = [[1, "Checked", "FLAG1", "YN", 1, "", true]],
             ["$"] = [
                 [1, 1, 10, "ref-a", 'M', 'N', "", ' ', ' ', '0', '0', new DateTime(2020, 1, 2), "Y"],
                 [1, 2, 20, "", 'F', 'Y', "", ' ', ' ', '0', '0', null, "N"],
+                [1, 4, 30, "", 'F', 'Y', "", ' ', ' ', '0', '0', null, "N"],
                 [2, 3, 10, "other dataset", 'M', 'N', "", ' ', ' ', '0', '0', null, "N"]],
             ["ST"] = [
                 [1, 1, "Standard name", "Title,Prefix,Given,PreSurname,Surname,Suffix,Other", "[Given] [Surname]", 'N'],
                 [1, 2, "Standard place", "Addressee,Detail,City,County,State,Country,Postal,Phone,LatLong,Temple", "[City]", 'P']],
             ["N"] = [
                 [1, 1, 1, "", "", true, "", 1, 1, "", false, false],
-                [1, 2, 1, "", "", true, "", 1, 2, "", false, false]],
+                [1, 2, 1, "", "", true, "", 1, 2, "", false, false],
+                [1, 4, 1, "", "", true, "", 1, 3, "", false, false]],
             ["ND"] = [[1, "John"], [2, "Smith"], [3, "Mary"], [4, "Jones"]],
             ["NPV"] = [[1, 1, 3, 0, 1], [1, 2, 5, 0, 1], [1, 3, 3, 0, 2], [1, 4, 5, 0, 2]],
+            ["F"] = [[1, 4, 1, 4, "", 1, true], [1, 4, 2, 5, "", 2, true]],
             ["P"] = [[1, 2, 2, "", ""]],
             ["PD"] = [[5, "Springfield"]],
             ["PPV"] = [[1, 5, 3, 0, 2]],
@@ -84,7 +89,7 @@ public class TmgProjectTests : IDisposable
         project.Convert();
 
         var people = project.PersonConverter.People;
-        Assert.Equal(2, people.Count);
+        Assert.Equal(3, people.Count);
         var (john, mary) = (people[10], people[20]);
         // Names are shown through their TMG name style.
         Assert.Equal(("John Smith", 'M', "Y"), (john.Name.FormatN(), john.Gender, john.Attributes["Checked"]));
@@ -98,6 +103,8 @@ public class TmgProjectTests : IDisposable
         var family = Assert.Single(john.Families);
         Assert.Same(family, Assert.Single(mary.Families));
         Assert.Equal("Marriage", family.Marriage.TagType.Name);
+        // The child of both joins their marriage family.
+        Assert.True(family.Participants.Get(people[30]).IsChild);
 
         var source = Assert.Single(project.SourceConverter.Sources);
         // The source type's footnote template; a missing element outside a conditional is named.
