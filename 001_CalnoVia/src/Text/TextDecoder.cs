@@ -76,7 +76,12 @@ public static class TextDecoder
         }
 
         // fall back to ANSI
-        encoding = Encoding.GetEncoding(0);
+        // Encoding.Default is the ANSI code page on .NET Framework; GetEncoding(0) would go to the
+        // code page provider, which fails on Mono. Where the system has no ANSI code page (Mono on
+        // Linux gives UTF-8), Windows-1252 stands in.
+        encoding = Encoding.Default;
+        if (encoding.CodePage == Encoding.UTF8.CodePage)
+            encoding = Encoding.GetEncoding(1252);
         text = encoding.GetString(buffer);
         return encoding;
     }

@@ -443,10 +443,10 @@ public class Parser : IParser
         // only send one token to the switch parser code.
         for ( var idx = 2; (index + idx < tokens.Count) && (tokens[index + idx].TokenType == TokenType.Text); idx++ )
         {
-            // Consecutive text tokens split by escapes are merged into the first one, and that
-            // token is marked Ignore.
+            // Consecutive text tokens split by escapes are merged into the first one, and each
+            // merged token is marked Ignore.
             firstToken.Text += tokens[index + idx].Text;
-            firstToken.TokenType = TokenType.Ignore;
+            tokens[index + idx].TokenType = TokenType.Ignore;
         }
 
         // Pass the text of the token following the expression start token to the Switch parser.
@@ -750,17 +750,21 @@ public class Parser : IParser
                 else if ( c == '\r' && parser.Peek( 1 ) == '\n' )
                 {
                     lastChar = c;
+                    // Text before the pair ends here; the first character of a CR LF or LF CR
+                    // pair is skipped, so each pair yields a single NewLine token.
+                    if ( parser.Position > start )
+                        AddToken( tokens, new Token( TokenType.Text, parser.Substring( start, parser.Position - start ) ) );
                     parser.MoveAhead();
-                    // The first character of a CR LF or LF CR pair is skipped, so each pair yields
-                    // a single NewLine token.
-                    start++;
+                    start = parser.Position;
                     break;
                 }
                 else if ( c == '\n' && parser.Peek( 1 ) == '\r' )
                 {
                     lastChar = c;
+                    if ( parser.Position > start )
+                        AddToken( tokens, new Token( TokenType.Text, parser.Substring( start, parser.Position - start ) ) );
                     parser.MoveAhead();
-                    start++;
+                    start = parser.Position;
                     break;
                 }
                 else

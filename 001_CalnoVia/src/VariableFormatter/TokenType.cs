@@ -33,6 +33,9 @@ namespace CalnoVia.VariableFormatter
         VariableEnd = 0x100,
         Text = 0x200,
         NewLine = 0x400,
-        FunctionCall = 0x800
+        FunctionCall = 0x800,
+        // Names a parser with bracket variables uses for the variable delimiters.
+        BracketOpen = VariableStart,
+        BracketClose = VariableEnd
     };
 }
