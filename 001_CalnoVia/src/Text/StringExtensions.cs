@@ -417,9 +417,10 @@ public static partial class StringExtensions
         return sb.ToString();
     }
 
-    public static string GetInternedOrAdd(this string s)
+    public static string GetInternedOrAdd(this string? s)
     {
-        return string.Intern(s);
+        // Null (a participant with no role or label) stays null.
+        return s is null ? null! : string.Intern(s);
     }
 
     #endregion
