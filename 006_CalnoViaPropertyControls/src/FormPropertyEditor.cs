@@ -165,8 +165,9 @@ namespace CalnoVia.PropertyControls
         private void DoCancel()
         {
             Initialized();
+            // Mono closes a modal form as soon as DialogResult is set: the prompt learns the answer first.
+            _askSave.DialogResult = DialogResult.Cancel;
             DialogResult = DialogResult.Cancel;
-            _askSave.DialogResult = DialogResult;
             DialogHandler?.DialogClose(false);
             _pc.PropertiesControl = null;
             Close();
@@ -180,8 +181,9 @@ namespace CalnoVia.PropertyControls
         private void DoOk()
         {
             Initialized();
+            // Mono closes a modal form as soon as DialogResult is set: the prompt learns the answer first.
+            _askSave.DialogResult = DialogResult.OK;
             DialogResult = DialogResult.OK;
-            _askSave.DialogResult = DialogResult;
             // Marked as changed even with no edits, so the closing prompt treats OK as a save
             // rather than a discard.
             _askSave.Changed = true;

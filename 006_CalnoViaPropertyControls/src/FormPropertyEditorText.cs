@@ -159,8 +159,9 @@ namespace CalnoVia.PropertyControls
 
             // The save prompt reads this result on closing to tell an explicit OK or Cancel from a
             // plain window close.
+            // Mono closes a modal form as soon as DialogResult is set: the prompt learns the answer first.
+            _askSave.DialogResult = DialogResult.Cancel;
             DialogResult = DialogResult.Cancel;
-            _askSave.DialogResult = DialogResult;
             Close();
         }
 
@@ -168,8 +169,9 @@ namespace CalnoVia.PropertyControls
         {
             ThrowIfNull(_askSave, "_askSave");
 
+            // Mono closes a modal form as soon as DialogResult is set: the prompt learns the answer first.
+            _askSave.DialogResult = DialogResult.OK;
             DialogResult = DialogResult.OK;
-            _askSave.DialogResult = DialogResult;
             Close();
         }
 

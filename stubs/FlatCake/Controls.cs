@@ -125,8 +125,28 @@ namespace FlatCake.Controls
         }
     }
 
+    /// <summary>
+    /// A check box that raises CheckStateChanged once for each change of its state: Mono's
+    /// Checked setter (also used by a click) raises only CheckedChanged.
+    /// </summary>
     public class FlatCheckBox : CheckBox
     {
+        private CheckState _reportedState = CheckState.Unchecked;
+
+        protected override void OnCheckedChanged(EventArgs e)
+        {
+            base.OnCheckedChanged(e);
+            if (CheckState != _reportedState)
+                OnCheckStateChanged(e);
+        }
+
+        protected override void OnCheckStateChanged(EventArgs e)
+        {
+            if (CheckState == _reportedState)
+                return;
+            _reportedState = CheckState;
+            base.OnCheckStateChanged(e);
+        }
     }
 
     public class FlatComboBox : ComboBox

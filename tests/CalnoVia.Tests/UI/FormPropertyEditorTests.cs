@@ -1,5 +1,9 @@
 using System.Windows.Forms;
+using System.Xml;
+using CalnoVia.Properties;
+using CalnoVia.Xml;
 using CalnoVia.PropertyControls;
+using FlatCake.Controls;
 using Xunit;
 
 namespace CalnoVia.Tests.UI;
@@ -7,22 +11,198 @@ namespace CalnoVia.Tests.UI;
 [Collection("UI")]
 public class FormPropertyEditorTests
 {
-    [Fact]
-    public void Editor_ShowsValues_WritesEdits()
+    private static FormPropertyEditor Open(PropertiesContext pc)
     {
-        var pc = Ui.LoadContext("settings");
-        using var form = new FormPropertyEditor();
+        var form = new FormPropertyEditor();
         form.Initialize(pc);
         form.Show();
         Ui.Pump();
-        var rows = Ui.Find<PropertyControl>(form).ToDictionary(r => r.PropertyKey);
-        Ui.Pump(); Shot.Take("editor");
-        foreach (Control c in form.Controls) Console.WriteLine($"DBG {c.GetType().Name} {c.Bounds} vis={c.Visible}");
-        foreach (var b in Ui.Find<Button>(form)) Console.WriteLine($"DBG {b.Text} {b.Bounds} vis={b.Visible} parent={b.Parent.GetType().Name} {b.Parent.Bounds}");
-        Console.WriteLine($"DBG wide enabled={rows["settings.wide"].Enabled} cb={Ui.Find<CheckBox>(rows["settings.wide"]).First().Enabled}");
+        return form;
+    }
+
+    private static Dictionary<string, PropertyControl> Rows(Control form)
+        => Ui.Find<PropertyControl>(form).ToDictionary(r => r.PropertyKey);
+
+    private static string Stored(PropertiesContext pc, string key)
+        => pc.File!.GetValueString(pc.File.DocumentElement!, key);
+
+    [Fact]
+    public void Editor_ShowsValues_WritesEdits_FollowsDependencies()
+    {
+        var pc = Ui.LoadContext("settings");
+        using FormPropertyEditor form = Open(pc);
+        var rows = Rows(form);
+
+        // Stored values, and defaults where nothing is stored.
         Assert.Equal("Smith family", rows["settings.title"].PropertyValue);
         Assert.Equal("640", rows["settings.width"].PropertyValue);
+        Assert.Equal("0", rows["settings.wide"].PropertyValue);
         Assert.Equal("center", rows["settings.align"].PropertyValue);
+        Assert.Equal("#000080", rows["settings.color"].PropertyValue);
+        Assert.Equal(["John Smith", "Mary Jones"], Ui.Find<FlatTreeView>(form).Single().Nodes.Cast<TreeNode>().Select(n => n.Text));
+
+        // Typing writes the values document.
+        Ui.Find<FlatTextBox>(rows["settings.title"]).Single().Text = "Jones family";
+        Assert.Equal("Jones family", Stored(pc, "settings.title"));
+        // A number row refuses text its definition does not accept.
+        var width = Ui.Find<FlatTextBox>(rows["settings.width"]).Single();
+        width.Text = "6x0";
+        Assert.Equal("640", width.Text);
+        Assert.Equal("640", Stored(pc, "settings.width"));
+
+        // Notes is enabled only while Wide is checked.
+        Assert.False(rows["settings.notes"].Enabled);
+        Ui.Find<CheckBox>(rows["settings.wide"]).Single().Checked = true;
+        Assert.Equal("1", Stored(pc, "settings.wide"));
+        Assert.True(rows["settings.notes"].Enabled);
+        Ui.Find<CheckBox>(rows["settings.wide"]).Single().Checked = false;
+        Assert.False(rows["settings.notes"].Enabled);
+        Ui.Click(form, "buttonOk");
+        Assert.Equal(DialogResult.OK, form.DialogResult);
+    }
+
+    private static XmlElement[] People(PropertiesContext pc)
+        => pc.File!.GetValueElement(pc.File.DocumentElement!, "settings.people")!.GetNodeList("p").Cast<XmlElement>().ToArray();
+
+    private static string[] Titles(PropertiesContext pc)
+        => People(pc).Select(p => pc.File!.GetValueString(p, "item.title")).ToArray();
+
+    [Fact]
+    public void Tree_AddsEditsMovesAndDeletesItems()
+    {
+        var pc = Ui.LoadContext("settings");
+        using FormPropertyEditor form = Open(pc);
+        var tree = Ui.Find<PropertyControlTree>(form).Single();
+        var view = Ui.Find<FlatTreeView>(tree).Single();
+        string[] Nodes() => view.Nodes.Cast<TreeNode>().Select(n => n.Text).ToArray();
+
+        // Add: the item editor opens with the initial values; OK appends the item.
+        Ui.OnNextDialog(dialog =>
+        {
+            Ui.Find<FlatTextBox>(Ui.Find<PropertyControl>(dialog).Single(r => r.PropertyKey == "person.born")).Single().Text = "1950";
+            Ui.Click(dialog, "buttonOk");
+        });
+        view.SelectedNode = null;
+        tree.AddItem("person");
+        Assert.Equal(["John Smith", "Mary Jones", "New person"], Nodes());
+        Assert.Equal(["John Smith", "Mary Jones", "New person"], Titles(pc));
+        Assert.Equal("1950", pc.File!.GetValueString(People(pc)[2], "person.born"));
+
+        // Edit: OK replaces the item with the edited copy; Cancel keeps it.
+        Ui.OnNextDialog(dialog =>
+        {
+            Ui.Find<FlatTextBox>(Ui.Find<PropertyControl>(dialog).Single(r => r.PropertyKey == "item.title")).Single().Text = "John Smyth";
+            Ui.Click(dialog, "buttonOk");
+        });
+        view.SelectedNode = view.Nodes[0];
+        tree.EditNode(view.Nodes[0]);
+        Assert.Equal("John Smyth", Nodes()[0]);
+        Assert.Equal("John Smyth", Titles(pc)[0]);
+
+        // Move down with the tool strip, and by dragging onto white space (to the end).
+        view.SelectedNode = view.Nodes[0];
+        Ui.Named<ToolStrip>(tree, "toolStrip1").Items["toolStripButtonMoveDown"]!.PerformClick();
+        Assert.Equal(["Mary Jones", "John Smyth", "New person"], Titles(pc));
+        // A person is no container: dropping onto one is refused.
+        Assert.False(view.MoveNode(view.Nodes[0], view.Nodes[1]));
+        Assert.True(view.MoveNode(view.Nodes[0], null));
+        Assert.Equal(["John Smyth", "New person", "Mary Jones"], Nodes());
+        Assert.Equal(["John Smyth", "New person", "Mary Jones"], Titles(pc));
+
+        // Delete.
+        view.SelectedNode = view.Nodes[1];
+        Ui.Named<ToolStrip>(tree, "toolStrip1").Items["toolStripButtonDelete"]!.PerformClick();
+        Assert.Equal(["John Smyth", "Mary Jones"], Nodes());
+        Assert.Equal(["John Smyth", "Mary Jones"], Titles(pc));
+        Ui.Click(form, "buttonOk");
+    }
+
+    [Fact]
+    public void EditMenu_CopiesAndPastesTreeItems()
+    {
+        var pc = Ui.LoadContext("settings");
+        using FormPropertyEditor form = Open(pc);
+        var view = Ui.Find<FlatTreeView>(form).Single();
+        ToolStripItem MenuItem(string key) => form.MenuManager.FindItem(key)!;
+
+        view.Focus();
+        view.SelectedNode = view.Nodes[1];
+        form.EditMenuManager.UpdateState();
+        Assert.True(MenuItem("ui.menu-edit-copy").Enabled);
+        MenuItem("ui.menu-edit-copy").PerformClick();
+        Assert.Contains("Mary Jones", Clipboard.GetText());
+
+        form.EditMenuManager.UpdateState();
+        Assert.True(MenuItem("ui.menu-edit-paste").Enabled);
+        MenuItem("ui.menu-edit-paste").PerformClick();
+        Assert.Equal(["John Smith", "Mary Jones", "Mary Jones"], view.Nodes.Cast<TreeNode>().Select(n => n.Text));
+        Assert.Equal(["John Smith", "Mary Jones", "Mary Jones"], Titles(pc));
+
+        // In a text box the same items work on its text.
+        var title = Ui.Find<FlatTextBox>(Rows(form)["settings.title"]).Single();
+        title.TextBox.Focus();
+        title.SelectAll();
+        form.EditMenuManager.UpdateState();
+        Assert.True(MenuItem("ui.menu-edit-cut").Enabled);
+        MenuItem("ui.menu-edit-cut").PerformClick();
+        Assert.Equal("", title.Text);
+        Assert.Equal("Smith family", Clipboard.GetText());
+        Ui.Click(form, "buttonOk");
+    }
+
+    [Fact]
+    public void Wizard_StepsThroughItsGroups()
+    {
+        var pc = Ui.LoadContext("wizard");
+        using FormPropertyEditor form = Open(pc);
+        Button next = Ui.Named<Button>(form, "buttonNextGroup"), previous = Ui.Named<Button>(form, "buttonPreviousGroup");
+        var name = Ui.Find<PropertyControl>(form).Single(r => r.PropertyKey == "wizard.name");
+        var age = Ui.Find<PropertyControl>(form).Single(r => r.PropertyKey == "wizard.age");
+        Assert.True(next.Visible && next.Enabled);
+        Assert.False(previous.Enabled);
+        Assert.True(name.Visible);
+        Assert.False(age.Visible);
+
+        next.PerformClick();
+        Ui.Pump();
+        Assert.False(name.Visible);
+        Assert.True(age.Visible);
+        Assert.False(next.Enabled);
+        Assert.Same(Ui.Named<Button>(form, "buttonOk"), form.AcceptButton);
+        previous.PerformClick();
+        Assert.True(name.Visible);
         form.Close();
     }
+
+    private sealed class MemoryDocument(string xml) : IExternalDocument
+    {
+        public string Xml { get; private set; } = xml;
+
+        public XmlElement Load()
+        {
+            var doc = new XmlDocument();
+            doc.LoadXml(Xml);
+            return doc.DocumentElement!;
+        }
+
+        public void Save(XmlElement element) => Xml = element.OuterXml;
+    }
+
+    [Fact]
+    public void ExternalEditor_SavesTheDocumentOnOk()
+    {
+        var pc = Ui.LoadContext("settings");
+        var document = new MemoryDocument("<p k='person'><p k='item.title' v='Ann Lee'/></p>");
+        Ui.OnNextDialog(dialog =>
+        {
+            var title = Ui.Find<FlatTextBox>(Ui.Find<PropertyControl>(dialog).Single(r => r.PropertyKey == "item.title")).Single();
+            Assert.Equal("Ann Lee", title.Text);
+            title.Text = "Ann Leigh";
+            Ui.Click(dialog, "buttonOk");
+        });
+        Assert.Equal(DialogResult.OK, new ExternalPropertyFileEditor(pc, document).Show());
+        Assert.Contains("Ann Leigh", document.Xml);
+        Assert.False(pc.File!.Changed);
+    }
 }
+

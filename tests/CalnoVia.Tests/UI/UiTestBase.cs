@@ -29,6 +29,13 @@ internal static class Ui
         };
     }
 
+    /// <summary>The control named name under parent.</summary>
+    public static T Named<T>(Control parent, string name) where T : Control
+        => Find<T>(parent).First(c => c.Name == name);
+
+    /// <summary>Clicks the button named name in form.</summary>
+    public static void Click(Control form, string name) => Named<Button>(form, name).PerformClick();
+
     public static void Pump()
     {
         for (int i = 0; i < 5; i++)
