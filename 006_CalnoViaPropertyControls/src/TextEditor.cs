@@ -76,12 +76,12 @@ public class TextEditor: IEditMenuEditor {
 	}
 
 	/// <summary>
-	/// Only definitions of class "html" can use the HTML editor; the alternate flag swaps it with
-	/// the plain one. With HtmlEditorIsDefault true, false picks HTML and true picks plain.
+	/// Only definitions of class "html" can use the HTML editor, where the embedded browser runs;
+	/// the alternate flag swaps it with the plain one. With HtmlEditorIsDefault true, false picks HTML and true picks plain.
 	/// </summary>
 	private bool GetUseHtmlEditor(PropertyDefinition? definition, bool useAlternateEditor) {
 		if (definition is not null
-			&& definition.Class.EqualsIgnoreCase("html")) {
+			&& definition.Class.EqualsIgnoreCase("html") && Windows.EmbeddedBrowserVersion.IsAvailable) {
 			return _pc.HtmlEditorIsDefault ? !useAlternateEditor : useAlternateEditor;
 		}
 

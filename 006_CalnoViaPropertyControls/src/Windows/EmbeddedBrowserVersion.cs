@@ -15,6 +15,13 @@ public static class EmbeddedBrowserVersion {
 		IE11 = 11001,
 	}
 
+	/// <summary>
+	/// Whether the WebBrowser control shows pages here: Internet Explorer's, on Windows under the
+	/// .NET Framework. Mono's WebBrowser has no engine and stays blank.
+	/// </summary>
+	public static bool IsAvailable =>
+		Environment.OSVersion.Platform == PlatformID.Win32NT && Type.GetType("Mono.Runtime") == null;
+
 	private const string kEmulationKey = @"Software\Microsoft\Internet Explorer\Main\FeatureControl\FEATURE_BROWSER_EMULATION";
 
 	public static void SetVersion(Version version) {
