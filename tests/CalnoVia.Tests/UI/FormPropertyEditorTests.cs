@@ -75,6 +75,8 @@ public class FormPropertyEditorTests
         var tree = Ui.Find<PropertyControlTree>(form).Single();
         var view = Ui.Find<FlatTreeView>(tree).Single();
         string[] Nodes() => view.Nodes.Cast<TreeNode>().Select(n => n.Text).ToArray();
+        // Items show their group's glyph icon.
+        Assert.Equal(PropertyFontIcons.ListIcons.Images.IndexOfKey("person"), view.Nodes[0].ImageIndex);
 
         // Add: the item editor opens with the initial values; OK appends the item.
         Ui.OnNextDialog(dialog =>
