@@ -415,9 +415,9 @@ public static partial class StringExtensions
         return sb.ToString();
     }
 
-    public static string GetInternedOrAdd(this string s)
+    public static string GetInternedOrAdd(this string? s)
     {
-        // A null (no role or label) stays null.
+        // Null (a participant with no role or label) stays null.
         return s is null ? null! : string.Intern(s);
     }
 
