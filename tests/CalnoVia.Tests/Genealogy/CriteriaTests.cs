@@ -64,6 +64,21 @@ public class CriteriaTests
             """));
         Assert.Equal([TagGroup.Birth], mary.Tags.Where(t => births.Evaluate(mary, t)).Select(t => t.TagType.Group));
 
+        // Exact ("unmodified") year dates only: an "after" date or a text date does not pass.
+        CriteriaTerm exactYears = CriteriaTree.GetFilter(pc, Criteria("""
+            <p k="criteria-tree-events">
+              <p k="criteria-tag-date-restriction">
+                <p k="criteria-tag-date-restriction.regular" v="1"/><p k="criteria-tag-date-restriction.year" v="1"/>
+                <p k="criteria-tag-date-restriction.unmodified" v="1"/>
+              </p>
+            </p>
+            """));
+        TagEvent after = tree.Event(jane, tree.DeathType, "AFT 1900");
+        TagEvent text = tree.Event(jane, tree.ResidenceType, "in the spring");
+        Assert.True(exactYears.Evaluate(mary, mary.Birth!));
+        Assert.False(exactYears.Evaluate(jane, after));
+        Assert.False(exactYears.Evaluate(jane, text));
+
         CriteriaTerm citations = CriteriaTree.GetFilter(pc, Criteria("""
             <p k="criteria-tree-citations">
               <p k="criteria-citation-part">
