@@ -49,6 +49,15 @@ public class PeopleTests
     }
 
     [Fact]
+    public void Picklist_ListsTheNamesBySortKey()
+    {
+        Database.Picklist = null!;
+        Assert.Equal(["Brown, Alice", "Brown, James", "Brown, Thomas", "Brown, William", "Green, Sarah", "Hill, Emma", "Hill, Rose"],
+            Database.Picklist.Select(e => e.Name));
+        Assert.Equal((1820, 1890), (Database.Picklist[3].BirthYear, Database.Picklist[3].DeathYear));
+    }
+
+    [Fact]
     public void Living_IsDecidedFromEventsSpousesAndDescendants()
     {
         Assert.False(_william.Living);   // death event
