@@ -14,7 +14,7 @@ public class TmgProjectTests : IDisposable
     public TmgProjectTests()
     {
         ApplicationInformation.ApplicationCode = "GS";
-        ApplicationInformation.RtPath = new RuntimeConfigurationPath(_dir);
+        ApplicationInformation.RtPath = new RuntimeConfigurationPath(Path.GetTempPath());
     }
 
     public void Dispose() => Directory.Delete(_dir, true);
