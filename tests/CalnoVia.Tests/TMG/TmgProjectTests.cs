@@ -76,7 +76,7 @@ public class TmgProjectTests : IDisposable
             ["PPV"] = [[1, 5, 3, 0, 2]],
             ["G"] = [
                 [1, 2, 1, 0, Date("19000101"), Date("19000101"), 2, "Born at home||-private", 1, ""],
-                [1, 3, 1, 2, Date("19250615"), Date("19250615"), 0, "", 2, ""]],
+                [1, 3, 1, 2, "1192506150619260000", Date("19250615"), 0, "", 2, ""]],
             ["E"] = [[1, 1, 1, "00001", true, 1, "", "", 0], [1, 1, 2, "00001", true, 1, "", "", 0], [1, 2, 2, "00001", true, 2, "", "", 0]],
             ["A"] = [[1, 3, 1, 0, "Book", "[AUTHOR], [TITLE], [EDITOR]<, [VOLUME]>", "[TITLE]", "[TITLE]", "", "", "", true]],
             ["U"] = [[1, "[AUTHOR]", 6], [1, "[TITLE]", 1]],
@@ -103,6 +103,8 @@ public class TmgProjectTests : IDisposable
         var family = Assert.Single(john.Families);
         Assert.Same(family, Assert.Single(mary.Families));
         Assert.Equal("Marriage", family.Marriage.TagType.Name);
+        // TMG date: modifier 6 (between) with a second date.
+        Assert.Equal((GenDateRangeType.BetweenAnd, 1925, 6, 1926), (family.Marriage.Date.RangeType, (int)family.Marriage.Date.Date1.Year, (int)family.Marriage.Date.Date1.Month, (int)family.Marriage.Date.Date2.Year));
         // The child of both joins their marriage family.
         Assert.True(family.Participants.Get(people[30]).IsChild);
 
