@@ -44,7 +44,7 @@ public class TmgProjectTests : IDisposable
     }
 
     [Fact]
-    public void LoadAndConvert_BuildsPeopleEventsFamiliesPlaceAndSourceCitation()
+    public void LoadAndConvert_BuildsPeopleEventsFamiliesPlaceSourceCitationExhibit()
     {
         var writer = new TmgProjectWriter(_dir);
         writer.Write(new()
@@ -70,6 +70,7 @@ public class TmgProjectTests : IDisposable
                 [1, 4, 1, "", "", true, "", 1, 3, "", false, false]],
             ["ND"] = [[1, "John"], [2, "Smith"], [3, "Mary"], [4, "Jones"]],
             ["NPV"] = [[1, 1, 3, 0, 1], [1, 2, 5, 0, 1], [1, 3, 3, 0, 2], [1, 4, 5, 0, 2]],
+            ["I"] = [[1, '_', 1, "pictures/john.jpg", "At [BOLD:]home[:BOLD]", true, 1, "John", 1]],
             ["F"] = [[1, 4, 1, 4, "", 1, true], [1, 4, 2, 5, "", 2, true]],
             ["P"] = [[1, 2, 2, "", ""]],
             ["PD"] = [[5, "Springfield"]],
@@ -95,6 +96,8 @@ public class TmgProjectTests : IDisposable
         Assert.Equal(("John Smith", 'M', "Y"), (john.Name.FormatN(), john.Gender, john.Attributes["Checked"]));
         Assert.Equal("Mary Jones", mary.Name.FormatN());
 
+        var picture = Assert.Single(john.Exhibits);
+        Assert.Equal((ExhibitType.Image, "john.jpg", "John"), (picture.ExhibitType, picture.FileName, picture.Title));
         var birth = Assert.IsType<TagEvent>(john.Birth);
         Assert.Equal((1900, "Springfield"), (birth.Date.Year, birth.Place.Parts["City"]));
         Assert.Equal("Born at home", birth.Memo["Note"]);
