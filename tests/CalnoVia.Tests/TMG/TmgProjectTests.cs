@@ -90,7 +90,7 @@ public class TmgProjectTests : IDisposable
         project.Convert();
 
         var people = project.PersonConverter.People;
-        Assert.Equal(3, people.Count);
+        Assert.Equal(3, people.Count); // the person of dataset 2 is left out
         var (john, mary) = (people[10], people[20]);
         // Names are shown through their TMG name style.
         Assert.Equal(("John Smith", 'M', "Y"), (john.Name.FormatN(), john.Gender, john.Attributes["Checked"]));
@@ -101,7 +101,7 @@ public class TmgProjectTests : IDisposable
         var birth = Assert.IsType<TagEvent>(john.Birth);
         Assert.Equal((1900, "Springfield"), (birth.Date.Year, birth.Place.Parts["City"]));
         Assert.Equal("Born at home", birth.Memo["Note"]);
-        Assert.Equal("", birth.Memo["Note2"]);
+        Assert.Equal("", birth.Memo["Note2"]); // "-private" is excluded text
 
         var family = Assert.Single(john.Families);
         Assert.Same(family, Assert.Single(mary.Families));
