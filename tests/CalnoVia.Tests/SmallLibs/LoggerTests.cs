@@ -15,6 +15,7 @@ public class LoggerTests
   <appender name=""roll"" type=""CalnoVia.Logger.RollingAppender, CalnoVia"">
     <file value=""{Path.Combine(folder, "file.log")}"" />
     <appendToFile value=""false"" />
+    <encoding value=""utf-8"" />
     <generations value=""2"" />
     <layout type=""log4net.Layout.PatternLayout""><conversionPattern value=""%level %logger %message%newline"" /></layout>
   </appender>
