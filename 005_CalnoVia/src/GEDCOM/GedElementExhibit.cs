@@ -31,7 +31,7 @@ public class GedElementExhibit : GedElementRecord
         // children are preserved.
         if (this.GetSingleChild(RestrictedTag) != null)
         {
-            Parent.RemoveChild(this, preserveMedia: true);
+            Parent.RemoveChild(this, removeChildren: false);
         }
         else
         {
@@ -75,7 +75,7 @@ public class GedElementExhibit : GedElementRecord
         {
             Date = gd.GetDate();
             // The DATE child is consumed here so it is not processed again as a generic child.
-            RemoveChild(ele, preserveMedia: false);
+            RemoveChild(ele, removeChildren: true);
         }
         else
         {

@@ -8,7 +8,7 @@ public class GedElementFamily : GedElementRecord
         // Restricted families are removed from the tree and never indexed.
         if (this.GetSingleChild(RestrictedTag) != null)
         {
-            Parent.RemoveChild(this, preserveMedia: true);
+            Parent.RemoveChild(this, removeChildren: false);
         }
         else
         {

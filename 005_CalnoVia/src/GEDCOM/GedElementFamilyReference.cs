@@ -57,7 +57,7 @@ public class GedElementFamilyReference : GedElement, IGenMemoParts
                     // Keeps the word before the first space. For example, "adopted (father)" gives
                     // "adopted". The child is then removed so the mother search cannot match it.
                     string s = e.Value.SplitAt(' ').Item1;
-                    RemoveChild(e, preserveMedia: false);
+                    RemoveChild(e, removeChildren: true);
                     return ParentRelationshipKey.GetStandardKey(s);
                 }
             }

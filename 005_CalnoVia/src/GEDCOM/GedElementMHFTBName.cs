@@ -22,7 +22,7 @@ namespace CalnoVia.GEDCOM
         private void AddMarriedName(string marriedSurname) {
             var element = Clone("name-married");
             element.NameParts[kPartSurname] = marriedSurname;
-            _ = Parent.AddChild(element);
+            Parent.AddChild(element);
         }
     }
 }

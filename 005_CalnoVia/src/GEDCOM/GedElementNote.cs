@@ -36,7 +36,7 @@ public class GedElementNote : GedElementRecord
         // look it up in ResolveRecordPointer.
         if ((Level == 0) && (XRef.Length > 0))
         {
-            _ = Root.NoteIndex.AddRecord(this);
+            Root.NoteIndex.AddRecord(this);
         }
     }
 

@@ -74,7 +74,7 @@ public class GedElementPerson : GedElementRecord, IIsEventHost, IHasNamedParts
         if (souren.Count > 0)
         {
             GedElement n = Root.ElementFactory.NewElement(this, indiSour);
-            _ = AddChild(n);
+            AddChild(n);
             foreach (GedElement s in souren)
             {
                 MoveChild(s, this, n);
@@ -96,7 +96,7 @@ public class GedElementPerson : GedElementRecord, IIsEventHost, IHasNamedParts
                 Root.AssignmentsNeeded[PersonElement] = true;
             }
         }
-        _ = Root.PersonIndex.AddRecord(this);
+        Root.PersonIndex.AddRecord(this);
     }
 
     private char GetSex()

@@ -15,7 +15,7 @@ public class GedElementPlaceRecord : GedElementPlace
         // Only places at level 0 or 1 are added to the place index.
         if (Level <= 1)
         {
-            _ = Root.PlaceIndex.AddRecord(this);
+            Root.PlaceIndex.AddRecord(this);
         }
     }
 

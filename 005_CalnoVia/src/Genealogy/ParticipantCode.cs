@@ -33,4 +33,10 @@ public enum ParticipantCode : ushort
 
 	Principal = 128,
 	Witness = 256,
+
+	/// <summary>
+	/// The GEDCOM family roles HUSB and WIFE.
+	/// </summary>
+	Husband = Father,
+	Wife = Mother,
 }

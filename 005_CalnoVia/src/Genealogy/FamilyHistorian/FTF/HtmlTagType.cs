@@ -7,5 +7,6 @@ namespace CalnoVia.Genealogy.FamilyHistorian.FTF;
 internal enum HtmlTagType
 {
 	Start = 0,
+	Open = Start,
 	End = 1,
 }
