@@ -76,6 +76,15 @@ namespace CalnoVia.GEDCOM
 					}
 				}
 
+				// The elements still open at the end of the file are finished as a following
+				// level-0 line would finish them, so a file without TRLR loses no record.
+				while (gedElement != _gedDocument)
+				{
+					GedElement parent = gedElement.Parent;
+					gedElement.Loaded();
+					gedElement = parent;
+				}
+
 				_gedDocument.Loaded();
 			}
 
