@@ -1,7 +1,7 @@
 namespace CalnoVia.Utility
 {
     /// <summary>
-    /// Creates the loggers LogManager hands out.
+    /// Makes the loggers LogManager hands out; install one in LogManager.LoggerFactory.
     /// </summary>
     public interface ILoggerFactory
     {
