@@ -16,6 +16,7 @@ public sealed class SourceElementHandler : IVariableHandler
     private readonly string _groupName;
     private readonly string _partName;
     private readonly StringTransforms _transforms = new StringTransforms();
+    private bool _isName;
 
     public SourceElementHandler(FormatterContext context, string parameters)
     {
@@ -46,7 +47,10 @@ public sealed class SourceElementHandler : IVariableHandler
         if (string.IsNullOrEmpty(value))
             return false;
 
-        value = _transforms.Transform(value);
+        // A name field holds its parts as JSON (Family Historian); plain name text is given as
+        // it is.
+        if (!_isName || value.StartsWith("{", StringComparison.Ordinal))
+            value = _transforms.Transform(value);
         if (string.IsNullOrEmpty(value))
             return false;
 
@@ -60,6 +64,7 @@ public sealed class SourceElementHandler : IVariableHandler
         {
             case "NAME":
             case "NM":
+                _isName = true;
                 return new SE.Name(_transforms);
             case "DATE":
             case "DT":

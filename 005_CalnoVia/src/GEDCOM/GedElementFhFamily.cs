@@ -28,7 +28,7 @@ namespace CalnoVia.GEDCOM
                 }
                 // A note event with an unknown date takes the marriage date so it sorts next to
                 // the marriage.
-                if (noteEvent != null && noteEvent.SortDate.RangeType == GenDateRange.RangeTypeCode.kUnknown && marrDate != null) {
+                if (noteEvent != null && noteEvent.SortDate.RangeType == GenDateRangeType.Unassigned && marrDate != null) {
                     noteEvent.SortDate = marrDate;
                 }
             }

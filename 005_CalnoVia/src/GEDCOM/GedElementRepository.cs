@@ -51,12 +51,12 @@ public class GedElementRepository : GedElementRecord, IHasNamedParts
             Emit addr = new();
             // Emit adds the ", " separator only before non-empty fields, as used here for a
             // one-line "Address" part.
-            _ = addr.Append(geda.Parts["Address1"]);
-            _ = addr.Append(", ", geda.Parts["Address2"]);
-            _ = addr.Append(", ", geda.Parts["City"]);
-            _ = addr.Append(", ", geda.Parts["State"]);
-            _ = addr.Append(", ", geda.Parts["Postal"]);
-            _ = addr.Append(", ", geda.Parts["Country"]);
+            addr.Append(geda.Parts["Address1"]);
+            addr.Append(", ", geda.Parts["Address2"]);
+            addr.Append(", ", geda.Parts["City"]);
+            addr.Append(", ", geda.Parts["State"]);
+            addr.Append(", ", geda.Parts["Postal"]);
+            addr.Append(", ", geda.Parts["Country"]);
             _parts["Address"] = addr.ToString();
         }
     }

@@ -339,7 +339,7 @@ namespace CalnoVia.Genealogy.FamilyHistorian.FTF
             var rslt = new List<NoteToken>();
             var tp = new TextParser(text);
 
-            if (_ctx.CurrentState.ParametersOn != InlineState.Parameters.None)
+            if (_ctx.CurrentState.ParametersOn != StyleProperties.None)
             {
                 var ts = new NoteToken(TokenType.InlineStart, "")
                 {

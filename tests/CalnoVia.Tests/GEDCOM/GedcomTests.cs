@@ -1,0 +1,178 @@
+using CalnoVia.GEDCOM;
+using CalnoVia.Genealogy;
+using CalnoVia.Genealogy.FamilyHistorian;
+using CalnoVia.Genealogy.FamilyHistorian.FTF;
+using CalnoVia.VariableFormatter;
+using Xunit;
+
+namespace CalnoVia.Tests.GEDCOM;
+
+/// <summary>
+/// Each test writes a small GEDCOM file and reads it as a caller does: preview, the shipped
+/// loader rules (DEFAULT, then the set of the file's HEAD.SOUR), GedDocument, GedFile.
+/// </summary>
+public class GedcomTests
+{
+    private static readonly string RulesPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "gedcom-rules.xml");
+
+    private static string WriteFile(byte[] bytes)
+    {
+        string path = Path.Combine(Path.GetTempPath(), "gedcom-" + Guid.NewGuid().ToString("N") + ".ged");
+        File.WriteAllBytes(path, bytes);
+        return path;
+    }
+
+    private static string WriteFile(string text) => WriteFile(Encoding.UTF8.GetBytes(text));
+
+    private static GedDocument Load(string path, ISourceTemplateMaker? templateMaker = null)
+    {
+        var preview = new GedcomPreviewLoader(path);
+        var rules = new GedcomLoaderRules();
+        rules.LoadRuleTagSet(RulesPath, "DEFAULT");
+        rules.LoadRuleTagSet(RulesPath, preview.SourRecordValue, preview.VersRecordValue);
+
+        var doc = new GedDocument(preview.FileEncoding)
+        {
+            SourceApplication = rules.Application,
+            SourceApplicationVersion = preview.VersRecordValue,
+            SourceTemplateMaker = templateMaker
+        };
+        int.TryParse(rules.GetMajorVersion(preview.VersRecordValue.AsSpan()), out int major);
+        doc.SourceApplicationMajorVersion = major;
+        rules.AddTagsToFactory(doc.ElementFactory);
+        rules.AddTagTypesToDocument(doc);
+        rules.AddSourceKeywordsToDocument(doc);
+        new GedFile(doc).Load(path, preview.FileEncoding);
+        return doc;
+    }
+
+    [Fact]
+    public void Preview_ReadsEncodingAndSourceOfUtf8AnselAndCodePageHeaders()
+    {
+        // UTF-8 with a byte order mark and CRLF lines.
+        byte[] utf8 = [0xEF, 0xBB, 0xBF, .. Encoding.ASCII.GetBytes("0 HEAD\r\n1 SOUR RootsMagic\r\n2 VERS 9.1\r\n1 CHAR UTF-8\r\n0 TRLR\r\n")];
+        var preview = new GedcomPreviewLoader(WriteFile(utf8));
+        Assert.Equal(65001, preview.FileEncoding.CodePage);
+        Assert.True(preview.UnicodeDetected);
+        Assert.Equal(("RootsMagic", "9.1", "UTF-8"), (preview.SourRecordValue, preview.VersRecordValue, preview.CharRecordValue));
+
+        // ANSEL with LF lines; the body is then read through the ANSEL decoder.
+        string ansel = WriteFile(Encoding.GetEncoding(28591).GetBytes("0 HEAD\n1 SOUR FAMILY_HISTORIAN\n2 VERS 6.2\n1 CHAR ANSEL\n0 @I1@ INDI\n1 NAME Jos\u00E2e /Martinez/\n"));
+        preview = new GedcomPreviewLoader(ansel);
+        Assert.IsType<AnselEncoding>(preview.FileEncoding);
+        Assert.Equal(("FAMILY_HISTORIAN", "6.2"), (preview.SourRecordValue, preview.VersRecordValue));
+        var doc = Load(ansel);
+        Assert.Equal("José", ((GedElementName)doc.PersonIndex["I1"].GetSingleChild("NAME")).NameParts["Given"]);
+
+        // A code page named by CHAR, with CR lines.
+        preview = new GedcomPreviewLoader(WriteFile(Encoding.ASCII.GetBytes("0 HEAD\r1 SOUR Other\r1 CHAR IBMPC\r0 TRLR\r")));
+        Assert.Equal(437, preview.FileEncoding.CodePage);
+        Assert.False(preview.IsUnknownEncoding);
+
+        Assert.Throws<InvalidDataException>(() => new GedcomPreviewLoader(WriteFile("0 @I1@ INDI\n0 TRLR\n")));
+    }
+
+    [Fact]
+    public void Load_WithShippedRules_IndexesAndLinksRecordsSplitsNamesAndParsesDates()
+    {
+        // The file ends without TRLR: the last record must still be finished and indexed.
+        var doc = Load(WriteFile(
+            "0 HEAD\n1 SOUR Other\n1 GEDC\n2 VERS 5.5.1\n2 FORM LINEAGE-LINKED\n1 CHAR UTF-8\n" +
+            "0 @I1@ INDI\n1 NAME John /Smith/ Jr\n1 SEX m\n1 BIRT\n2 DATE 12 MAR 1850\n2 PLAC Leeds, Yorkshire\n2 SOUR @S1@\n3 PAGE p. 4\n" +
+            "1 NOTE @N1@\n1 FAMS @F1@\n" +
+            "0 @I2@ INDI\n1 NAME Mary /Jones/\n1 SEX F\n1 FAMS @F1@\n" +
+            "0 @F1@ FAM\n1 HUSB @I1@\n1 WIFE @I2@\n1 MARR\n2 DATE ABT 1875\n" +
+            "0 @S1@ SOUR\n1 TITL Parish register\n1 AUTH Church of England\n1 REPO @R1@\n" +
+            "0 @N1@ NOTE A long\n1 CONC  note\n1 CONT second line\n" +
+            "0 @R1@ REPO\n1 NAME County Archives\n1 ADDR\n2 CITY Leeds\n2 CTRY England\n"));
+
+        GedElementPerson john = doc.PersonIndex["I1"];
+        Assert.Equal((1, 'M'), (john.ID, john.Gender));
+        var name = (GedElementName)john.GetSingleChild("NAME");
+        Assert.Equal(("John", "Smith", "Jr"), (name.NameParts["Given"], name.NameParts["Surname"], name.NameParts["Suffix"]));
+
+        var birth = (GedElementEvent)john.GetSingleChild("BIRT");
+        Assert.Equal((TagGroup.Birth, 1850), (birth.TagType.Group, (int)birth.Date.Date1.Year));
+        Assert.Equal("Leeds, Yorkshire", ((GedElementPlace)birth.GetSingleChild("PLAC")).Parts["@Full"]);
+        var citation = (GedElementCitation)birth.GetSingleChild("SOUR");
+        Assert.Same(doc.SourceIndex["S1"], citation.XRefRecord);
+        Assert.Equal("p. 4", citation.Parts["Page"]);
+
+        var note = (GedElementEvent)john.GetSingleChild("NOTE");
+        Assert.Equal("A long note" + Environment.NewLine + "second line", doc.NoteIndex["N1"].Value);
+        // The note record itself joins the note event.
+        Assert.Same(doc.NoteIndex["N1"], note.GetSingleChild("NOTE"));
+
+        GedElementFamily family = doc.FamilyIndex["F1"];
+        var husband = (GedElementFamilyMember)family.GetSingleChild("HUSB");
+        Assert.Equal((ParticipantCode.Father, (GedElement)john), (husband.Code, husband.XRefRecord));
+        Assert.Equal(TagGroup.Marriage, ((GedElementEvent)family.GetSingleChild("MARR")).TagType.Group);
+
+        GedElementSource source = doc.SourceIndex["S1"];
+        Assert.Equal(("Parish register", "Church of England"), (source.Parts["Title"], source.Parts["Author"]));
+        Assert.Same(doc.RepositoryIndex["R1"], source.GetSingleChild("REPO").XRefRecord);
+        Assert.Equal(("County Archives", "Leeds, England"), (doc.RepositoryIndex["R1"].Parts["Name"], doc.RepositoryIndex["R1"].Parts["Address"]));
+    }
+
+    [Fact]
+    public void OutputStream_SplitsLongAndMultilineValuesEscapesAtSigns_AndReadsBack()
+    {
+        string path = Path.Combine(Path.GetTempPath(), "gedcom-" + Guid.NewGuid().ToString("N") + ".ged");
+        string text = "Mail me at a@b.org about the family of John Smith" + Environment.NewLine + "Second line";
+        using (var stream = File.Create(path))
+        {
+            var output = new GedcomOutputStream(stream) { MaxValueLength = 20 };
+            output.WritePreamble();
+            output.WriteSourceInformation(new GedcomSourceInformation("5.5.1") { Source = "CalnoVia" });
+            output.WriteRecordTag(0, 'I', "1", "INDI");
+            output.WriteTag(1, "NAME", "John /Smith/");
+            output.WriteTag(1, "NOTE", text);
+            output.WriteTag(0, "TRLR");
+        }
+
+        string written = File.ReadAllText(path);
+        Assert.Contains("0 @I1@ INDI\r\n", written);
+        // Values are cut into 20-character CONC pieces that neither start nor end with a space.
+        Assert.Contains("1 NOTE Mail me at a@@b.or\r\n2 CONC g about the family o\r\n2 CONC f John Smith\r\n2 CONT Second line\r\n", written);
+
+        var doc = Load(path);
+        Assert.Equal(text, doc.PersonIndex["I1"].GetSingleChild("NOTE").Value);
+    }
+
+    [Fact]
+    public void FamilyHistorianNotes_FtfBecomesHtml_PrivateTextIsRemoved()
+    {
+        Assert.Equal("<div class=\"gs-rt rt-ftf\">\n<p>Hello <b>bold</b>\u0002</p>\u0001\n\u0002</div>\u0001\n",
+            new FtfConverter(new RtClasses()).Convert("Hello <b>bold</b>", false).Replace("\r\n", "\n"));
+        string html = new FtfConverter(new RtClasses()).Convert("<font=\"swiss\">A</font>\n*x <web=http://a.b/c,site>", false).Replace("\r\n", "\n");
+        Assert.Contains("<p><span class=\"rt-ff-Arial\">A</span>", html);
+        Assert.Contains("<ul class=\"fh\">\n<li><p>x <a href=\"http://a.b/c\">site</a>", html);
+
+        Assert.Equal("a  b", FhPrivateNotes.Remove("a [[secret]] b"));
+    }
+
+    [Fact]
+    public void SourceTemplates_FormatThroughRootsMagicAndFamilyHistorianDispatchers()
+    {
+        var rmDispatcher = new CalnoVia.RootsMagic.SourceDispatcher(null!);
+        rmDispatcher.RegisterHandlers();
+        var rm = Load(WriteFile(
+            "0 HEAD\n1 SOUR RootsMagic\n2 VERS 9.1\n1 CHAR UTF-8\n" +
+            "0 _TMPLT\n1 TID 1\n1 NAME Register\n1 FIELD\n2 NAME Author\n2 TYPE Name\n1 FIELD\n2 NAME Title\n2 TYPE Text\n" +
+            "1 FOOTNOTE [Author], [Title]\n1 SHORT [Author]\n" +
+            "0 @S1@ SOUR\n1 _TMPLT\n2 TID 1\n2 FIELD\n3 NAME Author\n3 VALUE John Smith\n2 FIELD\n3 NAME Title\n3 VALUE Parish register\n0 TRLR\n"),
+            new SourceTemplateMaker(new Parser(), rmDispatcher));
+        Assert.Equal("RootsMagic", rm.SourceApplication);
+        Assert.Equal("John Smith, Parish register", rm.SourceFormatters["1"].Format(rm.SourceIndex["S1"].Parts));
+
+        var fhDispatcher = new CalnoVia.FamilyHistorian.SourceDispatcher(null!);
+        fhDispatcher.RegisterHandlers();
+        var fh = Load(WriteFile(
+            "0 HEAD\n1 SOUR FAMILY_HISTORIAN\n2 VERS 7.0\n1 CHAR UTF-8\n" +
+            "0 @T1@ _SRCT\n1 NAME Register\n1 FDEF\n2 CODE AU\n2 TYPE NM\n1 FDEF\n2 CODE TI\n2 TYPE TX\n" +
+            "1 FOOT [AU:REVERSE], [TI]\n1 SHRT [AU]\n" +
+            "0 @S1@ SOUR\n1 _SRCT @T1@\n1 _FIELD NM:AU\n2 NAME John /Smith/\n1 _FIELD TX:TI\n2 TEXT Parish register\n0 TRLR\n"),
+            new SourceTemplateMaker(new Parser(), fhDispatcher));
+        Assert.Equal("Smith, John, Parish register", fh.SourceFormatters["T1"].Format(fh.SourceIndex["S1"].Parts));
+    }
+}
