@@ -419,7 +419,8 @@ public static partial class StringExtensions
 
     public static string GetInternedOrAdd(this string s)
     {
-        return string.Intern(s);
+        // Participant passes an optional role or label, so null stays null.
+        return (s is null) ? s! : string.Intern(s);
     }
 
     #endregion

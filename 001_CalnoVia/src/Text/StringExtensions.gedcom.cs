@@ -7,12 +7,4 @@ public static partial class StringExtensions
     /// </summary>
     public static DatePartsFromString? GetDateParts(this string s, DatePartSequence sequence)
         => DatePartsFromString.Parse(s, sequence);
-
-    /// <summary>
-    /// Appends one JSON string field, "key":"value", the form JsonFieldsDecode reads.
-    /// </summary>
-    public static StringBuilder JsonFieldEncode(this StringBuilder sb, string key, string value)
-    {
-        return sb.Append(System.Text.Json.JsonSerializer.Serialize(key)).Append(':').Append(System.Text.Json.JsonSerializer.Serialize(value));
-    }
 }

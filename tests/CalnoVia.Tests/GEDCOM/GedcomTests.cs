@@ -2,6 +2,7 @@ using CalnoVia.GEDCOM;
 using CalnoVia.Genealogy;
 using CalnoVia.Genealogy.FamilyHistorian;
 using CalnoVia.Genealogy.FamilyHistorian.FTF;
+using CalnoVia.Utility;
 using CalnoVia.VariableFormatter;
 using Xunit;
 
@@ -15,16 +16,29 @@ public class GedcomTests
 {
     private static readonly string RulesPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "gedcom-rules.xml");
 
-    private static string WriteFile(byte[] bytes)
+    /// <summary>
+    /// People, a family, a source with a repository, a note; it ends without TRLR.
+    /// </summary>
+    internal const string Sample =
+        "0 HEAD\n1 SOUR Other\n1 GEDC\n2 VERS 5.5.1\n2 FORM LINEAGE-LINKED\n1 CHAR UTF-8\n" +
+        "0 @I1@ INDI\n1 NAME John /Smith/ Jr\n1 SEX m\n1 BIRT\n2 DATE 12 MAR 1850\n2 PLAC Leeds, Yorkshire\n2 SOUR @S1@\n3 PAGE p. 4\n" +
+        "1 NOTE @N1@\n1 FAMS @F1@\n" +
+        "0 @I2@ INDI\n1 NAME Mary /Jones/\n1 SEX F\n1 FAMS @F1@\n" +
+        "0 @F1@ FAM\n1 HUSB @I1@\n1 WIFE @I2@\n1 MARR\n2 DATE ABT 1875\n" +
+        "0 @S1@ SOUR\n1 TITL Parish register\n1 AUTH Church of England\n1 REPO @R1@\n" +
+        "0 @N1@ NOTE A long\n1 CONC  note\n1 CONT second line\n" +
+        "0 @R1@ REPO\n1 NAME County Archives\n1 ADDR\n2 CITY Leeds\n2 CTRY England\n";
+
+    internal static string WriteFile(byte[] bytes)
     {
         string path = Path.Combine(Path.GetTempPath(), "gedcom-" + Guid.NewGuid().ToString("N") + ".ged");
         File.WriteAllBytes(path, bytes);
         return path;
     }
 
-    private static string WriteFile(string text) => WriteFile(Encoding.UTF8.GetBytes(text));
+    internal static string WriteFile(string text) => WriteFile(Encoding.UTF8.GetBytes(text));
 
-    private static GedDocument Load(string path, ISourceTemplateMaker? templateMaker = null)
+    internal static GedDocument Load(string path, ISourceTemplateMaker? templateMaker = null)
     {
         var preview = new GedcomPreviewLoader(path);
         var rules = new GedcomLoaderRules();
@@ -75,16 +89,8 @@ public class GedcomTests
     [Fact]
     public void Load_WithShippedRules_IndexesAndLinksRecordsSplitsNamesAndParsesDates()
     {
-        // The file ends without TRLR: the last record must still be finished and indexed.
-        var doc = Load(WriteFile(
-            "0 HEAD\n1 SOUR Other\n1 GEDC\n2 VERS 5.5.1\n2 FORM LINEAGE-LINKED\n1 CHAR UTF-8\n" +
-            "0 @I1@ INDI\n1 NAME John /Smith/ Jr\n1 SEX m\n1 BIRT\n2 DATE 12 MAR 1850\n2 PLAC Leeds, Yorkshire\n2 SOUR @S1@\n3 PAGE p. 4\n" +
-            "1 NOTE @N1@\n1 FAMS @F1@\n" +
-            "0 @I2@ INDI\n1 NAME Mary /Jones/\n1 SEX F\n1 FAMS @F1@\n" +
-            "0 @F1@ FAM\n1 HUSB @I1@\n1 WIFE @I2@\n1 MARR\n2 DATE ABT 1875\n" +
-            "0 @S1@ SOUR\n1 TITL Parish register\n1 AUTH Church of England\n1 REPO @R1@\n" +
-            "0 @N1@ NOTE A long\n1 CONC  note\n1 CONT second line\n" +
-            "0 @R1@ REPO\n1 NAME County Archives\n1 ADDR\n2 CITY Leeds\n2 CTRY England\n"));
+        // The file ends without TRLR: the last record (R1) must still be finished and indexed.
+        var doc = Load(WriteFile(Sample));
 
         GedElementPerson john = doc.PersonIndex["I1"];
         Assert.Equal((1, 'M'), (john.ID, john.Gender));
@@ -174,5 +180,35 @@ public class GedcomTests
             "0 @S1@ SOUR\n1 _SRCT @T1@\n1 _FIELD NM:AU\n2 NAME John /Smith/\n1 _FIELD TX:TI\n2 TEXT Parish register\n0 TRLR\n"),
             new SourceTemplateMaker(new Parser(), fhDispatcher));
         Assert.Equal("Smith, John, Parish register", fh.SourceFormatters["T1"].Format(fh.SourceIndex["S1"].Parts));
+    }
+}
+
+/// <summary>
+/// The conversion fills the static Database, so it runs with the other tests that do.
+/// </summary>
+[Collection("Genealogy database")]
+public class GedcomConvertTests
+{
+    [Fact]
+    public void ConvertFromGedcom_FillsTheDatabaseWithPeopleFamiliesSourcesAndCitations()
+    {
+        GedDocument doc = GedcomTests.Load(GedcomTests.WriteFile(GedcomTests.Sample));
+        var definitions = new CalnoVia.Properties.PropertyDefinitions();
+        var pc = new CalnoVia.Properties.PropertiesContext(definitions, new CalnoVia.Properties.PropertyFile(definitions));
+        var dispatcher = new CalnoVia.RootsMagic.SourceDispatcher(null!);
+        new ConvertFromGedcom(doc, pc).ConvertRecords(new RuntimeConfigurationPath(AppDomain.CurrentDomain.BaseDirectory), new Parser(), dispatcher);
+
+        Person john = Database.People.GetItem(1);
+        Assert.Equal(('M', "John", "Smith"), (john.Gender, john.Name.Parts["Given"], john.Name.Parts["Surname"]));
+        TagEvent birth = john.Birth!;
+        Assert.Equal(1850, (int)birth.Date.Date1.Year);
+        Assert.Equal("Leeds, Yorkshire", birth.Place.Parts["@Full"]);
+        Citation citation = birth.Citations[0];
+        Assert.Equal(("Parish register", "p. 4"), (citation.Source.Parts["Title"], citation.Parts["Page"]));
+        Assert.Equal("County Archives", citation.Source.Repository.Parts["Name"]);
+
+        Family family = john.Families.Single();
+        Assert.Equal(TagGroup.Marriage, family.Marriage!.TagType.Group);
+        Assert.Contains(family.Participants, p => p.Person == Database.People.GetItem(2) && p.Code == ParticipantCode.Mother);
     }
 }
