@@ -219,12 +219,11 @@ namespace CalnoVia.GEDCOM
     	}
 
     	/// <summary>
-    	/// Only a single digit is produced, so level must be 0 to 9; level 10 would come out as ':'
-    	/// rather than "10".
+    	/// The level in decimal, so level 10 comes out as "10".
     	/// </summary>
     	private void WriteLevel(int level)
     	{
-    		WriteChar((char)(level + 48));
+    		WriteWorker(level.ToString(System.Globalization.CultureInfo.InvariantCulture), false);
     		WriteChar(' ');
             return;
     	}

@@ -38,7 +38,7 @@ public class GedcomTests
 
     internal static string WriteFile(string text) => WriteFile(Encoding.UTF8.GetBytes(text));
 
-    internal static GedDocument Load(string path, ISourceTemplateMaker? templateMaker = null)
+    internal static GedDocument Load(string path, ISourceTemplateMaker? templateMaker = null, int bufferSize = 32768)
     {
         var preview = new GedcomPreviewLoader(path);
         var rules = new GedcomLoaderRules();
@@ -56,7 +56,7 @@ public class GedcomTests
         rules.AddTagsToFactory(doc.ElementFactory);
         rules.AddTagTypesToDocument(doc);
         rules.AddSourceKeywordsToDocument(doc);
-        new GedFile(doc).Load(path, preview.FileEncoding);
+        new GedFile(doc).Load(path, preview.FileEncoding, bufferSize);
         return doc;
     }
 
@@ -90,7 +90,8 @@ public class GedcomTests
     public void Load_WithShippedRules_IndexesAndLinksRecordsSplitsNamesAndParsesDates()
     {
         // The file ends without TRLR: the last record (R1) must still be finished and indexed.
-        var doc = Load(WriteFile(Sample));
+        // A 16-byte read buffer makes lines and CR LF pairs straddle the buffer's end.
+        var doc = Load(WriteFile(Sample.Replace("\n", "\r\n")), bufferSize: 16);
 
         GedElementPerson john = doc.PersonIndex["I1"];
         Assert.Equal((1, 'M'), (john.ID, john.Gender));
@@ -143,6 +144,11 @@ public class GedcomTests
 
         var doc = Load(path);
         Assert.Equal(text, doc.PersonIndex["I1"].GetSingleChild("NOTE").Value);
+
+        // Levels past 9 are written in full.
+        var deep = new MemoryStream();
+        new GedcomOutputStream(deep).WriteTag(10, "_X");
+        Assert.Equal("10 _X\r\n", Encoding.UTF8.GetString(deep.ToArray()));
     }
 
     [Fact]
@@ -177,9 +183,12 @@ public class GedcomTests
             "0 HEAD\n1 SOUR FAMILY_HISTORIAN\n2 VERS 7.0\n1 CHAR UTF-8\n" +
             "0 @T1@ _SRCT\n1 NAME Register\n1 FDEF\n2 CODE AU\n2 TYPE NM\n1 FDEF\n2 CODE TI\n2 TYPE TX\n" +
             "1 FOOT [AU:REVERSE], [TI]\n1 SHRT [AU]\n" +
-            "0 @S1@ SOUR\n1 _SRCT @T1@\n1 _FIELD NM:AU\n2 NAME John /Smith/\n1 _FIELD TX:TI\n2 TEXT Parish register\n0 TRLR\n"),
+            "0 @S1@ SOUR\n1 _SRCT @T1@\n1 _FIELD NM:AU\n2 NAME John /Smith/\n1 _FIELD TX:TI\n2 TEXT Parish register\n" +
+            "1 NOTE Publication: London, 1901\n2 CONT Copied by hand\n0 TRLR\n"),
             new SourceTemplateMaker(new Parser(), fhDispatcher));
         Assert.Equal("Smith, John, Parish register", fh.SourceFormatters["T1"].Format(fh.SourceIndex["S1"].Parts));
+        // Keyword lines of a Family Historian source note become parts of their own.
+        Assert.Equal(("London, 1901", "Copied by hand"), (fh.SourceIndex["S1"].Parts["Publication"], fh.SourceIndex["S1"].Parts["Note"]));
     }
 }
 
