@@ -492,6 +492,52 @@ public static partial class StringExtensions
         return sb;
     }
 
+    /// <summary>
+    /// The builder's characters laid into the mask: each '*' takes the next character, any other
+    /// mask character is copied, so "0123abcd" with "****-****" gives "0123-abcd".
+    /// </summary>
+    public static string FormatWithMask(this StringBuilder sb, string mask)
+    {
+        var result = new StringBuilder(mask.Length);
+        int next = 0;
+        foreach (char m in mask)
+        {
+            if (m != '*')
+                result.Append(m);
+            else if (next < sb.Length)
+                result.Append(sb[next++]);
+        }
+
+        return result.ToString();
+    }
+
+    public static StringBuilder JsonAppend(this StringBuilder sb, int value)
+    {
+        return sb.Append(value.ToString(CultureInfo.InvariantCulture));
+    }
+
+    public static StringBuilder JsonAppend(this StringBuilder sb, char separator, int value)
+    {
+        return sb.Append(separator).JsonAppend(value);
+    }
+
+    /// <summary>Appends "key":"value" as a JSON object member.</summary>
+    public static StringBuilder JsonFieldEncode(this StringBuilder sb, string key, string value)
+    {
+        return sb.Append('"').Append(System.Text.Json.JsonEncodedText.Encode(key).ToString())
+            .Append("\":\"").Append(System.Text.Json.JsonEncodedText.Encode(value ?? string.Empty).ToString()).Append('"');
+    }
+
+    /// <summary>The members of the JSON object in the builder (as written by JsonFieldEncode) as named parts.</summary>
+    public static INamedParts JsonFieldsDecode(this StringBuilder sb)
+    {
+        var parts = new NamedParts();
+        using var document = System.Text.Json.JsonDocument.Parse(sb.ToString());
+        foreach (var property in document.RootElement.EnumerateObject())
+            parts[property.Name] = property.Value.GetString() ?? string.Empty;
+        return parts;
+    }
+
     public static void RemoveSignalCharacters(this StringBuilder sb, int start, bool removeLowBinary, bool removeEscapes)
     {
         EndOfSentence.RemoveSignalCharacters(sb, start, removeLowBinary, removeEscapes);
