@@ -23,7 +23,7 @@ public class GedcomTests
         "0 HEAD\n1 SOUR Other\n1 GEDC\n2 VERS 5.5.1\n2 FORM LINEAGE-LINKED\n1 CHAR UTF-8\n" +
         "0 @I1@ INDI\n1 NAME John /Smith/ Jr\n1 SEX m\n1 BIRT\n2 DATE 12 MAR 1850\n2 PLAC Leeds, Yorkshire\n2 SOUR @S1@\n3 PAGE p. 4\n" +
         "1 NOTE @N1@\n1 FAMS @F1@\n" +
-        "0 @I2@ INDI\n1 NAME Mary /Jones/\n1 SEX F\n1 FAMS @F1@\n" +
+        "0 @I2@ INDI\n1 NAME Mary /Jones/\n1 SEX F\n1 FAMS @F1@\n1 SOUR @S1@\n" +
         "0 @F1@ FAM\n1 HUSB @I1@\n1 WIFE @I2@\n1 MARR\n2 DATE ABT 1875\n" +
         "0 @S1@ SOUR\n1 TITL Parish register\n1 AUTH Church of England\n1 REPO @R1@\n" +
         "0 @N1@ NOTE A long\n1 CONC  note\n1 CONT second line\n" +
@@ -215,6 +215,10 @@ public class GedcomConvertTests
         Citation citation = birth.Citations[0];
         Assert.Equal(("Parish register", "p. 4"), (citation.Source.Parts["Title"], citation.Parts["Page"]));
         Assert.Equal("County Archives", citation.Source.Repository.Parts["Name"]);
+
+        // Mary's own citation comes through the @SOUR element the person gathers it in.
+        Person mary = Database.People.GetItem(2);
+        Assert.Same(citation.Source, mary.Tags.OfType<TagEvent>().Single(t => t.TagType.Name == "Sources").Citations[0].Source);
 
         Family family = john.Families.Single();
         Assert.Equal(TagGroup.Marriage, family.Marriage!.TagType.Group);
