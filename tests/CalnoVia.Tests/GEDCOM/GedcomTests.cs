@@ -160,6 +160,11 @@ public class GedcomTests
         Assert.Contains("<p><span class=\"rt-ff-Arial\">A</span>", html);
         Assert.Contains("<ul class=\"fh\">\n<li><p>x <a href=\"http://a.b/c\">site</a>", html);
 
+        // In a Family Historian file, notes marked _FMT 1 are converted while loading.
+        var doc = Load(WriteFile("0 HEAD\n1 SOUR FAMILY_HISTORIAN\n1 CHAR UTF-8\n0 @N1@ NOTE Hello <b>bold</b>\n1 _FMT 1\n0 @N2@ NOTE Plain <b>\n0 TRLR\n"));
+        Assert.StartsWith("<div class=\"gs-rt rt-ftf\">\n<p>Hello <b>bold</b>", doc.NoteIndex["N1"].Value.Replace("\r\n", "\n"));
+        Assert.Equal("Plain <b>", doc.NoteIndex["N2"].Value);
+
         Assert.Equal("a  b", FhPrivateNotes.Remove("a [[secret]] b"));
     }
 
