@@ -90,8 +90,23 @@ public class FormattersTests
     [Fact]
     public void CitationNumbering_NumbersEachDistinctReferenceOnce()
     {
+        // One online repository: a FamilySearch record ID in the RecordId part becomes a link.
+        var values = new System.Xml.XmlDocument();
+        values.LoadXml("""
+            <p version="1">
+              <p k="sources.repository-id-field" v="RecordId"/>
+              <p k="citation-repositories">
+                <p k="citation-repository">
+                  <p k="item.enabled" v="1"/><p k="item.title" v="FamilySearch"/><p k="citation-repository.id-field" v="default"/>
+                  <p k="citation-repository.pattern" v="^([A-Z0-9]{4}-[A-Z0-9]{3})$"/>
+                  <p k="citation-repository.href" v="https://www.%domain%/ark:/61903/1:1:%1%"/>
+                  <p k="citation-repository.domains" v="familysearch.org; ancestry.com"/>
+                </p>
+              </p>
+            </p>
+            """);
         var definitions = new PropertyDefinitions();
-        var file = new PropertyFile(definitions);
+        var file = new PropertyFile(definitions, values);
         var pc = new PropertiesContext(definitions, file) { ParentElement = file.DocumentElement };
         var context = new CitationContext();
         CitationReferences references = context.NewContext(pc);
@@ -101,8 +116,13 @@ public class FormattersTests
         Assert.Equal(2, references.AddReference(new Citation(source), "Doe, p. 13"));
         Assert.Equal(1, references.AddReference(new Citation(source), "DOE, P. 12"));
         Assert.Equal(3, references.AddReference("Family bible"));
+        var online = new NamedParts();
+        online["URL"] = "https://www.familysearch.org/search";
+        online["RecordId"] = "MX3K-9QZ";
+        Assert.Equal(4, references.AddReference(new Citation(source, online), "Census"));
+        Assert.Equal(["<a href=\"https://www.familysearch.org/ark:/61903/1:1:MX3K-9QZ\">FamilySearch</a>"], references.GetReferences()[3].ExternalLinks);
         Assert.True(references.ContainsSource(3));
-        Assert.Equal(["Doe, p. 12", "Doe, p. 13", "Family bible"], references.GetReferences().Select(r => r.Text));
+        Assert.Equal(["Doe, p. 12", "Doe, p. 13", "Family bible", "Census"], references.GetReferences().Select(r => r.Text));
 
         // A nested context numbers from 1 again; releasing it returns to the outer one.
         Assert.Equal(1, context.NewContext(pc).AddReference("Other"));
