@@ -1,9 +1,8 @@
-using System.Globalization;
 using System.Text.Json;
 
 namespace CalnoVia.Text;
 
-// StringBuilder members the 005 genealogy files call (JsonBuilder, SourceElements.Name).
+// StringBuilder members the 005 genealogy files call (JsonBuilder).
 public static partial class StringExtensions
 {
     /// <summary>Appends a one-character JSON string, e.g. "m".</summary>
