@@ -15,7 +15,8 @@ public static class TextDecoder
     /// </summary>
     static TextDecoder()
     {
-        Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
+        // Mono has the code pages built in, and there the package's provider calls kernel32.
+        if (Type.GetType("Mono.Runtime") is null) Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
     }
 
     public static Encoding? DetectAndDecode(string filepath, out string? text, int bytesToInspect = DefaultBytesToInspect)
