@@ -330,8 +330,8 @@ public sealed class GenDateRange : IComparable<GenDateRange>
 
         DateDepth depthApproximateStart = startingDate.DepthApproximate;
         DateDepth depthApproximateEnd = this.DepthApproximate;
-        // A difference is computed only when both ranges are regular and of a type from ABT
-        // through SAY, since DepthApproximate is None otherwise. In that case the result is not
+        // A difference is computed only when both ranges are regular and Exact or of a type from
+        // ABT through SAY, since DepthApproximate is None otherwise. In that case the result is not
         // computable and Years stays 0.
         if (depthApproximateStart != DateDepth.None && depthApproximateEnd != DateDepth.None)
         {
@@ -696,10 +696,9 @@ public sealed class GenDateRange : IComparable<GenDateRange>
     {
         get
         {
-            // Relies on the enum order placing the approximate types from ABT through SAY
-            // inclusive. Reordering GenDateRangeType changes which ranges count as approximate,
-            // and with them YearsSince.
-            return this.IsRegular && this.RangeType >= GenDateRangeType.ABT && this.RangeType <= GenDateRangeType.SAY
+            // Exact dates and the approximate types ABT through SAY (by enum order) have a depth;
+            // YearsSince counts only between such dates.
+            return this.IsRegular && (this.RangeType == GenDateRangeType.Exact || this.RangeType >= GenDateRangeType.ABT && this.RangeType <= GenDateRangeType.SAY)
                 ? this.Date1.Depth
                 : DateDepth.None;
         }

@@ -57,6 +57,21 @@ public class CriteriaTests
         Assert.Equal([1], Database.People.Cast<Person>().Where(people.Evaluate).Select(p => p.ID));
         Assert.True(CriteriaTree.GetFilter(pc, null).Evaluate(jane));
 
+        // Age at death over 40, from exact dates only.
+        Person old = tree.Person(5, 'M', "Old", "Smith", born: "12 MAR 1820", died: "1 JAN 1890");
+        Person young = tree.Person(6, 'M', "Young", "Smith", born: "1850", died: "1880");
+        Person guess = tree.Person(7, 'M', "Guess", "Smith", born: "ABT 1800", died: "1890");
+        tree.Finish();
+        CriteriaTerm olderThan40 = CriteriaTree.GetFilter(pc, Criteria("""
+            <p k="criteria-tree">
+              <p k="criteria-person-age">
+                <p k="criteria-person-age.age-type" v="at-death"/><p k="criteria.operator-numeric" v="greater-than"/>
+                <p k="criteria.count-years" v="40"/><p k="criteria.allow-approximate" v="0"/>
+              </p>
+            </p>
+            """));
+        Assert.Equal([true, false, false], new[] { old, young, guess }.Select(olderThan40.Evaluate));
+
         CriteriaTerm births = CriteriaTree.GetFilter(pc, Criteria("""
             <p k="criteria-tree-events">
               <p k="criteria-event-group"><p k="criteria-event-group.operator" v="equals"/><p k="criteria-event-group.group" v="Birth"/></p>
