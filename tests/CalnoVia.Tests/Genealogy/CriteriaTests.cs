@@ -59,7 +59,7 @@ public class CriteriaTests
 
         // Age at death over 40, from exact dates only.
         Person old = tree.Person(5, 'M', "Old", "Smith", born: "12 MAR 1820", died: "1 JAN 1890");
-        Person young = tree.Person(6, 'M', "Young", "Smith", born: "1850", died: "1880");
+        Person young = tree.Person(6, 'M', "Young", "Smith", born: "1 JAN 1850", died: "1 JAN 1880");
         Person guess = tree.Person(7, 'M', "Guess", "Smith", born: "ABT 1800", died: "1890");
         tree.Finish();
         CriteriaTerm olderThan40 = CriteriaTree.GetFilter(pc, Criteria("""
