@@ -54,6 +54,7 @@ public class FormattersTests
         var full = new Place(2, 1);
         full.Parts["@Full"] = "Springfield, Clark, Ohio";
 
+        Assert.Equal("Leeds, UK", Place.GetCleanedPlace(" Leeds, ,UK ".AsSpan()));
         Assert.Equal("1 Main St, Springfield, Ohio, USA", place.Format());
         Assert.Equal("Springfield, Clark, Ohio", full.Format());
         Assert.Equal("USA, Ohio, Springfield, 1 Main St", place.Format(new FormatPlaceReverse()));
