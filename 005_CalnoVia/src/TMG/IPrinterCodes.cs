@@ -1,3 +1,4 @@
+using CalnoVia.Genealogy.FamilyHistorian.FTF;
 using CalnoVia.Utility;
 
 namespace CalnoVia.TMG
