@@ -81,7 +81,7 @@ internal sealed class OraHost : IOraHost
             { "connect", new Connect(this) },
             { "echo", new Echo(this) },
             { "exportCollectionToExisting", new ExportCollection(this, ExportCollectionMode.Existing) },
-            { "exportCollectionToNew", new ExportCollection(this, ExportCollectionMode.File) },
+            { "exportCollectionToNew", new ExportCollection(this, ExportCollectionMode.New) },
             { "exportSettings", new ExportSettings(this) },
             { "exportTemplates", new ExportTemplates(this) },
             { "getTargetApplications", new GetTargetApplications(this) },

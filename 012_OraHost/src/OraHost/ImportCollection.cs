@@ -1,0 +1,59 @@
+using CalnoVia.Text;
+using System;
+using System.IO;
+
+namespace OraHost;
+
+/// <summary>
+/// Lets the user pick a collection file and sends its text to the extension.
+/// </summary>
+internal sealed class ImportCollection : ICommandHandler
+{
+    private readonly OraLog _oraLog;
+    private readonly IOraHost _oraHost;
+
+    string _lastError;
+    public ImportCollection(IOraHost oraHost)
+    {
+        _oraHost = oraHost;
+        _oraLog = oraHost.OraLog;
+        LastError = string.Empty;
+    }
+
+    public bool Execute(OraMessage message)
+    {
+        var prompt = new Prompt(_oraHost);
+        var response = prompt.GetResponse(_oraHost.ProgramDirectory, _oraHost.ApplicationFolder, message.Code);
+        // An empty response means nothing was chosen; that counts as success and sends nothing.
+        return response.IsNullOrEmpty() || SendCollection(response);
+    }
+
+    private void Failure(string message)
+    {
+        _oraLog.Error(message);
+        // ProcessMessage shows LastError in a message box when Execute returns false.
+        LastError = message;
+    }
+
+    private bool SendCollection(string filePath)
+    {
+        try
+        {
+            _oraLog.Info("Importing collection from '" + filePath + "'.");
+            var contents = File.ReadAllText(filePath);
+            _oraHost.WriteMessage(new OraMessage() { Code = "importCollectionFromFile", Data = contents });
+        }
+        catch (Exception e)
+        {
+            Failure("Error loading collection file: '" + e.Message + "'");
+            return false;
+        }
+        return true;
+    }
+
+    public string LastError
+    {
+        get => _lastError;
+        private set => _lastError = value;
+    }
+}
