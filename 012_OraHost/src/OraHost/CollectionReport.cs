@@ -378,7 +378,7 @@ sealed class CollectionReport : ICommandHandler
             if (File.Exists(filePath))
             {
                 // UseShellExecute lets Windows open the HTML file with the default browser.
-                var psi = new ProcessStartInfo { FileName = filePath, UseShellExecute = true };
+                var psi = Utility.GetShellStartInfo(filePath);
                 Process.Start(psi);
 
                 return true;

@@ -18,7 +18,7 @@ sealed class OpenLog : ICommandHandler
         try
         {
             _oraLog.Info($"opening log '{_oraLog.FilePath}'.");
-            var psi = new ProcessStartInfo { FileName = _oraLog.FilePath, UseShellExecute = true };
+            var psi = Utility.GetShellStartInfo(_oraLog.FilePath);
             Process.Start(psi);
         }
         catch (Exception x)

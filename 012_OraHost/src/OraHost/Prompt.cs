@@ -29,7 +29,7 @@ internal sealed class Prompt
         var startInfo = new ProcessStartInfo
         {
             FileName = Path.Combine(programDirectory, "OraPrompt.exe"),
-            Arguments = string.Join(" ", new[] { responseFile, applicationFolder, promptCode, parameters }.Select(Quote)),
+            Arguments = string.Join(" ", new[] { responseFile, applicationFolder, promptCode, parameters }.Select(Utility.QuoteArgument)),
             UseShellExecute = false,
         };
         _oraLog.Info($"prompting '{promptCode}'");
@@ -48,33 +48,5 @@ internal sealed class Prompt
             _oraLog.Error("Prompt '" + promptCode + "': " + response);
         }
         return null;
-    }
-
-    /// <summary>
-    /// Quotes one argument: Windows splits the command line by the C runtime's rules, Mono
-    /// elsewhere like a POSIX shell, where a backslash escapes '"' and '\' inside quotes.
-    /// </summary>
-    private static string Quote(string argument)
-    {
-        if (Environment.OSVersion.Platform != PlatformID.Win32NT)
-        {
-            return "\"" + argument.Replace("\\", "\\\\").Replace("\"", "\\\"") + "\"";
-        }
-
-        var sb = new StringBuilder("\"");
-        var backslashes = 0;
-        foreach (var c in argument)
-        {
-            if (c == '\\')
-            {
-                backslashes++;
-                continue;
-            }
-            // Backslashes before a quote are doubled, and the quote escaped.
-            sb.Append('\\', c == '"' ? backslashes * 2 + 1 : backslashes).Append(c);
-            backslashes = 0;
-        }
-        // Backslashes before the closing quote are doubled too.
-        return sb.Append('\\', backslashes * 2).Append('"').ToString();
     }
 }

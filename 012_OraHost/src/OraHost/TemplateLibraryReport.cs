@@ -81,7 +81,7 @@ sealed class TemplateLibraryReport : ICommandHandler
         try
         {
             _oraLog.Info($"opening report '{filePath}'.");
-            var psi = new ProcessStartInfo { FileName = filePath, UseShellExecute = true };
+            var psi = Utility.GetShellStartInfo(filePath);
             Process.Start(psi);
         }
         catch (Exception x)

@@ -1,3 +1,5 @@
+using System.Diagnostics;
+
 namespace OraHost;
 
 /// <summary>
@@ -35,5 +37,46 @@ internal static class Utility
         }
 
         return output;
+    }
+
+    /// <summary>
+    /// Opens a file with the program the desktop associates with it: the shell on Windows,
+    /// xdg-open elsewhere (Mono's shell execute fails there for a file that is not executable).
+    /// </summary>
+    public static ProcessStartInfo GetShellStartInfo(string filePath)
+    {
+        if (Environment.OSVersion.Platform == PlatformID.Win32NT)
+        {
+            return new ProcessStartInfo { FileName = filePath, UseShellExecute = true };
+        }
+        return new ProcessStartInfo { FileName = "xdg-open", Arguments = QuoteArgument(filePath), UseShellExecute = false };
+    }
+
+    /// <summary>
+    /// Quotes one argument: Windows splits the command line by the C runtime's rules, Mono
+    /// elsewhere like a POSIX shell, where a backslash escapes '"' and '\' inside quotes.
+    /// </summary>
+    public static string QuoteArgument(string argument)
+    {
+        if (Environment.OSVersion.Platform != PlatformID.Win32NT)
+        {
+            return "\"" + argument.Replace("\\", "\\\\").Replace("\"", "\\\"") + "\"";
+        }
+
+        var sb = new StringBuilder("\"");
+        var backslashes = 0;
+        foreach (var c in argument)
+        {
+            if (c == '\\')
+            {
+                backslashes++;
+                continue;
+            }
+            // Backslashes before a quote are doubled, and the quote escaped.
+            sb.Append('\\', c == '"' ? backslashes * 2 + 1 : backslashes).Append(c);
+            backslashes = 0;
+        }
+        // Backslashes before the closing quote are doubled too.
+        return sb.Append('\\', backslashes * 2).Append('"').ToString();
     }
 }
