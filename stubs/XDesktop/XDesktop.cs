@@ -8,11 +8,12 @@ namespace CalnoVia.NativeWindows;
 internal static class XDesktop
 {
     /// <summary>
-    /// Viewable, named top-level windows that name their process (_NET_WM_PID).
+    /// Viewable, named windows that name their process (_NET_WM_PID): the top-level windows of
+    /// programs, whether or not a window manager has reparented them.
     /// </summary>
     public static IEnumerable<(IntPtr Window, int ProcessId, string Title)> ListWindows()
     {
-        var (ok, ids) = Run("search", "--maxdepth", "1", "--onlyvisible", "--name", ".");
+        var (ok, ids) = Run("search", "--onlyvisible", "--name", ".");
         if (!ok)
         {
             yield break;

@@ -76,7 +76,7 @@ public sealed class AppWindow
         }
     }
 
-    public IntPtr Handle { get; }
+    private IntPtr Handle { get; }
 
     public Process Process => Process.GetProcessById(_processId);
 

@@ -11,8 +11,6 @@ internal interface IOraHost
 
     OraLog OraLog { get; }
 
-    string ParentProcessName { get; }
-
     string ProgramDirectory { get; }
 
     void Connect();
