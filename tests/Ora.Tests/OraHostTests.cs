@@ -164,26 +164,32 @@ public class OraHostTests
     [Fact]
     public void CancelledPromptWritesNothingAndReportsNothing()
     {
-        var replies = Run(p => Answer(p, "Export ORA Settings", "key Escape"), Json("exportSettings", "{}"), Json("echo", "done"));
+        // A code with a suffix reaches the handler, but the prompt answers ERR to it.
+        var replies = Run(p => Answer(p, "Export ORA Settings", "key Escape"), Json("exportSettings", "{}"), Json("exportSettings-x", "{}"), Json("echo", "done"));
         Assert.Equal([("echo", "done")], replies);
         Assert.Empty(Directory.GetFiles(Path.Combine(AppFolder, "Settings")));
+        Assert.Contains("ERR Unrecognized PromptCode 'exportSettings-x'", Log);
     }
 
     [Fact]
     public void ExportCollectionToNewWritesAndToExistingAppends()
     {
+        File.WriteAllText(Settings("existing.ora-collection"), "[{\"a\":1}]");
         File.WriteAllText(Settings("bad.ora-collection"), "{}");
         Run(p =>
         {
-            SaveAs(p, "Export Collection to New File", "family.ora-collection");
-            Answer(p, "Export Collection to Existing File", "type family.ora-collection", "key Return");
+            // The collection's name comes suggested as the file name.
+            Answer(p, "Export Collection to New File", "key Return");
+            Answer(p, "Export Collection to Existing File", "type existing.ora-collection", "key Return");
             Answer(p, "Export Collection to Existing File", "type bad.ora-collection", "key Return");
             DismissMessageBox(p);
         },
-            Json("exportCollectionToNew", "Family:[{\"a\":1}]"),
+            Json("exportCollectionToNew", "Smith's Family, 1851:[{\"n\":1}]"),
             Json("exportCollectionToExisting", "Census:{\"b\":2}"),
             Json("exportCollectionToExisting", "Census:{\"b\":2}"));
-        Assert.Equal("[{\"a\":1},\n{\"b\":2}]", File.ReadAllText(Settings("family.ora-collection")));
+        string created = Directory.GetFiles(Path.Combine(AppFolder, "Settings")).Single(f => Path.GetFileName(f).StartsWith("Smith's Family, 1851"));
+        Assert.Equal("[{\"n\":1}]", File.ReadAllText(created));
+        Assert.Equal("[{\"a\":1},\n{\"b\":2}]", File.ReadAllText(Settings("existing.ora-collection")));
         Assert.Contains("'bad.ora-collection' is not in expected format", Log);
     }
 
