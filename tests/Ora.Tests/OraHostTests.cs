@@ -129,10 +129,13 @@ public class OraHostTests
     }
 
     [Fact]
-    public void UsageIsWrittenWhenInputEnds()
+    public void UsageIsMergedIntoUsageCsvWhenInputEnds()
     {
+        string usage = Path.Combine(AppFolder, "usage.csv");
+        string Day(int daysAgo) => DateTime.Today.AddDays(-daysAgo).ToString("yyyy-MM-dd");
+        File.WriteAllText(usage, $"LastUpdate,Count,Feature\n{Day(3)},5,\"copy\"\n{Day(2)},4,\"kept\"\n{Day(28)},1,\"old\"\n");
         Run(null, Json("usage", "{\"feature\":\"copy\"}"), Json("usage", "{\"feature\":\"copy\"}"));
-        Assert.Contains($"{DateTime.Today:yyyy-MM-dd},2,\"copy\"", File.ReadAllText(Path.Combine(AppFolder, "usage.csv")));
+        Assert.Equal(["LastUpdate,Count,Feature", $"{Day(0)},7,\"copy\"", $"{Day(2)},4,\"kept\""], File.ReadAllLines(usage).OrderBy(l => l.Contains("kept")));
     }
 
     [Fact]
@@ -197,7 +200,9 @@ public class OraHostTests
     public void ImportsReplyWithTheChosenFileTextLongOnesInParts()
     {
         File.WriteAllText(Settings("s.ora-settings"), "{\"settings\":true}");
-        File.WriteAllText(Settings("t.ora-templates"), "[\"templates\"]");
+        // Exactly two parts long: the second keeps the code.
+        string templates = new string('t', 2 * 768000);
+        File.WriteAllText(Settings("t.ora-templates"), templates);
         string collection = new string('c', 800000);
         File.WriteAllText(Settings("c.ora-collection"), collection);
         var replies = Run(p =>
@@ -208,7 +213,7 @@ public class OraHostTests
         },
             Json("importSettings", ""), Json("importTemplates", ""), Json("importCollectionFromFile", ""));
         Assert.Equal(
-            [("importSettings", "{\"settings\":true}"), ("importTemplates", "[\"templates\"]"), ("part", collection[..768000]), ("importCollectionFromFile", collection[768000..])],
+            [("importSettings", "{\"settings\":true}"), ("part", templates[..768000]), ("importTemplates", templates[768000..]), ("part", collection[..768000]), ("importCollectionFromFile", collection[768000..])],
             replies);
     }
 
