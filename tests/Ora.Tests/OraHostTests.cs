@@ -30,7 +30,17 @@ public class OraHostTests
 
     private string AppFolder => Path.Combine(_home, "ORA");
 
-    private string Opened => File.Exists(Path.Combine(_home, "opened.txt")) ? File.ReadAllText(Path.Combine(_home, "opened.txt")) : "";
+    /// <summary>The files opened, one a line; the host doesn't wait for its opener, so this waits for the count.</summary>
+    private string[] Opened(int count)
+    {
+        string opened = Path.Combine(_home, "opened.txt");
+        string[] lines = [];
+        for (int i = 0; i < 100 && lines.Length < count; i++, Thread.Sleep(100))
+        {
+            lines = File.Exists(opened) ? File.ReadAllLines(opened) : [];
+        }
+        return lines;
+    }
 
     private string Log => string.Concat(Directory.GetFiles(Path.Combine(AppFolder, "Logs")).Select(File.ReadAllText));
 
@@ -144,7 +154,7 @@ public class OraHostTests
         Run(null, Json("log", "plain line"), Json("log-error", "failing line"), Json("openLog", ""));
         Assert.Contains("INFO: plain line", Log);
         Assert.Contains("ERROR: failing line", Log);
-        Assert.Equal(Directory.GetFiles(Path.Combine(AppFolder, "Logs")).Single(), Opened.Trim());
+        Assert.Equal([Directory.GetFiles(Path.Combine(AppFolder, "Logs")).Single()], Opened(1));
     }
 
     [Fact]
@@ -235,7 +245,7 @@ public class OraHostTests
         Assert.Contains("Library text", libraryReport);
         Assert.Contains("a &amp; b", libraryReport);
         Assert.True(File.Exists(Path.Combine(reports, "report.css")));
-        Assert.Equal([Path.Combine(reports, "collection_report.html"), Path.Combine(reports, "template_library_report.html")], Opened.Trim().Split('\n'));
+        Assert.Equal([Path.Combine(reports, "collection_report.html"), Path.Combine(reports, "template_library_report.html")], Opened(2).OrderBy(f => f));
         Assert.Contains("Error creating report", Log);
     }
 
