@@ -200,7 +200,7 @@ namespace CalnoVia.PropertyControls
         /// </summary>
         private void MoveTreesToEnd()
         {
-            XmlNodeList items = _pc.ParentElement.GetNodeList("item");
+            XmlNodeList items = _pc.ParentElement.GetNodeList("p");
             if (items.Count == 0)
             {
                 return;

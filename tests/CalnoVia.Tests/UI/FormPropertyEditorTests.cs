@@ -59,6 +59,8 @@ public class FormPropertyEditorTests
         Assert.False(rows["settings.notes"].Enabled);
         Ui.Click(form, "buttonOk");
         Assert.Equal(DialogResult.OK, form.DialogResult);
+        // OK puts tree values after the plain values.
+        Assert.Equal("settings.people", ((XmlElement)pc.File.DocumentElement!.LastChild!).GetAttribute("k"));
     }
 
     private static XmlElement[] People(PropertiesContext pc)
