@@ -11,6 +11,7 @@ using CalnoVia.WinForms;
 /// and handed to every row (PeerPropertyValueChanged), so enabled-dependencies follow them.
 /// </summary>
 public class PropertiesControl : UserControl {
+	private const int kGroupListWidth = 160;
 	private readonly PropertiesContext _pc;
 	private readonly PropertyDefinitionGroup _formGroup;
 	private readonly bool _wizardMode;
@@ -35,10 +36,13 @@ public class PropertiesControl : UserControl {
 		_wizardMode = _formGroup.Attributes["wizard"] == "1";
 
 		_split = new SplitContainer {
-			Dock = DockStyle.Fill,
+			Size = new Size(600, 400),
 			FixedPanel = FixedPanel.Panel1,
 			Panel1MinSize = 50,
 		};
+		// The group list keeps this width when the form is resized.
+		_split.SplitterDistance = kGroupListWidth;
+		_split.Dock = DockStyle.Fill;
 		_groupList = new ListBox {
 			Dock = DockStyle.Fill,
 			BorderStyle = BorderStyle.None,
