@@ -280,12 +280,14 @@ public static partial class StringExtensions
     }
 
     /// <summary>
-    /// The text before the first occurrence of <paramref name="value"/> ("_ATTR-X-IA" cut at "-"
-    /// gives "_ATTR"); unchanged when it is absent.
+    /// The text before the first (or, when <paramref name="fromLast"/>, the last) occurrence of
+    /// <paramref name="value"/>; unchanged when it is absent.
     /// </summary>
-    public static string RemoveFrom(this string s, string value, bool ignoreCase = false)
+    public static string RemoveFrom(this string s, string value, bool fromLast = false)
     {
-        int index = s.IndexOf(value, ignoreCase ? StringComparison.OrdinalIgnoreCase : StringComparison.Ordinal);
+        int index = fromLast
+            ? s.LastIndexOf(value, StringComparison.Ordinal)
+            : s.IndexOf(value, StringComparison.Ordinal);
         return index == -1 ? s : s.Substring(0, index);
     }
 
@@ -415,9 +417,10 @@ public static partial class StringExtensions
         return sb.ToString();
     }
 
-    public static string GetInternedOrAdd(this string s)
+    public static string GetInternedOrAdd(this string? s)
     {
-        return string.Intern(s);
+        // Null (a participant with no role or label) stays null.
+        return s is null ? null! : string.Intern(s);
     }
 
     #endregion

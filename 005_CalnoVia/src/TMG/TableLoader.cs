@@ -14,7 +14,11 @@ namespace CalnoVia.TMG
         /// </summary>
         static TableLoader()
         {
-            Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
+#if NETCOREAPP
+            // .NET Framework has the code pages built in; Mono fails on the provider's ANSI lookup.
+            // Mono has the code pages built in, and there the package's provider calls kernel32.
+            if (Type.GetType("Mono.Runtime") is null) Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
+#endif
         }
         internal static IIndexById<T> Load<T>(string dataFilePath)
             where T : class, IXBaseRowClass, new()
@@ -41,8 +45,12 @@ namespace CalnoVia.TMG
                     SkipDeleted = true,
                     UserObject = project
                 };
+                // Rows of another dataset than the project's are left out; dataset 0 is shared.
+                var dsidProperty = project?.DSID > 0 ? typeof(T).GetProperty("DSID") : null;
                 while (table.Read(record))
                 {
+                    if (dsidProperty is not null && System.Convert.ToInt32(dsidProperty.GetValue(record.Record)) is int dsid && dsid != 0 && dsid != project!.DSID)
+                        continue;
                     recordID = record.Record.ID;
                     // Rows without their own ID, shown by -1, are numbered by load order starting
                     // at 1.
