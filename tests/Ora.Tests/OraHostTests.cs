@@ -3,9 +3,6 @@ using System.Runtime.InteropServices;
 using System.Text.Json;
 using Xunit;
 
-// The tests drive windows on one X display: run one at a time so keys reach the right window.
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 namespace Ora.Tests;
 
 /// <summary>
