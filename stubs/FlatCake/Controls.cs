@@ -532,6 +532,8 @@ namespace FlatCake.Controls
     {
         public FlatTrackBar()
         {
+            // Callers give it a transparent background, which TrackBar refuses by default.
+            SetStyle(ControlStyles.SupportsTransparentBackColor, true);
             TickStyle = TickStyle.None;
             AutoSize = false;
         }

@@ -63,6 +63,33 @@ public class FormPropertyEditorTests
         Assert.Equal("settings.people", ((XmlElement)pc.File.DocumentElement!.LastChild!).GetAttribute("k"));
     }
 
+    [Fact]
+    public void Editor_ShowsTheOtherRowTypes()
+    {
+        var pc = Ui.LoadContext("rows");
+        pc.AddDataList("fruit", [new PropertySourceListItem("apple", "Apple"), new PropertySourceListItem("pear", "Pear")]);
+        using FormPropertyEditor form = Open(pc);
+        var rows = Rows(form);
+
+        Assert.Equal("Heading:", Ui.Find<Label>(rows["rows.heading"]).First().Text.Trim());
+        Assert.Equal("A-17", rows["rows.id"].PropertyValue);
+        Assert.Equal("2026-12-14", rows["rows.created"].PropertyValue);
+        // Free text is kept beside the named choices.
+        Assert.Equal("medium", rows["rows.size"].PropertyValue);
+        Assert.Equal("150", rows["rows.zoom"].PropertyValue);
+        Assert.Equal("/tmp/notes.txt", rows["rows.file"].PropertyValue);
+        Assert.Equal("/tmp", rows["rows.folder"].PropertyValue);
+        Assert.StartsWith("Pick", Ui.Find<Button>(rows["rows.pick"]).Single().Text);
+
+        // The bound list checks the stored items; a click on a check box stores the change.
+        var fruit = Ui.Find<FlatListBox>(rows["rows.fruit"]).Single();
+        Assert.Equal([false, true], fruit.Items.Cast<FlatCake.Binding.IBoundListItem>().Select(i => i.Enabled));
+        fruit.ToggleItem(0);
+        XmlElement stored = pc.File!.GetValueElement(pc.File.DocumentElement!, "rows.fruit")!;
+        Assert.Equal(["apple", "pear"], stored.GetNodeList("item").Cast<XmlElement>().Select(e => e.GetAttribute("k")));
+        Ui.Click(form, "buttonOk");
+    }
+
     private static XmlElement[] People(PropertiesContext pc)
         => pc.File!.GetValueElement(pc.File.DocumentElement!, "settings.people")!.GetNodeList("p").Cast<XmlElement>().ToArray();
 
