@@ -59,7 +59,6 @@ public class PropertiesControl : UserControl {
 		_split.Panel1.Controls.Add(_stepList);
 		_borderPanel = new BorderPanel {
 			Dock = DockStyle.Fill,
-			ForeColor = Color.FromArgb(204, 204, 204),
 		};
 		_split.Panel2.Controls.Add(_borderPanel);
 		Controls.Add(_split);

@@ -32,7 +32,7 @@ namespace FlatCake.Drawing
 
         /// <summary>
         /// Draws the glyph centred in bounds. Where the icon font is missing (other systems) a
-        /// rounded mark of the same size stands in, so the icon keeps its place.
+        /// dot stands in, so the icon keeps its place.
         /// </summary>
         public static void Draw(Graphics g, string glyph, Rectangle bounds, Color color, int size,
             StringAlignment alignment = StringAlignment.Center)
@@ -48,7 +48,7 @@ namespace FlatCake.Drawing
                 g.DrawString(glyph, font, brush, bounds, format);
                 return;
             }
-            int side = Math.Max(2, Math.Min(size, Math.Min(bounds.Width, bounds.Height)) * 2 / 3);
+            int side = Math.Max(2, Math.Min(size, Math.Min(bounds.Width, bounds.Height)) / 2);
             int x = alignment switch
             {
                 StringAlignment.Near => bounds.X,
@@ -56,9 +56,9 @@ namespace FlatCake.Drawing
                 _ => bounds.X + (bounds.Width - side) / 2,
             };
             Rectangle mark = new(x, bounds.Y + (bounds.Height - side) / 2, side, side);
-            using Pen pen = new(color, Math.Max(1, side / 8));
+            using SolidBrush dot = new(color);
             g.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
-            g.DrawRectangle(pen, mark);
+            g.FillEllipse(dot, mark);
         }
     }
 }

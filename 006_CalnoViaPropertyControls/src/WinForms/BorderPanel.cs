@@ -1,7 +1,7 @@
 namespace CalnoVia.WinForms;
 
 /// <summary>
-/// A panel with a border of BorderWidth pixels drawn inside its edge, in ForeColor; its padding
+/// A panel with a border of BorderWidth pixels drawn inside its edge, in BorderColor; its padding
 /// keeps children off the border.
 /// </summary>
 public class BorderPanel : Panel {
@@ -11,6 +11,8 @@ public class BorderPanel : Panel {
 		SetStyle(ControlStyles.ResizeRedraw, true);
 		Padding = new Padding(_borderWidth);
 	}
+
+	public Color BorderColor { get; set; } = Color.FromArgb(204, 204, 204);
 
 	public int BorderWidth {
 		get => _borderWidth;
@@ -24,7 +26,7 @@ public class BorderPanel : Panel {
 	protected override void OnPaint(PaintEventArgs e) {
 		base.OnPaint(e);
 		if (_borderWidth > 0) {
-			using Pen pen = new(ForeColor, _borderWidth);
+			using Pen pen = new(BorderColor, _borderWidth);
 			int half = _borderWidth / 2;
 			e.Graphics.DrawRectangle(pen, half, half, Width - _borderWidth, Height - _borderWidth);
 		}
