@@ -76,8 +76,9 @@ public class TextEditor: IEditMenuEditor {
 	}
 
 	/// <summary>
-	/// Only definitions of class "html" can use the HTML editor, where the embedded browser runs;
-	/// the alternate flag swaps it with the plain one. With HtmlEditorIsDefault true, false picks HTML and true picks plain.
+	/// Only definitions of class "html" can use the HTML editor; the alternate flag swaps it with
+	/// the plain one. With HtmlEditorIsDefault true, false picks HTML and true picks plain.
+	/// Where no embedded browser runs (Mono), the plain editor is used.
 	/// </summary>
 	private bool GetUseHtmlEditor(PropertyDefinition? definition, bool useAlternateEditor) {
 		if (definition is not null

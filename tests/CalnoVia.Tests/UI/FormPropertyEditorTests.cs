@@ -1,3 +1,4 @@
+using System.Drawing;
 using System.Windows.Forms;
 using System.Xml;
 using CalnoVia.Properties;
@@ -87,6 +88,36 @@ public class FormPropertyEditorTests
         fruit.ToggleItem(0);
         XmlElement stored = pc.File!.GetValueElement(pc.File.DocumentElement!, "rows.fruit")!;
         Assert.Equal(["apple", "pear"], stored.GetNodeList("item").Cast<XmlElement>().Select(e => e.GetAttribute("k")));
+        Ui.Click(form, "buttonOk");
+    }
+
+    [Fact]
+    public void ColorRow_TakesPaletteAndEditorChoices()
+    {
+        var pc = Ui.LoadContext("settings");
+        using FormPropertyEditor form = Open(pc);
+        PropertyControl row = Rows(form)["settings.color"];
+        // The general palette sits left of the theme palette.
+        var general = Ui.Find<CalnoVia.Colors.ColorPaletteButton>(row).OrderBy(b => b.Left).First();
+
+        // The general palette is filled when first opened; a pick becomes the value.
+        general.PerformClick();
+        Ui.Pump();
+        Assert.Equal(Color.FromArgb(0x33, 0xCC, 0x00).ToArgb(), general.GetColor("33CC00")!.Value.ToArgb());
+        general.Select("33CC00");
+        Assert.Equal("#33CC00", row.PropertyValue);
+        Assert.Equal("#33CC00", Stored(pc, "settings.color"));
+
+        // The editor starts from the current colour; OK gives the new one.
+        Ui.OnNextDialog(dialog =>
+        {
+            var editor = Assert.IsType<CalnoVia.Colors.FormColorEditor>(dialog);
+            Assert.Equal("33CC00", editor.ColorHex);
+            editor.Color = Color.FromArgb(0x12, 0x34, 0x56);
+            editor.DialogResult = DialogResult.OK;
+        });
+        Ui.Find<CalnoVia.Colors.ColorEditorButton>(row).Single().PerformClick();
+        Assert.Equal("#123456", row.PropertyValue);
         Ui.Click(form, "buttonOk");
     }
 
