@@ -121,6 +121,41 @@ public class FormPropertyEditorTests
         Ui.Click(form, "buttonOk");
     }
 
+    /// <summary>The user-style handler's Edit items copy the filled rules and paste them into the first free slots.</summary>
+    [Fact]
+    public void UserStyles_CopyAndPasteRules()
+    {
+        FormPropertyEditor OpenStyles(PropertiesContext pc)
+        {
+            var form = new FormPropertyEditor { DialogHandler = new UserStyleDialogHandler(pc, "user-style", false) };
+            form.Initialize(pc);
+            form.Show();
+            Ui.Pump();
+            return form;
+        }
+        ToolStripItem Item(Form form, string text)
+            => form.MainMenuStrip!.Items.OfType<ToolStripMenuItem>().SelectMany(m => m.DropDownItems.Cast<ToolStripItem>()).First(i => i.Text == text);
+
+        var source = Ui.LoadContext("user-style");
+        using (FormPropertyEditor form = OpenStyles(source))
+        {
+            ((PropertiesControl)source.PropertiesControl!).SetPropertyValue("user-style.selector-2", "h1");
+            ((PropertiesControl)source.PropertiesControl!).SetPropertyValue("user-style.parameters-2", "color: red");
+            Item(form, "ui.menu-edit-copy-user-style").PerformClick();
+            Ui.Click(form, "buttonOk");
+        }
+        Assert.Contains("h1", Clipboard.GetText());
+
+        var target = Ui.LoadContext("user-style");
+        using (FormPropertyEditor form = OpenStyles(target))
+        {
+            Item(form, "ui.menu-edit-paste-user-style").PerformClick();
+            Assert.Equal("h1", Stored(target, "user-style.selector-1"));
+            Assert.Equal("color: red", Stored(target, "user-style.parameters-1"));
+            Ui.Click(form, "buttonOk");
+        }
+    }
+
     private static XmlElement[] People(PropertiesContext pc)
         => pc.File!.GetValueElement(pc.File.DocumentElement!, "settings.people")!.GetNodeList("p").Cast<XmlElement>().ToArray();
 
