@@ -1,3 +1,4 @@
+using System.Drawing;
 using System.Windows.Forms;
 using System.Xml;
 using CalnoVia.Properties;
@@ -61,6 +62,98 @@ public class FormPropertyEditorTests
         Assert.Equal(DialogResult.OK, form.DialogResult);
         // OK puts tree values after the plain values.
         Assert.Equal("settings.people", ((XmlElement)pc.File.DocumentElement!.LastChild!).GetAttribute("k"));
+    }
+
+    [Fact]
+    public void Editor_ShowsTheOtherRowTypes()
+    {
+        var pc = Ui.LoadContext("rows");
+        pc.AddDataList("fruit", [new PropertySourceListItem("apple", "Apple"), new PropertySourceListItem("pear", "Pear")]);
+        using FormPropertyEditor form = Open(pc);
+        var rows = Rows(form);
+
+        Assert.Equal("Heading:", Ui.Find<Label>(rows["rows.heading"]).First().Text.Trim());
+        Assert.Equal("A-17", rows["rows.id"].PropertyValue);
+        Assert.Equal("2026-12-14", rows["rows.created"].PropertyValue);
+        // Free text is kept beside the named choices.
+        Assert.Equal("medium", rows["rows.size"].PropertyValue);
+        Assert.Equal("150", rows["rows.zoom"].PropertyValue);
+        Assert.Equal("/tmp/notes.txt", rows["rows.file"].PropertyValue);
+        Assert.Equal("/tmp", rows["rows.folder"].PropertyValue);
+        Assert.StartsWith("Pick", Ui.Find<Button>(rows["rows.pick"]).Single().Text);
+
+        // The bound list checks the stored items; a click on a check box stores the change.
+        var fruit = Ui.Find<FlatListBox>(rows["rows.fruit"]).Single();
+        Assert.Equal([false, true], fruit.Items.Cast<FlatCake.Binding.IBoundListItem>().Select(i => i.Enabled));
+        fruit.ToggleItem(0);
+        XmlElement stored = pc.File!.GetValueElement(pc.File.DocumentElement!, "rows.fruit")!;
+        Assert.Equal(["apple", "pear"], stored.GetNodeList("item").Cast<XmlElement>().Select(e => e.GetAttribute("k")));
+        Ui.Click(form, "buttonOk");
+    }
+
+    [Fact]
+    public void ColorRow_TakesPaletteAndEditorChoices()
+    {
+        var pc = Ui.LoadContext("settings");
+        using FormPropertyEditor form = Open(pc);
+        PropertyControl row = Rows(form)["settings.color"];
+        // The general palette sits left of the theme palette.
+        var general = Ui.Find<CalnoVia.Colors.ColorPaletteButton>(row).OrderBy(b => b.Left).First();
+
+        // The general palette is filled when first opened; a pick becomes the value.
+        general.PerformClick();
+        Ui.Pump();
+        Assert.Equal(Color.FromArgb(0x33, 0xCC, 0x00).ToArgb(), general.GetColor("33CC00")!.Value.ToArgb());
+        general.Select("33CC00");
+        Assert.Equal("#33CC00", row.PropertyValue);
+        Assert.Equal("#33CC00", Stored(pc, "settings.color"));
+
+        // The editor starts from the current colour; OK gives the new one.
+        Ui.OnNextDialog(dialog =>
+        {
+            var editor = Assert.IsType<CalnoVia.Colors.FormColorEditor>(dialog);
+            Assert.Equal("33CC00", editor.ColorHex);
+            editor.Color = Color.FromArgb(0x12, 0x34, 0x56);
+            editor.DialogResult = DialogResult.OK;
+        });
+        Ui.Find<CalnoVia.Colors.ColorEditorButton>(row).Single().PerformClick();
+        Assert.Equal("#123456", row.PropertyValue);
+        Ui.Click(form, "buttonOk");
+    }
+
+    /// <summary>The user-style handler's Edit items copy the filled rules and paste them into the first free slots.</summary>
+    [Fact]
+    public void UserStyles_CopyAndPasteRules()
+    {
+        FormPropertyEditor OpenStyles(PropertiesContext pc)
+        {
+            var form = new FormPropertyEditor { DialogHandler = new UserStyleDialogHandler(pc, "user-style", false) };
+            form.Initialize(pc);
+            form.Show();
+            Ui.Pump();
+            return form;
+        }
+        ToolStripItem Item(Form form, string text)
+            => form.MainMenuStrip!.Items.OfType<ToolStripMenuItem>().SelectMany(m => m.DropDownItems.Cast<ToolStripItem>()).First(i => i.Text == text);
+
+        var source = Ui.LoadContext("user-style");
+        using (FormPropertyEditor form = OpenStyles(source))
+        {
+            ((PropertiesControl)source.PropertiesControl!).SetPropertyValue("user-style.selector-2", "h1");
+            ((PropertiesControl)source.PropertiesControl!).SetPropertyValue("user-style.parameters-2", "color: red");
+            Item(form, "ui.menu-edit-copy-user-style").PerformClick();
+            Ui.Click(form, "buttonOk");
+        }
+        Assert.Contains("h1", Clipboard.GetText());
+
+        var target = Ui.LoadContext("user-style");
+        using (FormPropertyEditor form = OpenStyles(target))
+        {
+            Item(form, "ui.menu-edit-paste-user-style").PerformClick();
+            Assert.Equal("h1", Stored(target, "user-style.selector-1"));
+            Assert.Equal("color: red", Stored(target, "user-style.parameters-1"));
+            Ui.Click(form, "buttonOk");
+        }
     }
 
     private static XmlElement[] People(PropertiesContext pc)
