@@ -347,7 +347,7 @@ sealed class CollectionReport : ICommandHandler
         return propertyGroups;
     }
 
-    private static string Plural(int count, string one, string many)
+    internal static string Plural(int count, string one, string many)
     {
         return Plural(count, one, many, many);
     }
@@ -467,27 +467,35 @@ sealed class CollectionReport : ICommandHandler
         {
             html.Tag("h4", $"{heading} - {collection.Repository} - {collection.Name}");
 
-            html.TagOpen("ol", HtmlUtility.GetClassAttribute("template-list"));
+            AddTemplateList(html, templates);
+        }
+    }
 
-            foreach (var template in templates)
+    /// <summary>
+    /// Writes the templates as an ordered list; the template library report uses it too.
+    /// </summary>
+    internal static void AddTemplateList(HtmlBuilder html, IEnumerable<CollectionTemplate> templates)
+    {
+        html.TagOpen("ol", HtmlUtility.GetClassAttribute("template-list"));
+
+        foreach (var template in templates)
+        {
+            html.TagOpen("li");
+            // Names and template text are HTML-encoded here, while group names in headings and
+            // links are passed as they are.
+            html.Tag("span", HttpUtility.HtmlEncode(template.Name), HtmlUtility.GetClassAttribute("template_name"));
+
+            if (!string.IsNullOrEmpty(template.Template))
             {
-                html.TagOpen("li");
-                // Names and template text are HTML-encoded here, while group names in headings and
-                // links are passed as they are.
-                html.Tag("span", HttpUtility.HtmlEncode(template.Name), HtmlUtility.GetClassAttribute("template_name"));
-
-                if (!string.IsNullOrEmpty(template.Template))
-                {
-                    html.TagOpen("pre");
-                    html.Tag("code", HttpUtility.HtmlEncode(template.Template), HtmlUtility.GetAttribute("data-language", "ora"));
-                    html.TagClose();
-                }
-
+                html.TagOpen("pre");
+                html.Tag("code", HttpUtility.HtmlEncode(template.Template), HtmlUtility.GetAttribute("data-language", "ora"));
                 html.TagClose();
             }
 
             html.TagClose();
         }
+
+        html.TagClose();
     }
 
     private void WriteHtmlPage(string path, List<CollectionProperty> collections)

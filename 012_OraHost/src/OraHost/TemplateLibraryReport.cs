@@ -1,7 +1,6 @@
 using CalnoVia.Html;
 using System.Diagnostics;
 using System.Text.Json;
-using System.Web;
 
 namespace OraHost;
 
@@ -98,24 +97,7 @@ sealed class TemplateLibraryReport : ICommandHandler
         if (templates.Count > 0)
         {
             html.Tag("h2", heading);
-            html.TagOpen("ol", HtmlUtility.GetClassAttribute("template-list"));
-
-            foreach (var template in templates)
-            {
-                html.TagOpen("li");
-                html.Tag("span", HttpUtility.HtmlEncode(template.Name), HtmlUtility.GetClassAttribute("template_name"));
-
-                if (!string.IsNullOrEmpty(template.Template))
-                {
-                    html.TagOpen("pre");
-                    html.Tag("code", HttpUtility.HtmlEncode(template.Template), HtmlUtility.GetAttribute("data-language", "ora"));
-                    html.TagClose();
-                }
-
-                html.TagClose();
-            }
-
-            html.TagClose();
+            CollectionReport.AddTemplateList(html, templates);
         }
     }
 
@@ -123,7 +105,7 @@ sealed class TemplateLibraryReport : ICommandHandler
     {
         var html = new HtmlBuilder();
         var count = textTemplates.Count + autoTypeTemplates.Count;
-        html.Tag("div", count.ToString() + (count == 1 ? " template" : " templates"), HtmlUtility.GetClassAttribute("repository_count"));
+        html.Tag("div", count.ToString() + CollectionReport.Plural(count, " template", " templates"), HtmlUtility.GetClassAttribute("repository_count"));
         ShowTemplates(html, "Text Templates", textTemplates);
         ShowTemplates(html, "Auto Type Templates", autoTypeTemplates);
 
