@@ -15,8 +15,19 @@ public static class TextDecoder
     /// </summary>
     static TextDecoder()
     {
-        // Mono has the code pages built in, and there the package's provider calls kernel32.
-        if (Type.GetType("Mono.Runtime") is null) Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
+        RegisterCodePages();
+    }
+
+    /// <summary>
+    /// Registers the code-page provider; Mono has the code pages built in, and there the
+    /// package's provider calls kernel32, which breaks Encoding.GetEncoding(0).
+    /// </summary>
+    internal static void RegisterCodePages()
+    {
+        if (Type.GetType("Mono.Runtime") is null)
+        {
+            Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
+        }
     }
 
     public static Encoding? DetectAndDecode(string filepath, out string? text, int bytesToInspect = DefaultBytesToInspect)

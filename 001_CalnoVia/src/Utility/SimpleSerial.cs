@@ -11,8 +11,7 @@ namespace CalnoVia.Utility
         private static Encoding GetEncoding()
         {
             //https://msdn.microsoft.com/en-us/library/system.text.codepagesencodingprovider(v=vs.110).aspx
-            // Mono has the code pages built in, and there the package's provider calls kernel32.
-            if (Type.GetType("Mono.Runtime") is null) Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
+            TextDecoder.RegisterCodePages();
             return Encoding.GetEncoding(1252);
         }
         public static bool ValidateKey(string serialNumber, string instanceKey)

@@ -16,8 +16,7 @@ namespace CalnoVia.TMG
         {
 #if NETCOREAPP
             // .NET Framework has the code pages built in; Mono fails on the provider's ANSI lookup.
-            // Mono has the code pages built in, and there the package's provider calls kernel32.
-            if (Type.GetType("Mono.Runtime") is null) Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
+            TextDecoder.RegisterCodePages();
 #endif
         }
         internal static IIndexById<T> Load<T>(string dataFilePath)
