@@ -8,7 +8,8 @@ namespace Ora.Tests;
 /// <summary>
 /// OraHost started as the browser starts it, with framed messages on stdin; its prompts and
 /// message boxes answered as a person would (xdotool). HOME is a fresh folder, so the host's
-/// application folder is HOME/ORA; an xdg-open there records what the host opens.
+/// application folder is HOME/ORA; an xdg-open there records what the host opens and, as
+/// openers do, prints a line.
 /// </summary>
 public class OraHostTests
 {
@@ -21,7 +22,7 @@ public class OraHostTests
         Directory.CreateDirectory(Path.Combine(_home, "bin"));
         Directory.CreateDirectory(Path.Combine(AppFolder, "Settings"));
         string opener = Path.Combine(_home, "bin", "xdg-open");
-        File.WriteAllText(opener, "#!/bin/sh\necho \"$1\" >> \"$HOME/opened.txt\"\n");
+        File.WriteAllText(opener, "#!/bin/sh\necho \"$1\" >> \"$HOME/opened.txt\"\necho Opening in existing browser session.\n");
         Process.Start("chmod", $"+x \"{opener}\"")!.WaitForExit();
     }
 
@@ -231,7 +232,8 @@ public class OraHostTests
             + "\"fs.1\":[{\"u\":0,\"r\":\"Cite\",\"t\":\"<i>x</i>\"}],"
             + "\"fs.2\":[{\"u\":2,\"r\":\"parent\",\"t\":\"fs.1\"},{\"u\":1,\"t\":\"typed\"}]}";
         string library = "[{\"u\":0,\"r\":\"Library text\",\"t\":\"a & b\"},{\"u\":1,\"t\":\"keys\"}]";
-        Run(DismissMessageBox, Json("collectionReport", collections), Json("templateLibraryReport", library), Json("templateLibraryReport", "{"));
+        var replies = Run(DismissMessageBox, Json("collectionReport", collections), Json("templateLibraryReport", library), Json("templateLibraryReport", "{"), Json("echo", "after"));
+        Assert.Equal([("echo", "after")], replies);
 
         string reports = Path.Combine(AppFolder, "Reports");
         string collectionReport = File.ReadAllText(Path.Combine(reports, "collection_report.html"));

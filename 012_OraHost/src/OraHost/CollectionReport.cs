@@ -379,7 +379,7 @@ sealed class CollectionReport : ICommandHandler
             {
                 // UseShellExecute lets Windows open the HTML file with the default browser.
                 var psi = Utility.GetShellStartInfo(filePath);
-                Process.Start(psi);
+                Utility.StartDiscardingOutput(psi);
 
                 return true;
             }

@@ -19,7 +19,7 @@ sealed class OpenLog : ICommandHandler
         {
             _oraLog.Info($"opening log '{_oraLog.FilePath}'.");
             var psi = Utility.GetShellStartInfo(_oraLog.FilePath);
-            Process.Start(psi);
+            Utility.StartDiscardingOutput(psi);
         }
         catch (Exception x)
         {

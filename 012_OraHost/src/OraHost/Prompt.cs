@@ -33,7 +33,7 @@ internal sealed class Prompt
             UseShellExecute = false,
         };
         _oraLog.Info($"prompting '{promptCode}'");
-        using (var process = Process.Start(startInfo))
+        using (var process = Utility.StartDiscardingOutput(startInfo))
         {
             process!.WaitForExit();
         }

@@ -81,7 +81,7 @@ sealed class TemplateLibraryReport : ICommandHandler
         {
             _oraLog.Info($"opening report '{filePath}'.");
             var psi = Utility.GetShellStartInfo(filePath);
-            Process.Start(psi);
+            Utility.StartDiscardingOutput(psi);
         }
         catch (Exception x)
         {

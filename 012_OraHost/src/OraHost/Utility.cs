@@ -53,6 +53,21 @@ internal static class Utility
     }
 
     /// <summary>
+    /// Starts a process. The host's stdout is the channel to the browser, so what a process not
+    /// started through the shell prints is read and dropped.
+    /// </summary>
+    public static Process StartDiscardingOutput(ProcessStartInfo startInfo)
+    {
+        startInfo.RedirectStandardOutput = !startInfo.UseShellExecute;
+        var process = Process.Start(startInfo)!;
+        if (startInfo.RedirectStandardOutput)
+        {
+            process.BeginOutputReadLine();
+        }
+        return process;
+    }
+
+    /// <summary>
     /// Quotes one argument: Windows splits the command line by the C runtime's rules, Mono
     /// elsewhere like a POSIX shell, where a backslash escapes '"' and '\' inside quotes.
     /// </summary>
