@@ -3,8 +3,9 @@ namespace CalnoVia.Text;
 /// <summary>
 /// Fixes name parts typed in capitals: every letter that follows another letter is lower-cased,
 /// so "SMITH-JONES" gives "Smith-Jones" and "O'NEIL" gives "O'Neil". Words in the optional word
-/// list (one per line) keep the list's spelling, e.g. "McDonald"; for surnames a list word also
-/// fixes the start of a longer word ("Mac" gives "MacLeod"). Changes counts the values changed.
+/// list (one per line) keep the list's spelling, e.g. "McDonald"; for surnames a list word that
+/// starts with a capital also fixes the start of a longer word ("Mac" gives "MacLeod"), while
+/// lower-case particles ("van", "de") match whole words only. Changes counts the values changed.
 /// </summary>
 public sealed class LowerCaseFollowingLetter
 {
@@ -69,7 +70,7 @@ public sealed class LowerCaseFollowingLetter
         {
             foreach (var prefix in _words.Keys)
             {
-                if (prefix.Length < word.Length && word.StartsWith(prefix, StringComparison.OrdinalIgnoreCase))
+                if (char.IsUpper(prefix[0]) && prefix.Length < word.Length && word.StartsWith(prefix, StringComparison.OrdinalIgnoreCase))
                     return prefix + word[prefix.Length] + word.Substring(prefix.Length + 1).ToLower();
             }
         }
