@@ -141,6 +141,9 @@ public sealed partial class FolderSet
 		extension = "." + extension;
 		for (int folderIndex = 0; folderIndex < folders.Count; folderIndex++)
 		{
+			// A folder that does not exist (a subfolder set keeps them) gives no files.
+			if (!Directory.Exists(folders[folderIndex]))
+				continue;
 			// Directory patterns with a three-letter extension also match longer extensions that
 			// begin with it, for example "*.htm" also returns ".html" files.
 			foreach (string filePath in Directory.EnumerateFiles(folders[folderIndex], "*" + extension))
