@@ -274,7 +274,7 @@ public sealed partial class Project
     {
         var set = new FolderSet(Path.Combine(
             RuntimeConfigurationPath.GetUserApplicationFolder(), "Languages"));
-        set.AddFolder(Path.Combine(
+        set.AddFolderAtBottom(Path.Combine(
             ApplicationInformation.RtPath.BaseDirectory,
             @"Languages"));
         // The user folder is added first, so a user's file overrides the stock one. A file with no
