@@ -6,7 +6,7 @@ namespace CalnoVia.VariableFormatter
     /// <summary>
     /// None is zero so that a default value means no switch.
     /// </summary>
-    public enum SwitchType { None = 0, SwitchOnValue, ExpressionTrueFalse, ExpressionTrue, Private, Value = SwitchOnValue }
+    public enum SwitchType { None = 0, SwitchOnValue, ExpressionTrueFalse, ExpressionTrue, Private, Value = ExpressionTrueFalse }
     public interface ISwitchParser
     {
         SwitchType SwitchType { get; }
