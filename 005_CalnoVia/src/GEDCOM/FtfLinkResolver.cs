@@ -27,10 +27,10 @@ namespace CalnoVia.GEDCOM
         private string EmbeddedCitation(int index) {
             if (Element != null) {
                 // The counter goes up on every attempt, even one that finds no citation. Index is
-                // 1-based, so 0 would fail at children[-1].
+                // 1-based.
                 _embeddedCitations++;
                 List<GedElement> children = Element.GetChildren("SOUR");
-                if (index <= children.Count) {
+                if (index >= 1 && index <= children.Count) {
                     if (children[index - 1] is GedElementCitation citation) {
                         // Marks the citation with its source index while the placeholder uses the
                         // running embed number.
