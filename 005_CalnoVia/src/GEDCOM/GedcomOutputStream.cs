@@ -14,7 +14,7 @@ namespace CalnoVia.GEDCOM
     {
     	private const int kOutputBufferSize = 1024;
     	private const int kOutputCharsChunk = 512;
-    	private readonly byte[] outputBytes;
+    	private byte[] outputBytes;
     	private readonly char[] outputChar;
     	private readonly byte[] outputNewline;
     	private readonly char[] _newLineChars;
@@ -245,7 +245,7 @@ namespace CalnoVia.GEDCOM
         	// Short single-line values take the fast path and skip CONT/CONC handling.
         	if (value.IndexOfAny(_newLineChars) == -1 && value.Length <= MaxValueLength)
             {
-                WriteValueWithoutSpecialCharacters(value.Trim());
+                WriteEntryWithConc(level, value.Trim());
                 return;
             }
             int index = 0;
@@ -369,8 +369,11 @@ namespace CalnoVia.GEDCOM
         {
         	if (!text.IsNullOrEmpty())
         	{
-        		// Encodes at most 512 chars per pass so the 1024-byte buffer is never overrun for
-        		// text that encodes to two bytes per char or less.
+        		// Encodes at most 512 chars per pass into a buffer sized for the encoding's longest
+        		// form of such a chunk.
+        		int maxBytes = Encoding.GetMaxByteCount(kOutputCharsChunk);
+        		if (outputBytes.Length < maxBytes)
+        			outputBytes = new byte[maxBytes];
         		for (int index = 0; index < text.Length; index += kOutputCharsChunk)
         		{
         			int bytesToWrite = Encoding.GetBytes(text, index, Math.Min(kOutputCharsChunk, text.Length - index), outputBytes, 0);
