@@ -38,6 +38,8 @@ public sealed class FilesAndFoldersTests : IDisposable
 
         var languages = set.NewFolderSetForSubFolder("Languages", true);
         Assert.Equal(new[] { Path.Combine(_root, "stock", "Languages") }, languages.Folders);
+        // A folder without the subfolder adds no files (as a file-set row lists them).
+        Assert.Equal(new[] { Path.Combine(_root, "stock", "Languages", "en.xml") }, set.NewFolderSetForSubFolder("Languages", false).GetFilePathsByExtension("xml"));
         Assert.Equal(new[] { Path.Combine(_root, "user", "Themes", "Dark") }, set.NewFolderSetForSubFolder("Themes", false).GetSubFolders(true, ""));
         Assert.Equal(Path.Combine(_root, "user", "Themes"), set.GetSubFolder("Themes"));
     }

@@ -65,20 +65,13 @@ public class TextTests
     [Fact]
     public void LowerCaseFollowingLetterKeepsListedSpellings()
     {
-        var path = Path.GetTempFileName();
-        try
-        {
-            File.WriteAllLines(path, ["McDonald", "Mac"]);
-            var lcfl = new LowerCaseFollowingLetter(path, true);
-            Assert.Equal("McDonald", lcfl.ChangeCase("MCDONALD"));
-            Assert.Equal("MacLeod", lcfl.ChangeCase("MACLEOD"));
-            Assert.Equal("MacLeod", new LowerCaseFollowingLetter("", false) { IgnoreMixedCase = true }.ChangeCase("MacLeod"));
-            Assert.Equal(2, lcfl.Changes);
-        }
-        finally
-        {
-            File.Delete(path);
-        }
+        // The shipped surname list: Mc and Mac also fix the start of a longer surname, while the
+        // particles (van, de, du, le) match whole words only.
+        var lcfl = new LowerCaseFollowingLetter(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "surnames.txt"), true);
+        string[] names = ["MCDONALD", "MACLEOD", "MCDOWELL", "VAN DYKE", "DUNCAN", "LEE", "VANCE", "DELANEY", "DUPONT"];
+        Assert.Equal(["McDonald", "MacLeod", "McDowell", "van Dyke", "Duncan", "Lee", "Vance", "Delaney", "Dupont"], names.Select(lcfl.ChangeCase));
+        Assert.Equal("MacLeod", new LowerCaseFollowingLetter("", false) { IgnoreMixedCase = true }.ChangeCase("MacLeod"));
+        Assert.Equal(names.Length, lcfl.Changes);
     }
 
     [Fact]

@@ -91,12 +91,12 @@ public class GedcomTests
     {
         // The file ends without TRLR: the last record (R1) must still be finished and indexed.
         // A 16-byte read buffer makes lines and CR LF pairs straddle the buffer's end.
-        var doc = Load(WriteFile(Sample.Replace("\n", "\r\n")), bufferSize: 16);
+        var doc = Load(WriteFile(Sample.Replace("/ Jr\n", "/ Jr\n2 SPFX van\n").Replace("\n", "\r\n")), bufferSize: 16);
 
         GedElementPerson john = doc.PersonIndex["I1"];
         Assert.Equal((1, 'M'), (john.ID, john.Gender));
         var name = (GedElementName)john.GetSingleChild("NAME");
-        Assert.Equal(("John", "Smith", "Jr"), (name.NameParts["Given"], name.NameParts["Surname"], name.NameParts["Suffix"]));
+        Assert.Equal(("John", "van", "Smith", "Jr"), (name.NameParts["Given"], name.NameParts["PreSurname"], name.NameParts["Surname"], name.NameParts["Suffix"]));
 
         var birth = (GedElementEvent)john.GetSingleChild("BIRT");
         Assert.Equal((TagGroup.Birth, 1850), (birth.TagType.Group, (int)birth.Date.Date1.Year));
@@ -145,6 +145,15 @@ public class GedcomTests
         var doc = Load(path);
         Assert.Equal(text, doc.PersonIndex["I1"].GetSingleChild("NOTE").Value);
 
+        // GEDCOM 7 doubles only a leading at-sign, in short values too; a long line of CJK text
+        // is written whole.
+        var v7 = new MemoryStream();
+        string cjk = new string('\u4E2D', 400);
+        var output7 = new GedcomOutputStream(v7) { GedcomVersion = "7.0", MaxValueLength = 1000 };
+        output7.WriteTag(1, "NOTE", "@home a@b");
+        output7.WriteTag(1, "NOTE", cjk);
+        Assert.Equal("1 NOTE @@home a@b\r\n1 NOTE " + cjk + "\r\n", Encoding.UTF8.GetString(v7.ToArray()));
+
         // Levels past 9 are written in full.
         var deep = new MemoryStream();
         new GedcomOutputStream(deep).WriteTag(10, "_X");
@@ -160,8 +169,9 @@ public class GedcomTests
         Assert.Contains("<p><span class=\"rt-ff-Arial\">A</span>", html);
         Assert.Contains("<ul class=\"fh\">\n<li><p>x <a href=\"http://a.b/c\">site</a>", html);
 
-        // In a Family Historian file, notes marked _FMT 1 are converted while loading.
-        var doc = Load(WriteFile("0 HEAD\n1 SOUR FAMILY_HISTORIAN\n1 CHAR UTF-8\n0 @N1@ NOTE Hello <b>bold</b>\n1 _FMT 1\n0 @N2@ NOTE Plain <b>\n0 TRLR\n"));
+        // In a Family Historian file, notes marked _FMT 1 are converted while loading; an embedded
+        // citation index outside the note's citations gives no text.
+        var doc = Load(WriteFile("0 HEAD\n1 SOUR FAMILY_HISTORIAN\n1 CHAR UTF-8\n0 @N1@ NOTE Hello <b>bold</b><cit=0>\n1 _FMT 1\n0 @N2@ NOTE Plain <b>\n0 TRLR\n"));
         Assert.StartsWith("<div class=\"gs-rt rt-ftf\">\n<p>Hello <b>bold</b>", doc.NoteIndex["N1"].Value.Replace("\r\n", "\n"));
         Assert.Equal("Plain <b>", doc.NoteIndex["N2"].Value);
 
@@ -176,11 +186,15 @@ public class GedcomTests
         var rm = Load(WriteFile(
             "0 HEAD\n1 SOUR RootsMagic\n2 VERS 9.1\n1 CHAR UTF-8\n" +
             "0 _TMPLT\n1 TID 1\n1 NAME Register\n1 FIELD\n2 NAME Author\n2 TYPE Name\n1 FIELD\n2 NAME Title\n2 TYPE Text\n" +
-            "1 FOOTNOTE [Author], [Title]\n1 SHORT [Author]\n" +
-            "0 @S1@ SOUR\n1 _TMPLT\n2 TID 1\n2 FIELD\n3 NAME Author\n3 VALUE John Smith\n2 FIELD\n3 NAME Title\n3 VALUE Parish register\n0 TRLR\n"),
-            new SourceTemplateMaker(new Parser(), rmDispatcher));
+            "1 FOOTNOTE [Author], [Title]<?[Page]|, page [Page]|, no page>\n1 SHORT [Author]\n" +
+            "0 @S1@ SOUR\n1 _TMPLT\n2 TID 1\n2 FIELD\n3 NAME Author\n3 VALUE John Smith\n2 FIELD\n3 NAME Title\n3 VALUE Parish register\n" +
+            "2 FIELD\n3 NAME Page\n3 VALUE 12\n0 TRLR\n"),
+            new SourceTemplateMaker(new Parser { SwitchVariableParser = new CalnoVia.RootsMagic.RootsMagicSwitchParser() }, rmDispatcher));
         Assert.Equal("RootsMagic", rm.SourceApplication);
-        Assert.Equal("John Smith, Parish register", rm.SourceFormatters["1"].Format(rm.SourceIndex["S1"].Parts));
+        // The value switch <?test|then|else> prints the second or the third alternative.
+        Assert.Equal("John Smith, Parish register, page 12", rm.SourceFormatters["1"].Format(rm.SourceIndex["S1"].Parts));
+        rm.SourceIndex["S1"].Parts["Page"] = "";
+        Assert.Equal("John Smith, Parish register, no page", rm.SourceFormatters["1"].Format(rm.SourceIndex["S1"].Parts));
 
         var fhDispatcher = new CalnoVia.FamilyHistorian.SourceDispatcher(null!);
         fhDispatcher.RegisterHandlers();

@@ -21,13 +21,13 @@ public class TmgProjectTests : IDisposable
 
     private static string Date(string yyyymmdd) => ("1" + yyyymmdd + "00").PadRight(30, '0');
 
-    private static Project OpenProject(string pjcPath, int dsid = 1)
+    private static Project OpenProject(string pjcPath, int dsid = 1, string sentenceCulture = "en")
     {
         var document = new XmlDocument();
         document.LoadXml("<p><p k='tmg.place-l3' v='1'/></p>");
         var definitions = new PropertyDefinitions();
         var english = new GenDateFormatInformationEnglish();
-        return new Project(pjcPath, dsid, "en", "en", new PrinterCodes(CalnoVia.VariableFormatter.PunctuationHandlerFactory.GetHandler("en")),
+        return new Project(pjcPath, dsid, "en", sentenceCulture, new PrinterCodes(CalnoVia.VariableFormatter.PunctuationHandlerFactory.GetHandler("en")),
             new PropertiesContext(definitions, new PropertyFile(definitions, document)),
             new DateFormatterContext(new GenDateFormat("Aaaa d Mmm yyy"), english, english));
     }
@@ -41,6 +41,32 @@ public class TmgProjectTests : IDisposable
         var datasets = Project.GetDatasets(writer.PjcPath);
 
         Assert.Equal(["Main (#1)", "Second (#3)"], datasets.Select(d => $"{d.Name} (#{d.ID})").ToArray());
+    }
+
+    [Fact]
+    public void SentenceLanguage_TheUsersLanguagesFileComesBeforeTheStockOne()
+    {
+        string userFolder = Path.Combine(RuntimeConfigurationPath.GetUserApplicationFolder(), "Languages");
+        string userFile = Path.Combine(Directory.CreateDirectory(userFolder).FullName, "tmg-languages.xml");
+        string? usersOwn = File.Exists(userFile) ? File.ReadAllText(userFile) : null;
+        Directory.CreateDirectory(Path.Combine(_dir, "Languages"));
+        File.WriteAllText(Path.Combine(_dir, "Languages", "tmg-languages.xml"), "<languages><culture code='cs' name='CZECH'/><culture code='de' name='GERMAN'/></languages>");
+        ApplicationInformation.RtPath = new RuntimeConfigurationPath(_dir);
+        var writer = new TmgProjectWriter(_dir);
+        writer.Write([]);
+        try
+        {
+            File.WriteAllText(userFile, "<languages><culture code='cs' name='ENGLISH'/></languages>");
+            // A code the user's file lacks falls through to the stock file.
+            Assert.Equal(("ENGLISH", "GERMAN"), (OpenProject(writer.PjcPath, sentenceCulture: "cs").SentenceLanguage, OpenProject(writer.PjcPath, sentenceCulture: "de").SentenceLanguage));
+        }
+        finally
+        {
+            if (usersOwn is null)
+                File.Delete(userFile);
+            else
+                File.WriteAllText(userFile, usersOwn);
+        }
     }
 
     [Fact]
