@@ -81,7 +81,6 @@ namespace CalnoVia.PropertyControls
             buttonCancel.Anchor = AnchorStyles.Top | AnchorStyles.Right;
             buttonCancel.AutoSize = true;
             buttonCancel.AutoSizeMode = AutoSizeMode.GrowAndShrink;
-            buttonCancel.DialogResult = DialogResult.Cancel;
             buttonCancel.Highlight = false;
             buttonCancel.Location = new System.Drawing.Point(481, 3);
             buttonCancel.MinimumSize = new System.Drawing.Size(100, 0);
@@ -109,6 +108,8 @@ namespace CalnoVia.PropertyControls
             // 
             AcceptButton = buttonOk;
             CancelButton = buttonCancel;
+            // CancelButton gives the button DialogResult Cancel, which would close the form before DoCancel runs.
+            buttonCancel.DialogResult = DialogResult.None;
             ClientSize = new System.Drawing.Size(584, 412);
             Controls.Add(panelOkCloseButtons);
             KeyPreview = true;

@@ -322,7 +322,6 @@ namespace CalnoVia.PropertyControls
             // buttonCancel
             // 
             this.buttonCancel.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
-            this.buttonCancel.DialogResult = System.Windows.Forms.DialogResult.Cancel;
             this.buttonCancel.Highlight = false;
             this.buttonCancel.Location = new System.Drawing.Point(488, 6);
             this.buttonCancel.Name = "buttonCancel";

@@ -167,6 +167,7 @@ public class FormPropertyEditorTests
     {
         var pc = Ui.LoadContext("settings");
         using FormPropertyEditor form = Open(pc);
+        Messenger.CreateInstance(form, pc);
         var tree = Ui.Find<PropertyControlTree>(form).Single();
         var view = Ui.Find<FlatTreeView>(tree).Single();
         string[] Nodes() => view.Nodes.Cast<TreeNode>().Select(n => n.Text).ToArray();
@@ -194,6 +195,16 @@ public class FormPropertyEditorTests
         view.SelectedNode = view.Nodes[0];
         tree.EditNode(view.Nodes[0]);
         Assert.Equal("John Smyth", Nodes()[0]);
+        Assert.Equal("John Smyth", Titles(pc)[0]);
+        bool prompted = false;
+        Ui.OnNextDialog(dialog =>
+        {
+            Ui.Find<FlatTextBox>(Ui.Find<PropertyControl>(dialog).Single(r => r.PropertyKey == "item.title")).Single().Text = "Jon Smyth";
+            using (Ui.OnNextDialog(prompt => { prompted = true; prompt.DialogResult = DialogResult.Yes; }))
+                Ui.Click(dialog, "buttonCancel");
+        });
+        tree.EditNode(view.Nodes[0]);
+        Assert.False(prompted);
         Assert.Equal("John Smyth", Titles(pc)[0]);
 
         // Move down with the tool strip, and by dragging onto white space (to the end).

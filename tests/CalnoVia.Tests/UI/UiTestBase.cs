@@ -56,9 +56,9 @@ internal static class Ui
 
     /// <summary>
     /// Runs act on the next modal window that opens (found by polling the open forms), then
-    /// leaves closing it to act.
+    /// leaves closing it to act. Disposing the result stops waiting.
     /// </summary>
-    public static void OnNextDialog(Action<Form> act)
+    public static IDisposable OnNextDialog(Action<Form> act)
     {
         var known = new HashSet<Form>(Application.OpenForms.Cast<Form>());
         var timer = new System.Windows.Forms.Timer { Interval = 50 };
@@ -73,5 +73,6 @@ internal static class Ui
             act(dialog);
         };
         timer.Start();
+        return timer;
     }
 }
