@@ -139,6 +139,8 @@ internal static class Program
         Application.EnableVisualStyles();
         using var form = new FormPropertyEditor();
         form.Initialize(pc);
+        Messenger.CreateInstance(form, pc);
+        TextEditor.EditorFolderPath = Path.Combine(BaseDirectory, "HtmlEditor");
         if (form.ShowDialog() == DialogResult.OK)
         {
             file.Save(valuesPath);
