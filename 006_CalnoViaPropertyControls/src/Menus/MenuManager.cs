@@ -48,6 +48,10 @@ public class MenuManager {
 	public void EnableItem(string key, bool enable = true) {
 		if (FindItem(key) is ToolStripItem item) {
 			item.Enabled = enable;
+			// An item a form enables is also shown: the designer starts the File items hidden.
+			if (enable) {
+				item.Visible = true;
+			}
 		}
 	}
 

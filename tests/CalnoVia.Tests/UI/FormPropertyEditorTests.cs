@@ -226,12 +226,14 @@ public class FormPropertyEditorTests
     }
 
     [Fact]
-    public void EditMenu_CopiesAndPastesTreeItems()
+    public void Menus_CopyAndPasteTreeItems_SaveOrCancelFromFile()
     {
         var pc = Ui.LoadContext("settings");
         using FormPropertyEditor form = Open(pc);
+        Messenger.CreateInstance(form, pc);
         var view = Ui.Find<FlatTreeView>(form).Single();
         ToolStripItem MenuItem(string key) => form.MenuManager.FindItem(key)!;
+        Assert.True(MenuItem("ui.menu-file-save-and-close").Available && MenuItem("ui.menu-file-cancel-changes").Available);
 
         view.Focus();
         view.SelectedNode = view.Nodes[1];
@@ -255,7 +257,16 @@ public class FormPropertyEditorTests
         MenuItem("ui.menu-edit-cut").PerformClick();
         Assert.Equal("", title.Text);
         Assert.Equal("Smith family", Clipboard.GetText());
-        Ui.Click(form, "buttonOk");
+
+        // File > Cancel Changes after edits closes with no save prompt; Save and Close saves.
+        bool prompted = false;
+        using (Ui.OnNextDialog(prompt => { prompted = true; prompt.DialogResult = DialogResult.Yes; }))
+            MenuItem("ui.menu-file-cancel-changes").PerformClick();
+        Assert.False(prompted);
+        Assert.Equal(DialogResult.Cancel, form.DialogResult);
+        using FormPropertyEditor saved = Open(pc);
+        saved.MenuManager.FindItem("ui.menu-file-save-and-close")!.PerformClick();
+        Assert.Equal(DialogResult.OK, saved.DialogResult);
     }
 
     [Fact]
