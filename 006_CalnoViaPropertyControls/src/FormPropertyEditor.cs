@@ -181,12 +181,12 @@ namespace CalnoVia.PropertyControls
         private void DoOk()
         {
             Initialized();
-            // Mono closes a modal form as soon as DialogResult is set: the prompt learns the answer first.
-            _askSave.DialogResult = DialogResult.OK;
-            DialogResult = DialogResult.OK;
             // Marked as changed even with no edits, so the closing prompt treats OK as a save
             // rather than a discard.
             _askSave.Changed = true;
+            // Mono closes a modal form as soon as DialogResult is set: the prompt learns the answer first.
+            _askSave.DialogResult = DialogResult.OK;
+            DialogResult = DialogResult.OK;
             MoveTreesToEnd();
             DialogHandler?.DialogClose(true);
             _pc.PropertiesControl = null;

@@ -222,6 +222,12 @@ public class FormPropertyEditorTests
         Ui.Named<ToolStrip>(tree, "toolStrip1").Items["toolStripButtonDelete"]!.PerformClick();
         Assert.Equal(["John Smyth", "Mary Jones"], Nodes());
         Assert.Equal(["John Smyth", "Mary Jones"], Titles(pc));
+
+        // Add closed with OK and no edit still appends the item, with its initial values.
+        Ui.OnNextDialog(dialog => Ui.Click(dialog, "buttonOk"));
+        view.SelectedNode = null;
+        tree.AddItem("person");
+        Assert.Equal(["John Smyth", "Mary Jones", "New person"], Titles(pc));
         Ui.Click(form, "buttonOk");
     }
 
