@@ -18,6 +18,7 @@ public class OraHostTests
 
     public OraHostTests()
     {
+        XDisplay.Hold();
         _home = Path.Combine(Path.GetTempPath(), "orahost-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(Path.Combine(_home, "bin"));
         Directory.CreateDirectory(Path.Combine(AppFolder, "Settings"));
@@ -97,7 +98,8 @@ public class OraHostTests
     /// <summary>Waits for the window with this title, focuses it and sends the keys as a person would.</summary>
     private static void Answer(Process host, string title, params string[] keys)
     {
-        for (int i = 0; i < 100 && !host.HasExited; i++)
+        var watch = Stopwatch.StartNew();
+        while (watch.Elapsed < XDisplay.WindowBound && !host.HasExited)
         {
             string id = Xdotool($"search --onlyvisible --name \"^{title}$\"").Split('\n').First();
             if (id.Length > 0)

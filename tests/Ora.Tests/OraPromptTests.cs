@@ -6,6 +6,8 @@ namespace Ora.Tests;
 /// <summary>OraPrompt started as OraHost starts it, its dialog answered as a person would (xdotool).</summary>
 public class OraPromptTests
 {
+    public OraPromptTests() => XDisplay.Hold();
+
     private static string Run(Action<Process>? answer, params string[] args)
     {
         string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "OraPrompt.exe");
@@ -27,7 +29,8 @@ public class OraPromptTests
     /// <summary>Waits for the dialog with this title, focuses it and types the keys as a person would.</summary>
     private static void Answer(Process process, string title, params string[] xdotoolCommands)
     {
-        for (int i = 0; i < 100 && !process.HasExited; i++)
+        var watch = Stopwatch.StartNew();
+        while (watch.Elapsed < XDisplay.WindowBound && !process.HasExited)
         {
             var search = Process.Start(new ProcessStartInfo("xdotool", $"search --onlyvisible --name \"^{title}$\"")
             { UseShellExecute = false, RedirectStandardOutput = true })!;

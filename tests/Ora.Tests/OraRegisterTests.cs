@@ -11,6 +11,7 @@ namespace Ora.Tests;
 public class OraRegisterTests
 {
     private const string kApplication = "Online Repository Assistant";
+    private const string kFormTitle = "OraRegister v.*";
     // Client positions of the five boxes, top to bottom (FrmRegister.Designer.cs).
     private static readonly int[] BoxTops = [45, 117, 189, 261, 333];
 
@@ -30,20 +31,28 @@ public class OraRegisterTests
         return output.Trim();
     }
 
-    private static string WaitForWindow(string name)
+    public OraRegisterTests() => XDisplay.Hold();
+
+    private static string FindWindow(string name) =>
+        Tool("xdotool", $"search --onlyvisible --name \"^{name}$\"").Split('\n').First();
+
+    /// <summary>Waits for the window; a program that has ended shows none, which is reported at once.</summary>
+    private static string WaitForWindow(string name, Process? program = null)
     {
-        for (int i = 0; i < 100; i++)
+        string id = "";
+        XDisplay.Until(() => (id = FindWindow(name)).Length > 0 || program?.HasExited == true, XDisplay.WindowBound);
+        if (id.Length == 0)
         {
-            string id = Tool("xdotool", $"search --onlyvisible --name \"^{name}$\"").Split('\n').First();
-            if (id.Length > 0)
-            {
-                Thread.Sleep(300);
-                return id;
-            }
-            Thread.Sleep(200);
+            throw new TimeoutException(program?.HasExited == true ? $"{name}: the program ended ({program.ExitCode})" : name);
         }
-        throw new TimeoutException(name);
+        Thread.Sleep(300);
+        return id;
     }
+
+    private static void WaitUntilGone(string name) =>
+        Assert.True(XDisplay.Until(() => FindWindow(name).Length == 0, XDisplay.WindowBound), name + " stayed open");
+
+    private static string Clipboard() => Tool("xclip", "-selection clipboard -o");
 
     private sealed class Window : IDisposable
     {
@@ -60,7 +69,7 @@ public class OraRegisterTests
             info.EnvironmentVariables["HOME"] = Home;
             info.EnvironmentVariables["XDG_CONFIG_HOME"] = Path.Combine(Home, ".config");
             Process = Process.Start(info)!;
-            _form = WaitForWindow("OraRegister v.*");
+            _form = WaitForWindow(kFormTitle, Process);
         }
 
         public void ClickButton(string label) =>
@@ -68,9 +77,12 @@ public class OraRegisterTests
 
         public string ReadBox(int index)
         {
+            string before = Clipboard();
             Tool("xdotool", $"mousemove --window {_form} 30 {BoxTops[index]} click 1 key ctrl+a ctrl+c");
-            Thread.Sleep(300);
-            return Tool("xclip", "-selection clipboard -o");
+            // The copy has landed once the clipboard changes; a box holding the text before reads the same.
+            string text = before;
+            XDisplay.Until(() => (text = Clipboard()) != before, TimeSpan.FromSeconds(10));
+            return text;
         }
 
         public void TypeInBox(int index, string text)
@@ -87,6 +99,9 @@ public class OraRegisterTests
             {
                 Process.Kill();
             }
+            // The next test finds its window by the same title, so this one must be gone first.
+            Process.WaitForExit();
+            WaitUntilGone(kFormTitle);
         }
     }
 
@@ -97,6 +112,8 @@ public class OraRegisterTests
     {
         using var window = new Window();
         Tool("xclip", "-selection clipboard -i", clipboard);
+        // Paste All reads the clipboard, so xclip must own it first.
+        Assert.True(XDisplay.Until(() => Clipboard() == clipboard.Trim(), TimeSpan.FromSeconds(10)));
         window.ClickButton("&Paste All");
         Assert.Equal(["Ann", "Lee", "ann@example.org", "2030-01-31", "SERIAL"], window.ReadBoxes());
     }
@@ -130,8 +147,9 @@ public class OraRegisterTests
         {
             Assert.False(window.Process.HasExited);
             window.ClickButton("&OK");
-            // The refusal: a message box whose only button is "OK".
+            // The refusal: a message box whose only button is "OK". It must be gone before the next OK.
             window.ClickButton("OK");
+            WaitUntilGone("OK");
         }
         Assert.True(window.Process.WaitForExit(20000));
         Assert.Empty(Directory.GetFiles(window.Home, "*.lic", SearchOption.AllDirectories));
