@@ -156,6 +156,12 @@ public class AnselDecoder : Decoder
                         // marc8 and UCS are parallel tables, so a position found in marc8 gives
                         // the code point at the same position in UCS.
                         chars[charsDecoded++] = (char)AnselEncoding.UCS[index];
+                        if (usedPending)
+                        {
+                            // Skip the slot already holding the combining char, as for ascii above.
+                            charsDecoded++;
+                            usedPending = false;
+                        }   // if
                     }
                     else
                     {
