@@ -99,8 +99,8 @@ public sealed class CharLineParser : ITextParser
 
     public void MoveTo(int index)
     {
-        // As in TextParser, an index of zero or less moves to the end.
-        _position = (index > 0) ? Math.Min(index, _length) : _length;
+        // As in TextParser, a negative index moves to the end.
+        _position = (index >= 0) ? Math.Min(index, _length) : _length;
     }
 
     public char Peek()

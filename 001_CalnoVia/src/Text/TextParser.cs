@@ -163,8 +163,8 @@ public sealed class TextParser : ITextParser
 
     public void MoveTo(int index)
     {
-        // An index of zero or less moves to the end, not to the start.
-        _position = (index > 0) ? Math.Min(index, Text.Length) : Text.Length;
+        // A negative index moves to the end, not to the start.
+        _position = (index >= 0) ? Math.Min(index, Text.Length) : Text.Length;
     }
 
     public void MoveTo(ReadOnlySpan<char> chars)

@@ -93,6 +93,15 @@ public class TextTests
     }
 
     [Fact]
+    public void TextParserMoveToZeroGoesBackToTheStart()
+    {
+        var tp = new TextParser("abc");
+        tp.MoveAhead(2);
+        tp.MoveTo(0);
+        Assert.Equal('a', tp.Peek());
+    }
+
+    [Fact]
     public void StringExtensionsSplitAndSignals()
     {
         var (before, after, index) = @"a\;b;c;d".SplitAt(';', '\\');
