@@ -188,12 +188,12 @@ public class AlternateFile : IAlternateFile
 
 		int startpos;
 		// Only drive-letter, UNC and "/"-rooted paths are accepted; relative paths are logged
-		// and give no result. Paths under two characters would throw here.
-		if (folderPath[1] == ':')  // Disk drive?
+		// and give no result. Paths under two characters give no result.
+		if (folderPath.Length > 1 && folderPath[1] == ':')  // Disk drive?
 		{
 			startpos = SkipPastDisk(tp);
 		}
-		else if (folderPath[0] == '\\' && folderPath[1] == '\\')
+		else if (folderPath.Length > 1 && folderPath[0] == '\\' && folderPath[1] == '\\')
 		{
 			startpos = SkipPastHost(tp);
 		}
@@ -211,8 +211,7 @@ public class AlternateFile : IAlternateFile
 		while (!tp.EndOfText)
 		{
 			tp.MoveTo(_separators);
-			// An empty segment from a doubled separator does not advance the loop until the
-			// position passes startpos.
+			// An empty segment from a doubled separator is skipped.
 			if (tp.Position > startpos)
 			{
 				var endpos = tp.Position;
@@ -224,6 +223,11 @@ public class AlternateFile : IAlternateFile
 				{
 					return Path.Combine(Folder, tp.Substring(startpos));
 				}
+				tp.MoveAhead();
+				startpos = tp.Position;
+			}
+			else
+			{
 				tp.MoveAhead();
 				startpos = tp.Position;
 			}
