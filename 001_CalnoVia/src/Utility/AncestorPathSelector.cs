@@ -64,12 +64,16 @@ public sealed class AncestorPathSelector<T>
     [return: NotNullIfNotNull(nameof(defaultValue))]
     public T Evaluate(IAncestorPathNode node, T defaultValue)
     {
-        // Returns defaultValue when no bucket matches the node's name or when no selector scores
-        // above zero.
+        // Returns defaultValue when neither the node's name bucket nor the wildcard bucket holds a
+        // selector scoring above zero.
         T result = defaultValue;
-        if (selectors.TryGetValue(node.NodeName, out PathSelectorList? pathSelectorList))
+        int bestMatchValue = 0;
+        foreach (string key in new[] { node.NodeName, "*" })
         {
-            int bestMatchValue = 0;
+            if (!selectors.TryGetValue(key, out PathSelectorList? pathSelectorList))
+            {
+                continue;
+            }
             for (int index = 0; index < pathSelectorList.Selectors.Count; index++)
             {
                 PathSelectorItem item = pathSelectorList.Selectors[index];

@@ -69,6 +69,15 @@ public class CollectionTests
     }
 
     [Fact]
+    public void AncestorPathSelectorMatchesAWildcardLeaf()
+    {
+        var selector = new AncestorPathSelector<string>();
+        selector.AddSelector("INDI.*", "under INDI");
+        var indi = new AncestorPathNode(null!, "INDI");
+        Assert.Equal("under INDI", selector.Evaluate(new AncestorPathNode(indi, "NAME"), "none"));
+    }
+
+    [Fact]
     public void PagerAndPagerByGroups()
     {
         var recorder = new Recorder<int>(3);
