@@ -25,8 +25,8 @@ public sealed class CharBlockParser
     private int pos;
     private int blockEnd;
     private int blockFence;
-    private readonly char eolCharOne;
-    private readonly char eolCharTwo;
+    private char eolCharOne;
+    private char eolCharTwo;
 
     public CharBlockParser()
     {
@@ -63,6 +63,8 @@ public sealed class CharBlockParser
         charsMoveTo[(byte)eolCharTwo] = kCharToIgnore;
         charsMoveTo[(byte)charOne] = kCharOfInterest;
         charsMoveTo[(byte)charTwo] = kCharOfInterest;
+        eolCharOne = charOne;
+        eolCharTwo = charTwo;
     }
 
     public void NewBlock(char[] text, int blockStart = 0, int blockEnd = -1)
@@ -135,12 +137,13 @@ public sealed class CharBlockParser
     {
         // c must be below 256. It is marked only for this scan, so the current line ends also stop
         // the scan.
+        byte previous = charsMoveTo[c];
         charsMoveTo[c] = kCharOfInterest;
         while (pos < blockFence && (Text[pos] <= kLastAsciiChar && charsMoveTo[Text[pos]] == kCharToIgnore))
         {
             pos++;
         }
-        charsMoveTo[c] = kCharToIgnore;
+        charsMoveTo[c] = previous;
         return pos != blockFence;
     }
 
