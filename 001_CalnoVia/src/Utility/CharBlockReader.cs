@@ -139,7 +139,8 @@ public sealed class CharBlockReader : IDisposable
     }
 
     /// <summary>
-    /// A buffer with no line-end char throws IOException.
+    /// A buffer with no line-end char throws IOException, unless the stream is at its end,
+    /// in which case the whole buffer is the final block.
     /// </summary>
     private void FindLastEolInBuffer()
     {
@@ -150,6 +151,11 @@ public sealed class CharBlockReader : IDisposable
                 eolPosition = index;
                 return;
             }
+        }
+        if (fileStream.EndOfStream)
+        {
+            eolPosition = count - 1;
+            return;
         }
         throw new IOException("Invalid file format, end of line character not found in block");
     }

@@ -75,4 +75,17 @@ public sealed class FilesAndFoldersTests : IDisposable
         ApplicationInformation.RtPath = rooted;
         Assert.Same(rooted, ApplicationInformation.RtPath);
     }
+
+    [Fact]
+    public void CharBlockReaderDeliversALastLineWithoutLineEnd()
+    {
+        var path = Path.Combine(_root, "block.txt");
+        File.WriteAllText(path, "ab\ncd");
+        using var reader = new CharBlockReader();
+        reader.Open(path, System.Text.Encoding.ASCII, 4096);
+        Assert.True(reader.ReadBlock());
+        Assert.True(reader.ReadBlock());
+        Assert.Equal("cd", new string(reader.Text, reader.StartOfBlock, reader.Length));
+        Assert.False(reader.ReadBlock());
+    }
 }
