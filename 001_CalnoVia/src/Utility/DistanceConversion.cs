@@ -11,7 +11,7 @@ public static class DistanceConversion
 	/// <summary>
 	/// This factor is rounded to four places, unlike the exact kilometer and meter factors.
 	/// </summary>
-	public const double MilesToNauticalMilesFactor = 0.8684;
+	public const double MilesToNauticalMilesFactor = 0.8690;
 
 	public static double MilesTo(double miles, DistanceConversionUnit unit)
 	{
