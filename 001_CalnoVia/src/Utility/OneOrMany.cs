@@ -15,7 +15,7 @@ public sealed class OneOrMany<T> : IList<T>
         _value switch
         {
             null => 0,
-            T => 1,
+            T when _value is not List<T> => 1,
             List<T> list => list.Count,
             _ => throw new InvalidOperationException(),
         };
@@ -28,7 +28,7 @@ public sealed class OneOrMany<T> : IList<T>
         get =>
             _value switch
             {
-                T value when index == 0 =>
+                T value when index == 0 && value is not List<T> =>
                     value,
                 List<T> list =>
                     list[index],
@@ -39,7 +39,7 @@ public sealed class OneOrMany<T> : IList<T>
         {
             switch (_value)
             {
-                case T _ when index == 0:
+                case T _ when index == 0 && _value is not List<T>:
                     _value = value;
                     break;
                 case List<T> list:
@@ -58,7 +58,7 @@ public sealed class OneOrMany<T> : IList<T>
             case null:
                 _value = item;
                 break;
-            case T previous:
+            case T previous when previous is not List<T>:
                 // The second Add promotes the single item into a list, keeping the original first.
                 _value = new List<T> { previous, item };
                 break;
@@ -81,7 +81,7 @@ public sealed class OneOrMany<T> : IList<T>
     {
         switch (_value)
         {
-            case T value:
+            case T value when value is not List<T>:
                 array[arrayIndex] = value;
                 break;
             case List<T> list:
@@ -96,7 +96,7 @@ public sealed class OneOrMany<T> : IList<T>
     {
         switch (_value)
         {
-            case T value:
+            case T value when value is not List<T>:
                 yield return value;
                 break;
             case List<T> list:
@@ -117,7 +117,7 @@ public sealed class OneOrMany<T> : IList<T>
         {
             case null:
                 return -1;
-            case T value:
+            case T value when value is not List<T>:
                 return EqualityComparer<T>.Default.Equals(value, item) ? 0 : -1;
             case List<T> list:
                 return list.IndexOf(item);
@@ -140,7 +140,7 @@ public sealed class OneOrMany<T> : IList<T>
                 ArgumentOutOfRangeException.ThrowIfNotEqual(index, 0);
                 _value = item;
                 return;
-            case T value:
+            case T value when value is not List<T>:
                 // Inserting beside a single item builds a two-element list in the requested order,
                 // for example index 0 puts the new item first.
                 List<T> fresh = new(capacity: 2);
@@ -170,7 +170,7 @@ public sealed class OneOrMany<T> : IList<T>
         {
             case null:
                 return false;
-            case T value:
+            case T value when value is not List<T>:
                 if (EqualityComparer<T>.Default.Equals(value, item))
                 {
                     _value = null;
@@ -195,7 +195,7 @@ public sealed class OneOrMany<T> : IList<T>
     {
         switch (_value)
         {
-            case T _:
+            case T _ when _value is not List<T>:
                 // A single item can only be removed at index 0.
                 ArgumentOutOfRangeException.ThrowIfNotEqual(index, 0);
                 _value = null;
@@ -215,7 +215,7 @@ public sealed class OneOrMany<T> : IList<T>
         switch (_value)
         {
             case null:
-            case T _:
+            case T _ when _value is not List<T>:
                 break;
             case List<T> list:
                 list.Sort();
@@ -230,7 +230,7 @@ public sealed class OneOrMany<T> : IList<T>
         switch (_value)
         {
             case null:
-            case T _:
+            case T _ when _value is not List<T>:
                 break;
             case List<T> list:
                 list.Sort(comparer);
@@ -247,7 +247,7 @@ public sealed class OneOrMany<T> : IList<T>
         switch (_value)
         {
             case null:
-            case T _:
+            case T _ when _value is not List<T>:
                 break;
             case List<T> list:
                 list.Sort(comparison);

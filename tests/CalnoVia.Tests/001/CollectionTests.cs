@@ -25,6 +25,7 @@ public class CollectionTests
         many.Sort();
         Assert.Equal(new[] { 1, 3 }, many);
         Assert.Throws<ArgumentOutOfRangeException>(() => new OneOrMany<int> { 5 }[1]);
+        Assert.Equal(new object[] { "a", "b", "c" }, new OneOrMany<object> { "a", "b", "c" });
     }
 
     [Fact]
