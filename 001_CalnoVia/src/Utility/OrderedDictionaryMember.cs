@@ -50,7 +50,7 @@ public class OrderedDictionaryMember<T1, T2> : IDictionaryMember<T1, T2>
 
     public bool TryGetValue(T1 key, [MaybeNullWhen(returnValue: false)] out T2 value)
     {
-        if (items is null)
+        if (items is null || !items.Contains(key!))
         {
             value = default;
             return false;

@@ -95,4 +95,12 @@ public class CollectionTests
         byGroups.RenderCollection();
         Assert.Equal(new[] { "start", "p1:0-1", "p2:2-2", "p3:3-3", "end" }, groupRecorder.Events);
     }
+
+    [Fact]
+    public void OrderedDictionaryMemberTryGetValueMissesAnAbsentKey()
+    {
+        var members = new OrderedDictionaryMember<string, int>();
+        members["a"] = 1;
+        Assert.False(members.TryGetValue("b", out _));
+    }
 }
