@@ -66,9 +66,10 @@ public sealed class StringValueComparison
             { "gte", GreaterThanOrEqualTo },
 
             { "<",  LessThan },
-            { "le", LessThan },
+            { "lt", LessThan },
 
             { "<=", LessThanOrEqualTo },
+            { "le", LessThanOrEqualTo },
             { "lte", LessThanOrEqualTo },
         };
     }   // InitializeOperatorDictionary
