@@ -247,6 +247,7 @@ public sealed class TextBlockReader : IDisposable
             buffers[i] = new TextBlockBuffer(parent:this, id:i, size:bufferSize);
         }
         currentBuffer = buffers[0];
+        text = currentBuffer.Text;
 
         // Only the empty default skips Open. A null path still goes to Open.
         if (filePath != string.Empty)
@@ -276,6 +277,10 @@ public sealed class TextBlockReader : IDisposable
                                     bufferSize: this.BufferSize
                                     );
         LoadBuffer(0);
+        if (UseAsyncBuffers)
+        {
+            buffers[0].ReaderTask.Wait();
+        }
         // The second buffer is loaded only if the first read did not reach end of stream, since
         // the stream is closed and set to null after that.
         if (!EndOfStream)
@@ -358,7 +363,7 @@ public sealed class TextBlockReader : IDisposable
             else
             {
                 // The last buffer didn't have an EOL character!
-                EndOfLine = currentBuffer.Position;
+                EndOfLine = currentBuffer.Position - 1;
             }
         }   // if EOL found ... else
     }   // ReadLineFromCurrentBlock()
@@ -412,7 +417,7 @@ public sealed class TextBlockReader : IDisposable
         else
         {
             // The last buffer didn't have an EOL character!
-            EndOfLine = currentBuffer.Position;
+            EndOfLine = currentBuffer.Position - 1;
         }
     }   // ReadLineThatSpansBlocks()
 

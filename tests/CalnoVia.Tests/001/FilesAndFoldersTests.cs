@@ -45,6 +45,21 @@ public sealed class FilesAndFoldersTests : IDisposable
     }
 
     [Fact]
+    public void TextBlockReaderReadsLinesOfTheFirstBlock()
+    {
+        var path = Path.Combine(_root, "lines.txt");
+        File.WriteAllText(path, "ab\ncd");
+        using var reader = new TextBlockReader(path);
+        Assert.True(reader.ReadLine());
+        Assert.Equal("ab", reader.Substring(reader.StartOfLine));
+        Assert.True(reader.ReadLine());
+        Assert.Equal("cd", reader.Substring(reader.StartOfLine));
+        using var asyncReader = new TextBlockReader { UseAsyncBuffers = true };
+        asyncReader.Open(path);
+        Assert.True(asyncReader.ReadLine());
+    }
+
+    [Fact]
     public void AlternateFileReplacesFromTheAlternateFolder()
     {
         MakeFile("site", "logo.png");
