@@ -41,6 +41,7 @@ namespace CalnoVia.VariableFormatter
                     {
                         rewind.Rewind();
                         prefixed = 0;
+                        pass = 0;
                         item = PopToEndOfExpression(context, item);
                         // The skip stopped at a '|', so the next alternative is tried; at '>' the
                         // block has failed.
@@ -61,6 +62,7 @@ namespace CalnoVia.VariableFormatter
                     rewind.Rewind();
                     prefixed = 0;
                     conditionals = 0;
+                    pass = 0;
                     continue;
                 }
                 if (item.IsConditional)
