@@ -235,7 +235,7 @@ public static class XElementExtensions
     {
         // Child elements and comments are skipped. defaultValue is used only when no direct text
         // or CDATA child exists, as with an empty element.
-        string s = element.Nodes().FirstOrDefault(x => (x.NodeType == System.Xml.XmlNodeType.Text) || (x.NodeType == System.Xml.XmlNodeType.CDATA))?.ToString()
+        string s = (element.Nodes().FirstOrDefault(x => (x.NodeType == System.Xml.XmlNodeType.Text) || (x.NodeType == System.Xml.XmlNodeType.CDATA)) as XText)?.Value
                    ?? defaultValue;
 
         return s;

@@ -42,6 +42,7 @@ public sealed class XmlTests : IDisposable
     [Fact]
     public void XmlExtensionsReadAttributesAndChildren()
     {
+        Assert.Equal("a & b", System.Xml.Linq.XElement.Parse("<c><![CDATA[a & b]]></c>").GetChildNodeText());
         var document = new XmlDocument();
         document.LoadXml("<r a='7' b='yes'><c>text</c></r>");
         var r = document.DocumentElement!;
