@@ -512,7 +512,12 @@ public static class XmlExtensions
             return $"\"{s}\"";
         }
 
-        return $"'{s}'";
+        if (s.IndexOf('\'') == -1)
+        {
+            return $"'{s}'";
+        }
+
+        return "concat(\"" + s.Replace("\"", "\", '\"', \"") + "\")";
     }
 
     /// <summary>

@@ -52,6 +52,8 @@ public sealed class XmlTests : IDisposable
         Assert.Equal("text", r.GetChildValue("c"));
         Assert.Equal("none", r.GetChildValue("d", "none"));
         Assert.Equal("'say \"hi\"'", "say \"hi\"".XPathQuotedTerm());
+        document.LoadXml("<r><c>it's \"x\"</c></r>");
+        Assert.NotNull(document.SelectSingleNode("r/c[. = " + "it's \"x\"".XPathQuotedTerm() + "]"));
     }
 
     [Fact]
