@@ -42,12 +42,13 @@ public class XmlTransform
             // 2, position 36...this is really all we know, the inner exception gives us
             // the real problem (our xhtml is wrong.
             log.Error("Error {0}: {1}", progress, xe.Message);
-            // XsltException is logged and not rethrown, so this method returns normally and the
-            // output file may be absent or incomplete.
+            // XsltException is logged and rethrown, so the caller learns that the output file
+            // may be absent or incomplete.
             if (xe.InnerException != null)
             {
                 log.Info(xe.InnerException.Message);
             }
+            throw;
         }
         catch (Exception xe)
         {
@@ -85,11 +86,12 @@ public class XmlTransform
             // The first message () tells us the XSL file's name at line 2, position 36...this is really all we know,
             // the inner exception gives us the real problem (our xhtml is wrong).
             log.Error("Error {0}: {1}", progress, xe.Message);
-            // As in the path-based overload, XsltException is logged and not rethrown.
+            // As in the path-based overload, XsltException is logged and rethrown.
             if (xe.InnerException != null)
             {
                 log.Info(xe.InnerException.Message);
             }
+            throw;
         }
         catch (Exception xe)
         {
@@ -140,7 +142,7 @@ public class XmlTransform
             {
                 log.Info(xe.InnerException.Message);
             }
-            // Unlike the file-to-file overloads, this one rethrows after logging.
+            // Like the file-to-file overloads, this one rethrows after logging.
             throw;
         }
         catch (Exception xe)

@@ -37,6 +37,8 @@ public sealed class XmlTests : IDisposable
             </xsl:stylesheet>
             """);
         Assert.Equal("Ann;Bob;", new XmlTransform().Transform(input, xsl));
+        File.WriteAllText(xsl, "<xsl:stylesheet version='1.0' xmlns:xsl='http://www.w3.org/1999/XSL/Transform'><xsl:template match='/'><xsl:value-of/></xsl:template></xsl:stylesheet>");
+        Assert.ThrowsAny<System.Xml.Xsl.XsltException>(() => new XmlTransform().Transform(input, Path.Combine(_root, "out.xml"), xsl));
     }
 
     [Fact]
