@@ -78,7 +78,7 @@ public sealed class PropertyDefinitionGroup : PropertyDefinition
             catch (ArgumentException)
             {
                 log.Error("Duplicate property key '{0}'", hed.Key);
-                return;
+                continue;
             }
 
             if (hed is PropertyDefinitionGroup group)

@@ -63,6 +63,12 @@ public class PropertiesTests
         Assert.Throws<PropertiesXmlException>(() => new PropertyDefinitions().Load(duplicate, new CalnoVia.Xml.XmlResolveInclude()));
         duplicate.LoadXml("<definitions><p k='a.b' type='nonsense'/></definitions>");
         Assert.Throws<PropertiesXmlException>(() => new PropertyDefinitions().Load(duplicate, new CalnoVia.Xml.XmlResolveInclude()));
+
+        // A member named twice in a group is skipped; the members after it still load.
+        duplicate.LoadXml("<definitions><p k='g' type='group'><p k='g.a' type='text'/><p k='g.a'/><p k='g.b' type='text'/></p></definitions>");
+        var group = new PropertyDefinitions();
+        group.Load(duplicate, new CalnoVia.Xml.XmlResolveInclude());
+        Assert.Equal(["g.a", "g.b"], group.GetGroup("g").Properties.Select(p => p.Key));
     }
 
     [Fact]
