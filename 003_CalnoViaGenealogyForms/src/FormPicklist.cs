@@ -147,6 +147,13 @@ public partial class FormPicklist : Form
     /// </summary>
     private void Worker_RunWorkerCompleted(object? sender, RunWorkerCompletedEventArgs e)
     {
+        if (_resetWorker && _worker != null)
+        {
+            _resetWorker = false;
+            _worker.RunWorkerAsync();
+            return;
+        }
+
         if (e.Error == null && _workerItems != null)
         {
             UseItems(_workerItems);

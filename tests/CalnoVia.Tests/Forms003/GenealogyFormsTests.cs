@@ -44,7 +44,11 @@ public class GenealogyFormsTests
         {
             var list = Ui.Named<ListView>(dialog, "listName");
             shown = Rows(list);
-            Ui.Named<FlatTextBox>(dialog, "textBoxName").Text = "hil";
+            // The second text comes after the first pass's filtering but before its result shows.
+            var box = Ui.Named<FlatTextBox>(dialog, "textBoxName");
+            box.Text = "g";
+            Thread.Sleep(200);
+            box.Text = "hil";
             WaitFor(() => list.VirtualListSize == 2);
             Assert.Equal(["Hill, Emma", "Hill, Rose"], Rows(list));
             Ui.Click(dialog, "buttonOk");
