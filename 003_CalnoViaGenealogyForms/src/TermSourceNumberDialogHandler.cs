@@ -38,9 +38,8 @@ namespace CalnoVia.Genealogy.Forms
                 // set the default operator
                 if (c.GetValueString(kTitleKey).IsNullOrEmpty())
                 {
-                    // This writes the shared Criteria numeric-operator key, while SetTitle reads
-                    // the CriteriaSourceNumber operator key, which is a different key.
-                    c.SetPropertyValue(PropertyKeys.Criteria.OperatorNumeric, PropertyKeys.Criteria.OperatorNumeric_EqualTo);
+                    // This writes the CriteriaSourceNumber operator key, the same key SetTitle reads.
+                    c.SetPropertyValue(PropertyKeys.CriteriaSourceNumber.Operator, PropertyKeys.Criteria.OperatorNumeric_EqualTo);
                 }
             }
         }

@@ -79,6 +79,17 @@ public class CriteriaHandlerTests
     }
 
     [Fact]
+    public void SourceNumberTerm_NewTermGetsTheEqualToOperator()
+    {
+        var pc = Context("criteria-source-number");
+        using FormPropertyEditor form = Open(pc);
+        Type(form, "criteria-source-number.source-number", "5");
+        Assert.Equal("equal-to", Stored(pc, "criteria-source-number.operator"));
+        Assert.Equal("Source number = 5", Value(form, "item.title"));
+        Ui.Click(form, "buttonOk");
+    }
+
+    [Fact]
     public void PersonTerm_TitleNamesThePersonOfTheId()
     {
         var tree = new Tree();
