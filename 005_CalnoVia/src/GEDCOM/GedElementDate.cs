@@ -96,7 +96,7 @@ namespace CalnoVia.GEDCOM
         {
             dateText = dateText.Replace(calendar, string.Empty);
             // removing the calendar may leave leading whitespace
-            if (char.IsWhiteSpace (dateText [0])) dateText = dateText.TrimStart ();
+            if (dateText.Length > 0 && char.IsWhiteSpace (dateText [0])) dateText = dateText.TrimStart ();
             return dateText;
         }
 

@@ -119,6 +119,10 @@ public class GedcomTests
         Assert.Equal(("Parish register", "Church of England"), (source.Parts["Title"], source.Parts["Author"]));
         Assert.Same(doc.RepositoryIndex["R1"], source.GetSingleChild("REPO").XRefRecord);
         Assert.Equal(("County Archives", "Leeds, England"), (doc.RepositoryIndex["R1"].Parts["Name"], doc.RepositoryIndex["R1"].Parts["Address"]));
+
+        // A date that is only an unsupported calendar marker loses the marker and loads as text.
+        doc = Load(WriteFile(Sample.Replace("2 DATE ABT 1875", "2 DATE @#DJULIAN@")));
+        Assert.Equal("", ((GedElementEvent)doc.FamilyIndex["F1"].GetSingleChild("MARR")).Date.Text);
     }
 
     [Fact]
