@@ -355,6 +355,12 @@ public class GedElementExhibit : GedElementRecord
 
         string lead = StringExtensions.Repeat(' ', depth * 2);
         sb.Append($"{lead}{(XRef.Length > 0 ? XRef + " " : string.Empty)}{tag}{(IsPrimary.IsTrue() ? "*" : string.Empty)} {val}").AppendLine();
+        if (Exhibit == null)
+        {
+            XRefRecord?.WriteListing(sb, depth + 1);
+            return;
+        }
+
         sb.Append($"{lead}  ExhibitType={Exhibit.ExhibitType.ToString()}").AppendLine();
         sb.Append($"{lead}  External={Exhibit.IsExternal.ToString()}").AppendLine();
         if (Exhibit.IsExternal)
