@@ -152,11 +152,14 @@ namespace CalnoVia.GEDCOM
 			{
 				Parent.RemoveChild (this, true);
 
-				// This cast throws when a Death tag with a restricted child sits under a parent
-				// that is not a person.
+				// Only a person parent is flagged when a Death tag with a restricted child is
+				// removed.
 				if (TagType.Group == TagGroup.Death)
 				{
-					((GedElementPerson) Parent).HasEmptyDeathTag = true;
+					if (Parent is GedElementPerson person)
+					{
+						person.HasEmptyDeathTag = true;
+					}
 				}
 			}
 		}

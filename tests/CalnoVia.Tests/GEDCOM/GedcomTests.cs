@@ -213,6 +213,13 @@ public class GedcomTests
         // Keyword lines of a Family Historian source note become parts of their own.
         Assert.Equal(("London, 1901", "Copied by hand"), (fh.SourceIndex["S1"].Parts["Publication"], fh.SourceIndex["S1"].Parts["Note"]));
     }
+
+    [Fact]
+    public void Load_RemovesARestrictedDeathEventOfAFamily()
+    {
+        var doc = Load(WriteFile(Sample.Replace("2 DATE ABT 1875\n", "2 DATE ABT 1875\n1 EVEN\n2 TYPE Death\n2 RESN privacy\n")));
+        Assert.Null(doc.FamilyIndex["F1"].GetSingleChild("EVEN"));
+    }
 }
 
 /// <summary>
