@@ -43,7 +43,7 @@ namespace CalnoVia.GEDCOM
         		clReader = new CharLineReader();
         		clReader.Open(filePath, encoding, kBufferSize);
                 clParser = new CharLineParser();
-                MaxErrors = 2;
+                MaxErrors = 6;
             	// Reading one line ahead lets ReadLine tell whether the next line continues the
             	// current one.
             	nextLine = this.ReadGedcomLine();

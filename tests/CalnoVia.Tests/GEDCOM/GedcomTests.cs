@@ -83,6 +83,10 @@ public class GedcomTests
         Assert.Equal(437, preview.FileEncoding.CodePage);
         Assert.False(preview.IsUnknownEncoding);
 
+        // Two malformed lines before HEAD are within the preview's error tolerance.
+        preview = new GedcomPreviewLoader(WriteFile("x\ny\n0 HEAD\n1 SOUR Other\n1 CHAR UTF-8\n0 TRLR\n"));
+        Assert.Equal(("Other", "UTF-8"), (preview.SourRecordValue, preview.CharRecordValue));
+
         Assert.Throws<InvalidDataException>(() => new GedcomPreviewLoader(WriteFile("0 @I1@ INDI\n0 TRLR\n")));
     }
 
