@@ -109,6 +109,27 @@ public class CriteriaTests
     }
 
     [Fact]
+    public void DescendantGenerations_ReportsAPersonAddedLaterAsUnrelated()
+    {
+        PropertiesContext pc = Context(out _);
+        var tree = new Tree();
+        Person john = tree.Person(1, 'M', "John", "Smith");
+        Person ann = tree.Person(2, 'F', "Ann", "Smith");
+        tree.Family(john, null, ann);
+
+        CriteriaTerm children = CriteriaTree.GetFilter(pc, Criteria("""
+            <p k="criteria-tree">
+              <p k="criteria-descendant-generations">
+                <p k="criteria.subject" v="1"/><p k="criteria.include-spouses" v="0"/>
+                <p k="criteria.generations-min" v="1"/><p k="criteria.generations-max" v="1"/>
+              </p>
+            </p>
+            """));
+        Person later = tree.Person(3, 'M', "Tom", "Brown");
+        Assert.Equal([false, true, false], new[] { john, ann, later }.Select(children.Evaluate));
+    }
+
+    [Fact]
     public void TreeExplainer_DescribesTheTerms()
     {
         PropertiesContext pc = Context(out PropertyDefinitions definitions);

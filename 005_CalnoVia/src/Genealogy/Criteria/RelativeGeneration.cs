@@ -105,7 +105,7 @@ internal class RelativeGeneration
     public int Generation(int personId)
     {
         // IDs below 1 and people added after construction are reported as unrelated.
-        if (personId < 1 || personId > Database.People.HighestID)
+        if (personId < 1 || personId >= _generations.Length)
         {
             return kNotRelated;
         }
