@@ -142,4 +142,32 @@ public class CriteriaTests
         Assert.Contains("At least one must pass (OR)", lines);
         Assert.Contains("\tPrimary Birth: ", lines);
     }
+
+    [Fact]
+    public void DescendantOf_SelectsWithinTheLimitAPersonFirstReachedByALongerPath()
+    {
+        PropertiesContext pc = Context(out _);
+        var tree = new Tree();
+        Person subject = tree.Person(1, 'M', "John", "Smith");
+        Person son1 = tree.Person(2, 'M', "Henry", "Smith");
+        Person son2 = tree.Person(3, 'M', "Tom", "Smith");
+        Person granddaughter = tree.Person(4, 'F', "Ann", "Smith");
+        Person child = tree.Person(5, 'M', "Will", "Smith");
+        Person grandchild = tree.Person(6, 'F', "Lucy", "Smith");
+        tree.Family(subject, null, son1, son2);
+        tree.Family(son1, null, granddaughter);
+        // An uncle marries his niece: their child is generation 2 through him, 3 through her.
+        tree.Family(son2, granddaughter, child);
+        tree.Family(child, null, grandchild);
+
+        CriteriaTerm descendants = CriteriaTree.GetFilter(pc, Criteria("""
+            <p k="criteria-tree">
+              <p k="criteria-descendant-of">
+                <p k="criteria.subject" v="1"/><p k="criteria.max-generations" v="3"/>
+                <p k="criteria.include-spouses" v="0"/><p k="criteria.include-subject" v="0"/>
+              </p>
+            </p>
+            """));
+        Assert.True(descendants.Evaluate(grandchild));
+    }
 }

@@ -26,6 +26,7 @@ namespace CalnoVia.Genealogy.Criteria
         private BooleanBitArray _selectedPeople;
         private BooleanBitArray _selectedSpouses;
         private int count;
+        private readonly Dictionary<int, int> _reachedAt = new Dictionary<int, int>();
         private static readonly ILogger log = LogManager.GetLogger(System.Reflection.MethodBase.GetCurrentMethod());
 
         #endregion Private fields
@@ -90,8 +91,8 @@ namespace CalnoVia.Genealogy.Criteria
         }
 
         /// <summary>
-        /// Several subjects share one bit array, so a shared line is walked only once; _subjectId
-        /// stays 0 here.
+        /// Several subjects share one bit array, so a shared line is walked again only when it is
+        /// reached at a shallower generation; _subjectId stays 0 here.
         /// </summary>
         public TermDescendantOf(IList<int> subjects, int maxGenerations, bool includeSubject, bool includeSpouses)
         {
@@ -162,24 +163,26 @@ namespace CalnoVia.Genealogy.Criteria
             var children = GetChildren(subject);
             for (int i = 0; i < children.Count; i++)
             {
-                // Already-marked people are skipped, which prevents walking the same line twice
-                // and ends cycles in bad data.
-                if (!_selectedPeople[children[i].ID])
-                {
-                    MarkChildren(children[i], 1);
-                }
+                // People already reached at the same or a shallower generation are skipped, which
+                // prevents walking the same line twice and ends cycles in bad data.
+                MarkChildren(children[i], 1);
             }
         }
 
         private void MarkChildren(Person person, int generation)
         {
-            if (!_selectedPeople[person.ID])
+            int reached;
+            if (!_reachedAt.TryGetValue(person.ID, out reached) || generation < reached)
             {
-                _selectedPeople[person.ID] = true;
-                count++;
-                if (_incSpouses)
+                _reachedAt[person.ID] = generation;
+                if (!_selectedPeople[person.ID])
                 {
-                    MarkSpouses(person);
+                    _selectedPeople[person.ID] = true;
+                    count++;
+                    if (_incSpouses)
+                    {
+                        MarkSpouses(person);
+                    }
                 }
 
                 // Children are walked only while generation is below the maximum; for example,
@@ -190,10 +193,7 @@ namespace CalnoVia.Genealogy.Criteria
                     var children = GetChildren(person);
                     for (int i = 0; i < children.Count; i++)
                     {
-                        if (!_selectedPeople[children[i].ID])
-                        {
-                            MarkChildren(children[i], generation + 1);
-                        }
+                        MarkChildren(children[i], generation + 1);
                     }
                 }
             }
