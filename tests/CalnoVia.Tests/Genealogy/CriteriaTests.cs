@@ -43,6 +43,34 @@ public class CriteriaTests
         """;
 
     [Fact]
+    public void DnaXDescendant_WithSpouses_WalksASpouseWhoIsAlsoADescendant()
+    {
+        PropertiesContext pc = Context(out _);
+        var tree = new Tree();
+        Person subject = tree.Person(1, 'F', "Ann", "Smith");
+        Person daughter1 = tree.Person(2, 'F', "Mary", "Smith");
+        Person daughter2 = tree.Person(3, 'F', "Jane", "Smith");
+        Person grandson = tree.Person(4, 'M', "John", "Brown");
+        Person granddaughter = tree.Person(5, 'F', "Lucy", "Green");
+        Person son = tree.Person(6, 'M', "Tom", "Brown");
+        tree.Family(null, subject, daughter1, daughter2);
+        tree.Family(null, daughter1, grandson);
+        tree.Family(null, daughter2, granddaughter);
+        // Cousins who married: the granddaughter passes her X line on to her son.
+        tree.Family(grandson, granddaughter, son);
+
+        CriteriaTerm xLine = CriteriaTree.GetFilter(pc, Criteria("""
+            <p k="criteria-tree">
+              <p k="criteria-dna-desc">
+                <p k="criteria.dna-type" v="x"/><p k="criteria.subject" v="1"/><p k="criteria.max-generations" v="5"/>
+                <p k="criteria.include-spouses" v="1"/><p k="criteria.include-subject" v="0"/>
+              </p>
+            </p>
+            """));
+        Assert.True(xLine.Evaluate(son));
+    }
+
+    [Fact]
     public void CriteriaTree_FiltersPeopleTagsAndCitations()
     {
         PropertiesContext pc = Context(out _);

@@ -26,6 +26,7 @@ namespace CalnoVia.Genealogy.Criteria
         private BooleanBitArray _selectedSpouses;
         private int _subjectId;
         private int count;
+        private readonly Dictionary<int, int> _reachedAt = new Dictionary<int, int>();
         private static readonly ILogger log = LogManager.GetLogger(System.Reflection.MethodBase.GetCurrentMethod());
 
         #endregion Private fields
@@ -78,10 +79,11 @@ namespace CalnoVia.Genealogy.Criteria
             Person descendant;
             if (Database.People.TryGetItem(_subjectId, out descendant))
             {
-                // The subject is marked before the walk, so the visited check in MarkChildren
-                // skips it if it shows up again as a child.
+                // The subject is marked before the walk, at generation 0, so the check in
+                // MarkChildren skips it if it shows up again as a child.
                 if (includeSubject)
                 {
+                    _reachedAt[descendant.ID] = 0;
                     MarkPerson(descendant, includeSpouses);
                 }
                 // Starting at 0, a maximum of N reaches N generations; a maximum of 0 or less
@@ -132,16 +134,22 @@ namespace CalnoVia.Genealogy.Criteria
                 for (int i = 0; i < children.Count; i++)
                 {
                     Person child = children[i];
-                    if (!_selectedPeople[child.ID])
+                    int reached;
+                    if (!_reachedAt.TryGetValue(child.ID, out reached) || generation + 1 < reached)
                     {
                         // A parent whose gender is neither 'M' nor 'F' passes nothing on, so that
                         // line stops there.
                         if (((parent.Gender == 'M') && (child.Gender == 'F')) ||
                         (parent.Gender == 'F'))
                         {
-                            MarkPerson(child, _incSpouses);
-                            // The child is marked before recursing, so the visited check keeps
-                            // cycles from looping.
+                            // A child already reached at the same or a shallower generation is
+                            // skipped, which keeps cycles from looping; one reached deeper before
+                            // is walked again from here.
+                            _reachedAt[child.ID] = generation + 1;
+                            if (!_selectedPeople[child.ID])
+                            {
+                                MarkPerson(child, _incSpouses);
+                            }
                             MarkChildren(child, generation + 1);
                         }
                     }
@@ -178,11 +186,11 @@ namespace CalnoVia.Genealogy.Criteria
                     Participant? spouse = family.Participants.GetSpouseOf(person);
                     if (spouse != null && !_selectedSpouses[spouse.Person.ID])
                     {
-                        // Spouses are marked straight into _selectedPeople with spouse marking
-                        // turned off, which keeps this from recursing; the check against
-                        // _selectedSpouses always passes, because MarkPerson never sets that
-                        // array.
-                        MarkPerson(spouse.Person, false);
+                        // Spouses are marked into _selectedSpouses, which is merged into
+                        // _selectedPeople after the walk, so a spouse who is also a descendant
+                        // is still walked; nothing here recurses.
+                        _selectedSpouses[spouse.Person.ID] = true;
+                        count++;
                     }
                 }
             }
