@@ -414,7 +414,7 @@ public class Exhibit : IComparable<Exhibit>
             try {
                 // An internal exhibit has an empty FilePath, so it has no extension and is treated
                 // as a document.
-                var extension = Path.GetExtension(exhibit.FilePath).ToLower();
+                var extension = Path.GetExtension(exhibit.FilePath)?.ToLower();
                 if (extension is ".jpg" or ".jpeg" or ".png" or ".gif") {
                     return exhibit.ExhibitType;
                 }
