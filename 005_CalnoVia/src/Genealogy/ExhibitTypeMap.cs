@@ -48,8 +48,8 @@ public static class ExhibitTypeMap
         AddMapItem(map, new ExhibitTypeMapItem("TIF", ExhibitType.Image, true));
         AddMapItem(map, new ExhibitTypeMapItem("TIFF", ExhibitType.Image, true));
         AddMapItem(map, new ExhibitTypeMapItem("TXT", ExhibitType.Text, true));
-        AddMapItem(map, new ExhibitTypeMapItem("XSL", ExhibitType.Document, true));
-        AddMapItem(map, new ExhibitTypeMapItem("XSLX", ExhibitType.Document, true));
+        AddMapItem(map, new ExhibitTypeMapItem("XLS", ExhibitType.Document, true));
+        AddMapItem(map, new ExhibitTypeMapItem("XLSX", ExhibitType.Document, true));
         AddMapItem(map, new ExhibitTypeMapItem("WAV", ExhibitType.Audio, true));
 
         return map;
