@@ -176,6 +176,8 @@ public class GedcomTests
         string html = new FtfConverter(new RtClasses()).Convert("<font=\"swiss\">A</font>\n*x <web=http://a.b/c,site>", false).Replace("\r\n", "\n");
         Assert.Contains("<p><span class=\"rt-ff-Arial\">A</span>", html);
         Assert.Contains("<ul class=\"fh\">\n<li><p>x <a href=\"http://a.b/c\">site</a>", html);
+        // An empty tag is reported as unsupported, not a crash.
+        Assert.Contains("<p>a ** Unsupported tag  ** b", new FtfConverter(new RtClasses()).Convert("a <> b", false));
 
         // In a Family Historian file, notes marked _FMT 1 are converted while loading; an embedded
         // citation index outside the note's citations gives no text.

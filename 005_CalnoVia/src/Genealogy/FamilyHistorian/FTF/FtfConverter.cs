@@ -433,7 +433,7 @@ namespace CalnoVia.Genealogy.FamilyHistorian.FTF
 
             if (html.IsNullOrEmpty())
             {
-                return new NoteToken(TokenType.InlineText, "** Unsupported tag " + tagName + " **");
+                return new NoteToken(TokenType.InlineText, "** Unsupported tag " + WebUtility.HtmlEncode(tagName) + " **");
             }
 
             return new NoteToken(TokenType.InlineText, html);
@@ -479,7 +479,7 @@ namespace CalnoVia.Genealogy.FamilyHistorian.FTF
         {
             (ReadOnlySpan<char> left, ReadOnlySpan<char> right, _) = GetTag(tp).SplitAtAsSpan("=");
 
-            var isClosingElement = left[0] == '/';
+            var isClosingElement = left.Length > 0 && left[0] == '/';
             var value = right.ToString();
 
             var tagName = (isClosingElement) ? left.Slice(1).ToString() : left.ToString();
@@ -666,7 +666,7 @@ namespace CalnoVia.Genealogy.FamilyHistorian.FTF
             switch (token.TokenType)
             {
                 case TokenType.Align:
-                    bctx.AddParagraphClass("rt-ftf-align-" + token.Value);
+                    bctx.AddParagraphClass("rt-ftf-align-" + WebUtility.HtmlEncode(token.Value));
                     break;
                 case TokenType.Indent:
                     bctx.AddParagraphClass("rt-ftf-ind-" + token.Value);
