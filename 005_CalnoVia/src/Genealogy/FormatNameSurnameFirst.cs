@@ -77,12 +77,12 @@ public class FormatNameSurnameFirst : INameFormat, IPartsFormat {
         // nothing is written.
         if (name.IsNullOrEmpty() == false) {
             if (partName.Equals("Given")) {
-                emit.Append(tail, given);
+                tail = emit.Append(tail, kSpace, string.Empty, given, string.Empty);
             } else {
-                emit.Append(tail, name);
+                tail = emit.Append(tail, kSpace, string.Empty, name, string.Empty);
             }
         } else if (!partName.Equals("Given")) {
-            emit.Append(tail, given);
+            tail = emit.Append(tail, kSpace, string.Empty, given, string.Empty);
         }
 
         // Nickname is shown only alongside the given name, not with a substitute part.

@@ -27,6 +27,7 @@ public class FormattersTests
         Assert.Equal("Dr. John Fitzgerald (\"Jack\") van Smith, Jr.", name.Format(new FormatNameStandard()));
         Assert.Equal("Dr. John F. (\"Jack\") van Smith, Jr.", name.Format(new FormatNameStandard { UseMiddleInitials = true }));
         Assert.Equal("van Smith, Dr. John Fitzgerald (\"Jack\") Jr.", name.Format(new FormatNameSurnameFirst()));
+        Assert.Equal("van Smith, John Fitzgerald (\"Jack\") Jr.", Name("", "John Fitzgerald", "Jack", "van", "Smith", "Jr.").Format(new FormatNameSurnameFirst()));
         Assert.Equal("van Smith", name.Format(new FormatNameSurnameOnly()));
         Assert.Equal("Dr. John Fitzgerald (\"Jack\") van /Smith/, Jr.", name.Format(new FormatNameGedcom()));
 
