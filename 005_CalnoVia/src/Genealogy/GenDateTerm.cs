@@ -191,9 +191,9 @@ namespace CalnoVia.Genealogy {
 					}
 				} else if (RangeType == GenDateRangeType.FromTo) {
 					if (gedDateRange.RangeType == GenDateRangeType.Exact) {
-						// A "to" keyword after a plain exact date, with no "from", becomes an
-						// open-ended To range.
-						gedDateRange.RangeType = GenDateRangeType.To;
+						// A "to" keyword after a plain exact date, with no "from", becomes a
+						// from/to range.
+						gedDateRange.RangeType = GenDateRangeType.FromTo;
 						termIsAllowed = true;
 					}
 				} else if (RangeType == GenDateRangeType.BetweenAnd) {

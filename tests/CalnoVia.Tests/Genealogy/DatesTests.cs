@@ -18,6 +18,7 @@ public class DatesTests
             ("AFT 1900", GenDateRangeType.After, "After 1900"),
             ("BET 1850 AND 1860", GenDateRangeType.BetweenAnd, "Between 1850 and 1860"),
             ("FROM 1850 TO 1860", GenDateRangeType.FromTo, "From 1850 to 1860"),
+            ("1850 TO 1860", GenDateRangeType.FromTo, "From 1850 to 1860"),
             ("@#DGREGORIAN@ 11 FEB 1731/32", GenDateRangeType.Exact, "11 Feb 1731/32"),
             ("INT 1850 (from census)", GenDateRangeType.Interpreted, "Interpreted 1850 (from census)"),
         ];
