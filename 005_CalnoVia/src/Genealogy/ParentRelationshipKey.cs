@@ -124,7 +124,7 @@ public static class ParentRelationshipKey
         [Other] = Other,
         [Private] = Private,
         [Related] = Related,
-        ["lds sealing"] = Other,
+        ["lds sealing"] = Sealing,
         [Sealing] = Sealing,
         [$"father-{Step.Substring(0, 3)}"] = Step,
         ["father-" + Step] = Step,
