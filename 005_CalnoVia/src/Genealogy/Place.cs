@@ -129,7 +129,7 @@ public sealed class Place : IHasNamedParts, IHasExhibits
     /// Compares by reference, so a null or the shared StandardFormatter instance both count as not
     /// custom.
     /// </summary>
-    public bool HasCustomFormatter => _formatter != StandardFormatter;
+    public bool HasCustomFormatter => Formatter != StandardFormatter;
 
     /// <summary>
     /// Only a note or at least one exhibit counts as information; address parts alone do not.
