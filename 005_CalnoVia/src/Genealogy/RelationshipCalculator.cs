@@ -113,7 +113,8 @@ public sealed class RelationshipCalculator
             {
                 relationship = FindClosestRelationship(subject, 0, closest);
                 if (relationship.SubjectId != -1)
-                    AddSubject(subject, relationship.GenerationsToTarget, relationship.GenerationsToSubject, 0);
+                    _relationships.Add(subject.ID, new Relationship(CommonAncestor!.ID, relationship.GenerationsToTarget,
+                        relationship.GenerationsToSubject, 0));
                 else
                     relationship = null;
             } // try

@@ -107,6 +107,9 @@ public class PeopleTests
         Relationship cousin = calculator.FindRelationship(_rose)!;
         Assert.Equal((2, 2), (cousin.GenerationsToTarget, cousin.GenerationsToSubject));
         Assert.Same(_william, calculator.CommonAncestor);
+        // A second lookup reads the cached record and still names the common ancestor.
+        calculator.FindRelationship(_rose);
+        Assert.Same(_william, calculator.CommonAncestor);
 
         string path = Path.Combine(AppContext.BaseDirectory, "Languages", "en-relationships.xml");
         var templates = new RelationshipTemplates(path) { DistantRelationship = new RelationshipTemplate("relative", null, null) };
