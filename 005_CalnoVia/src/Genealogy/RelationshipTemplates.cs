@@ -113,7 +113,7 @@ public sealed class RelationshipTemplates : IRelationshipTemplates
             return DistantRelationship;
         }
         
-        if (relationship.GenerationsToTarget > _maxGenTwoValue)
+        if (relationship.GenerationsToSubject > _maxGenTwoValue)
         {
             return DistantRelationship;
         }

@@ -121,6 +121,7 @@ public class PeopleTests
         Assert.Equal("grandmother", Words(_sarah));
         Assert.Equal("aunt", Words(_alice));
         Assert.Equal("father", Words(_thomas));
+        Assert.Same(templates.DistantRelationship, templates.GetTemplate(new Relationship(0, 1, 100, 0)));
 
         var ancestors = new Ancestors(_james.ID, -1, includeSpouses: false, includeSubject: false, Database.People);
         Assert.Equal([1, 2, 3], Database.People.Cast<Person>().Where(ancestors.IsAncestor).Select(p => p.ID));
