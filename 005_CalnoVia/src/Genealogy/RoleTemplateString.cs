@@ -24,6 +24,7 @@ namespace CalnoVia.Genealogy
         /// </summary>
         /// <param name="template">Template string for this instance. </param>
         public RoleTemplateString(string template)
+            : this()
             => Template = template;
 
         /// <summary>
