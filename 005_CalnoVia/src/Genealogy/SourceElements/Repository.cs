@@ -35,6 +35,7 @@ namespace CalnoVia.Genealogy.SourceElements
         private string LoadRepository(string s)
         {
             int id;
+            _repository = null;
             if (int.TryParse(s, out id))
             {
                 _repository = Database.Repositories.GetItemOrNull(id);
