@@ -16,20 +16,20 @@ namespace CalnoVia.TMG
 
             (string url, string link, _) = parameters.SplitAt(';', '\\');
 
-            if (string.IsNullOrEmpty(link))
-            {
-                link = url;
-            }
-
             if (url.StartsWithIgnoreCase("mailto:"))
             {
                 url = url[7..];
             }
 
-            string href = WebUtility.HtmlEncode(link);
-            string text = WebUtility.HtmlEncode(url);
+            if (string.IsNullOrEmpty(link))
+            {
+                link = url;
+            }
 
-            this.value = link.StartsWithIgnoreCase("mailto:")
+            string href = WebUtility.HtmlEncode(url);
+            string text = WebUtility.HtmlEncode(link);
+
+            this.value = url.StartsWithIgnoreCase("mailto:")
                 ? $"<a href=\"{href}\">{text}</a>"
                 : $"<a href=\"mailto:{href}\">{text}</a>";
         }

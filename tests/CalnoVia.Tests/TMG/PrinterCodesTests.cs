@@ -16,6 +16,7 @@ public class PrinterCodesTests
         // Markup stays escaped (the page formatter removes the escapes later).
         Assert.Equal(@"\<em\>Title\</em\>" + "\u0003", codes.Replace("[ITAL:]Title[:ITAL]"));
         Assert.Equal("<a href=\"mailto:a@b.c\">a@b.c</a>\u0003", codes.Replace("[EMAIL:]a@b.c[:EMAIL]"));
+        Assert.Equal("<a href=\"mailto:a@b.c\">Me</a>\u0003", codes.Replace("[EMAIL:]a@b.c;Me[:EMAIL]"));
         Assert.Equal("<a href=\"http://x.org\">x.org</a>\u0003", codes.Replace("[URL:]x.org[:URL]"));
         Assert.Equal("see [PERSON:12] and [CIT:TMG:5]", codes.Replace("see [PERSON:12] and [CIT:]5[:CIT]"));
         Assert.Equal("shown", codes.Replace("[HID:]hidden[:HID]shown"));
