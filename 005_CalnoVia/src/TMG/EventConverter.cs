@@ -107,7 +107,7 @@ internal class EventConverter
             {
                 var person = _people.ByPersonNumber(id);
                 sb.Append(sb.Length == 0 ? " for person #" : " and #");
-                sb.Append(person.ID.ToString("N0"));
+                sb.Append(person != null ? person.ID.ToString("N0") : "?");
             }
         }
         try
