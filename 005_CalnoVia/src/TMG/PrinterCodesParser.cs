@@ -215,7 +215,13 @@ public sealed partial class PrinterCodesParser : Parser {
                                 }
                                 if (betweenBrackets.Contains("PAGEHREF:", StringComparison.OrdinalIgnoreCase) ||
                                     betweenBrackets.Contains("PAGELINK:", StringComparison.OrdinalIgnoreCase)) {
+                                    int blockEnd = i;
+                                    int changesBefore = changes;
                                     (i, changes) = ConvertPageCodes(template, i - betweenBrackets.Length + 1, changes, sbOutput);
+                                    if (changes == changesBefore) {
+                                        i = blockEnd;
+                                        sbOutput.Append(betweenBrackets);
+                                    }
                                     break;
                                 }
                                 sbOutput.Append(betweenBrackets);

@@ -20,6 +20,8 @@ public class PrinterCodesTests
         Assert.Equal("<a href=\"http://x.org\">x.org</a>\u0003", codes.Replace("[URL:]x.org[:URL]"));
         Assert.Equal("see [PERSON:12] and [CIT:TMG:5]", codes.Replace("see [PERSON:12] and [CIT:]5[:CIT]"));
         Assert.Equal("shown", codes.Replace("[HID:]hidden[:HID]shown"));
+        // An opening page-link code without its closing code is kept as it is.
+        Assert.Equal("see [PAGELINK:]12 here", codes.Replace("see [PAGELINK:]12 here"));
         Assert.Equal("shown", codes.Replace("[HID:]x[GS:]shown[:GS]y[:HID]"));
     }
 
