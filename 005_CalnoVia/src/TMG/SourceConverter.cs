@@ -218,9 +218,9 @@ namespace CalnoVia.TMG
             Memo.GetPart(_codes, source.Parts, "Abbreviation", row.Abbreviation, _project);
             Memo.GetSplitParts(_codes, source.Parts, "M", row.Text, _project);
 
-            // At most partNames.Length pieces are taken, so any surplus separators stay in the
-            // last piece.
-            var parts = row.SubFields.Split("$!&", partNames.Length);
+            // At most partNames.Length - 1 pieces are taken, one per group, so any surplus
+            // separators stay in the last piece.
+            var parts = row.SubFields.Split("$!&", partNames.Length - 1);
             for (int i = 0; i < parts.Length; i++)
             {
                 if (!string.IsNullOrEmpty(parts[i]))

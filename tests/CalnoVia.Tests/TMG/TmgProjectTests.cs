@@ -108,7 +108,7 @@ public class TmgProjectTests : IDisposable
             ["E"] = [[1, 1, 1, "00001", true, 1, "", "", 0], [1, 1, 2, "00001", true, 1, "", "", 0], [1, 2, 2, "00001", true, 2, "", "", 0]],
             ["A"] = [[1, 3, 1, 0, "Book", "[AUTHOR], [TITLE], [EDITOR]<, [VOLUME]>", "[TITLE]", "[TITLE]", "", "", "", true]],
             ["U"] = [[1, "[AUTHOR]", 6], [1, "[TITLE]", 1]],
-            ["M"] = [[1, 1, 7, "Parish register", 0, "", "$!&$!&$!&$!&$!&J. Clerk", "", "", "", 0, 0, 0, 0, 0, 0, ""]],
+            ["M"] = [[1, 1, 7, "Parish register", 0, "", "$!&$!&$!&$!&$!&J. Clerk" + string.Concat(Enumerable.Repeat("$!&", 27)) + "x", "", "", "", 0, 0, 0, 0, 0, 0, ""]],
             ["S"] = [[1, 'E', 1, 1, "page 12", 1, "", false, 1, ""]],
         });
 
@@ -141,6 +141,8 @@ public class TmgProjectTests : IDisposable
         var source = Assert.Single(project.SourceConverter.Sources);
         // The source type's footnote template; a missing element outside a conditional is named.
         Assert.Equal("J. Clerk, Parish register, unknown editor.", source.Formatter.Format(source.Parts, PartsFormatType.FullFootnote));
+        // One separator more than the 32 groups stays in the last group's text.
+        Assert.Equal("$!&x", source.Parts["RM"]);
         var citation = Assert.Single(birth.Citations);
         Assert.Same(source, citation.Source);
         Assert.Equal("page 12", citation.Parts["CD"]);
