@@ -149,6 +149,7 @@ public sealed partial class PropertyControlBoundList : PropertyControl {
         // An enabled-by-default list with every item checked is stored with no item elements.
         // InitializeBoundList reads that same form back as all enabled.
         if (AllBoundItemsEnabled() && this._boundListDefinition.EnabledByDefault) {
+            this.DoPropertyValueChanged();
             return;
         }
         foreach (PropertyControlBoundListItem item in this._boundList) {

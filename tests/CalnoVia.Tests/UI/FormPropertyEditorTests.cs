@@ -92,6 +92,22 @@ public class FormPropertyEditorTests
     }
 
     [Fact]
+    public void BoundListRow_CheckingTheLastItemOfAnAllByDefaultList_ReportsTheEdit()
+    {
+        var pc = Ui.LoadContext("rows");
+        pc.AddDataList("fruit", [new PropertySourceListItem("apple", "Apple"), new PropertySourceListItem("pear", "Pear")]);
+        var doc = new XmlDocument();
+        doc.LoadXml("<p k='rows.fruit-all' name='Fruit' type='bound-list' source='fruit'/>");
+        var pd = (PropertyDefinitionBoundList)pc.Definitions.NewProperty(doc.DocumentElement!);
+        pc.File!.GetValueElement(pc.File.DocumentElement!, "rows.fruit")!.SetAttribute("k", "rows.fruit-all");
+        using var row = new PropertyControlBoundList(pc, pd);
+        int changes = 0;
+        row.PropertyValueChanged += (_, _) => changes++;
+        Ui.Find<FlatListBox>(row).Single().ToggleItem(0);
+        Assert.Equal(1, changes);
+    }
+
+    [Fact]
     public void ColorRow_TakesPaletteAndEditorChoices()
     {
         var pc = Ui.LoadContext("settings");
