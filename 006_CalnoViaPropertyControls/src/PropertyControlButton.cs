@@ -78,7 +78,7 @@ namespace CalnoVia.PropertyControls
         {
             if(_isAsync)
             {
-                await Task.Factory.StartNew(() => { buttonHandler!.ClickAsync(sender); });
+                await Task.Run(() => buttonHandler!.ClickAsync(sender));
             }else
             {
                 buttonHandler!.Click(sender);
