@@ -133,7 +133,7 @@ public class PropertyControlEnum : PropertyControl
 				comboBox.Sorted = true;
 			}
 
-			comboBox.SelectedIndex = prevIndex;
+			comboBox.SelectedIndex = prevIndex < comboBox.Items.Count ? prevIndex : -1;
 		}
 		finally
 		{

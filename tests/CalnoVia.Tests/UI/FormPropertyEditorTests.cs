@@ -137,6 +137,20 @@ public class FormPropertyEditorTests
         Ui.Click(form, "buttonOk");
     }
 
+    [Fact]
+    public void EnumRow_RefreshesAfterItsSourceListShrank()
+    {
+        var pc = Ui.LoadContext("rows");
+        var doc = new XmlDocument();
+        doc.LoadXml("<p k='rows.kind' name='Kind' type='enum' source='kinds'/>");
+        var pd = (PropertyDefinitionEnum)pc.Definitions.NewProperty(doc.DocumentElement!);
+        pc.AddDataList("kinds", [new PropertySourceListItem("a", "A"), new PropertySourceListItem("b", "B")]);
+        using var row = new PropertyControlEnum(pc, pd) { PropertyValue = "b" };
+        pc.AddDataList("kinds", [new PropertySourceListItem("a", "A")]);
+        row.RefreshUserInterface();
+        Assert.Single(Ui.Find<FlatComboBox>(row).Single().Items);
+    }
+
     /// <summary>The user-style handler's Edit items copy the filled rules and paste them into the first free slots.</summary>
     [Fact]
     public void UserStyles_CopyAndPasteRules()
