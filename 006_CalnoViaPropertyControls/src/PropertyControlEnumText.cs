@@ -131,7 +131,7 @@ public class PropertyControlEnumText : PropertyControl
 				comboBox.Sorted = true;
 			}
 
-			comboBox.SelectedIndex = prevIndex;
+			comboBox.SelectedIndex = prevIndex < comboBox.Items.Count ? prevIndex : -1;
 		}
 		finally
 		{

@@ -262,6 +262,20 @@ public class FormPropertyEditorTests
     }
 
     [Fact]
+    public void EnumTextRow_RefreshesAfterItsSourceListShrank()
+    {
+        var pc = Ui.LoadContext("rows");
+        var doc = new XmlDocument();
+        doc.LoadXml("<p k='rows.kind' name='Kind' type='enum-text' source='kinds'/>");
+        var pd = (PropertyDefinitionEnumText)pc.Definitions.NewProperty(doc.DocumentElement!);
+        pc.AddDataList("kinds", [new PropertySourceListItem("a", "A"), new PropertySourceListItem("b", "B")]);
+        using var row = new PropertyControlEnumText(pc, pd) { PropertyValue = "b" };
+        pc.AddDataList("kinds", [new PropertySourceListItem("a", "A")]);
+        row.RefreshUserInterface();
+        Assert.Single(Ui.Find<FlatComboBox>(row).Single().Items);
+    }
+
+    [Fact]
     public void Menus_CopyAndPasteTreeItems_SaveOrCancelFromFile()
     {
         var pc = Ui.LoadContext("settings");
