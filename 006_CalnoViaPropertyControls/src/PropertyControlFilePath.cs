@@ -81,7 +81,7 @@ public class PropertyControlFilePath : PropertyControl
 
 		var filter = fileFilter;
 		// A filter starting with '@' names a resource; "@key" looks up "key" through GetName.
-		if ( filter[ 0 ] == '@' )
+		if ( filter.StartsWith( '@' ) )
 		{
 			var resourceKey = filter[ 1.. ];
 			filter = _pc.GetName( resourceKey );

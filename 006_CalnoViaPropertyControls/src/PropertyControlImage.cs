@@ -123,7 +123,7 @@ namespace CalnoVia.PropertyControls
         {
             string filter = _fileFilter;
             // A leading '@' marks the rest as a name key, which is looked up through the context.
-            if (filter[0] == '@')
+            if (filter.StartsWith('@'))
             {
                 string tmp = filter.Substring(1);
                 filter = _pc.GetName(tmp);

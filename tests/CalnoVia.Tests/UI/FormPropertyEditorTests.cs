@@ -373,5 +373,19 @@ public class FormPropertyEditorTests
         Assert.Contains("Ann Leigh", document.Xml);
         Assert.False(pc.File!.Changed);
     }
+
+    [Fact]
+    public void FilePathRow_WithNoFilter_OpensTheFileDialog()
+    {
+        var pc = Ui.LoadContext("rows");
+        var doc = new XmlDocument();
+        doc.LoadXml("<p k='rows.any-file' name='Any file' type='file-path'/>");
+        var pd = (PropertyDefinitionFilePath)pc.Definitions.NewProperty(doc.DocumentElement!);
+        using var row = new PropertyControlFilePath(pc, pd);
+        bool opened = false;
+        Ui.OnNextDialog(dialog => { opened = true; dialog.Close(); });
+        Ui.Click(row, "button1");
+        Assert.True(opened);
+    }
 }
 
