@@ -177,6 +177,7 @@ namespace CalnoVia.PropertyControls
             // size.
             pictureBox1.Image = null;
             pictureBox1.SizeMode = PictureBoxSizeMode.Normal;
+            pictureBox1.Size = new Size(_maxWidth, _maxHeight);
             ResizePictureBox(imageFilePath);
             pictureBox1.Image = GetImageFromFile(imageFilePath);
             Height = pictureBox1.Top + pictureBox1.Height + _bottomRightPadding;

@@ -343,6 +343,29 @@ public class FormPropertyEditorTests
         form.Close();
     }
 
+    [Fact]
+    public void ImageRow_ShowsASmallImageWholeAfterALargeOne()
+    {
+        var pc = Ui.LoadContext("rows");
+        var doc = new XmlDocument();
+        doc.LoadXml("<p k='rows.picture' name='Picture' type='image' display-width='200' display-height='200'/>");
+        var pd = (PropertyDefinitionImage)pc.Definitions.NewProperty(doc.DocumentElement!);
+        string wide = Path.GetTempFileName(), small = Path.GetTempFileName();
+        try
+        {
+            using (var bitmap = new Bitmap(800, 100)) bitmap.Save(wide, System.Drawing.Imaging.ImageFormat.Png);
+            using (var bitmap = new Bitmap(150, 150)) bitmap.Save(small, System.Drawing.Imaging.ImageFormat.Png);
+            using var row = new PropertyControlImage(pc, pd) { PropertyValue = wide };
+            row.PropertyValue = small;
+            Assert.True(Ui.Find<PictureBox>(row).Single().Height >= 150);
+        }
+        finally
+        {
+            File.Delete(wide);
+            File.Delete(small);
+        }
+    }
+
     private sealed class MemoryDocument(string xml) : IExternalDocument
     {
         public string Xml { get; private set; } = xml;
