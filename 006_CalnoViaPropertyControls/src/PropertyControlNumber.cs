@@ -63,6 +63,12 @@ namespace CalnoVia.PropertyControls
 
         private void SetDisplayValueFromFileValue(string text)
         {
+            decimal value;
+            if (_pdNumber.IsDecimal && decimal.TryParse(text, System.Globalization.NumberStyles.Number,
+                System.Globalization.CultureInfo.InvariantCulture, out value))
+            {
+                text = value.ToString(System.Globalization.CultureInfo.CurrentCulture);
+            }
             // Invalid stored values are ignored and the previous text stays.
             if (_pd.IsValidValue(text))
             {

@@ -65,6 +65,26 @@ public class FormPropertyEditorTests
     }
 
     [Fact]
+    public void NumberRow_ShowsAStoredDecimalInTheUsersCulture()
+    {
+        var pc = Ui.LoadContext("settings");
+        var doc = new XmlDocument();
+        doc.LoadXml("<p k='settings.scale' name='Scale' type='number' isdecimal='1'/>");
+        var pd = (PropertyDefinitionNumber)pc.Definitions.NewProperty(doc.DocumentElement!);
+        var culture = Thread.CurrentThread.CurrentCulture;
+        Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("fr-FR");
+        try
+        {
+            using var row = new PropertyControlNumber(pc, pd) { PropertyValue = "1.5" };
+            Assert.Equal("1.5", row.PropertyValue);
+        }
+        finally
+        {
+            Thread.CurrentThread.CurrentCulture = culture;
+        }
+    }
+
+    [Fact]
     public void Editor_ShowsTheOtherRowTypes()
     {
         var pc = Ui.LoadContext("rows");
