@@ -13,6 +13,7 @@ namespace CalnoVia.PropertyControls
     {
         private IContainer components;
         private FlatCake.Controls.FlatLabel label1;
+        private int _lines = 1;
 
         public PropertyControlSubTitle(PropertiesContext pc, PropertyDefinitionSubTitle pd) : base(pc, pd)
         {
@@ -27,6 +28,7 @@ namespace CalnoVia.PropertyControls
 
             if (lines > 1)
             {
+                _lines = lines;
                 label1.Height *= lines;
                 Height *= lines;
             }
@@ -49,7 +51,7 @@ namespace CalnoVia.PropertyControls
             // change.
             label1.FontCustom = new System.Drawing.Font(font.FontFamily, font.Size + 1,
                 System.Drawing.FontStyle.Bold);
-            label1.Height = label1.Font.Height;
+            label1.Height = label1.Font.Height * _lines;
         }
 
         public override string PropertyValue

@@ -340,6 +340,18 @@ public class FormPropertyEditorTests
     }
 
     [Fact]
+    public void SubTitleRow_IsAsTallAsItsLines()
+    {
+        var pc = Ui.LoadContext("rows");
+        var doc = new XmlDocument();
+        doc.LoadXml("<p k='rows.note' name='Note' type='subtitle' lines='2'/>");
+        var pd = (PropertyDefinitionSubTitle)pc.Definitions.NewProperty(doc.DocumentElement!);
+        using var row = new PropertyControlSubTitle(pc, pd);
+        var label = Ui.Find<FlatLabel>(row).Single();
+        Assert.Equal(2 * label.Font.Height, label.Height);
+    }
+
+    [Fact]
     public void Wizard_StepsThroughItsGroups()
     {
         var pc = Ui.LoadContext("wizard");
