@@ -53,7 +53,10 @@ public sealed class UserStyleDialogHandler : IGroupDialogHandler {
 	}
 
 	private void CopyUserStyles(object? sender, EventArgs e) {
-		Clipboard.SetText(GetUserStylesText());
+		string text = GetUserStylesText();
+		if (!string.IsNullOrEmpty(text)) {
+			Clipboard.SetText(text);
+		}
 	}
 
 	/// <summary>

@@ -189,6 +189,8 @@ public class FormPropertyEditorTests
         var source = Ui.LoadContext("user-style");
         using (FormPropertyEditor form = OpenStyles(source))
         {
+            // With no rule filled in, copy puts nothing on the clipboard.
+            Item(form, "ui.menu-edit-copy-user-style").PerformClick();
             ((PropertiesControl)source.PropertiesControl!).SetPropertyValue("user-style.selector-2", "h1");
             ((PropertiesControl)source.PropertiesControl!).SetPropertyValue("user-style.parameters-2", "color: red");
             Item(form, "ui.menu-edit-copy-user-style").PerformClick();
