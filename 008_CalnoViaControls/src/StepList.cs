@@ -230,7 +230,7 @@ public class StepList : Control
             RectangleF subTitleRectangle = contentRectangle;
 
             // draw the title using the title font.
-            SizeF titleSize = e.Graphics.MeasureString(item.Title, TitleFont, 0, stringFormat);
+            SizeF titleSize = e.Graphics.MeasureString(item.Title, TitleFont, (int)contentRectangle.Width, stringFormat);
             // Drawn into the whole content rectangle; the measured height is what positions the
             // subtitle under it.
             e.Graphics.DrawString(item.Title, TitleFont, textBrush, contentRectangle, stringFormat);
