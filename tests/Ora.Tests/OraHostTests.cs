@@ -188,21 +188,25 @@ public class OraHostTests
     public void ExportCollectionToNewWritesAndToExistingAppends()
     {
         File.WriteAllText(Settings("existing.ora-collection"), "[{\"a\":1}]");
+        File.WriteAllText(Settings("empty.ora-collection"), "[]");
         File.WriteAllText(Settings("bad.ora-collection"), "{}");
         Run(p =>
         {
             // The collection's name comes suggested as the file name.
             Answer(p, "Export Collection to New File", "key Return");
             Answer(p, "Export Collection to Existing File", "type existing.ora-collection", "key Return");
+            Answer(p, "Export Collection to Existing File", "type empty.ora-collection", "key Return");
             Answer(p, "Export Collection to Existing File", "type bad.ora-collection", "key Return");
             DismissMessageBox(p);
         },
             Json("exportCollectionToNew", "Smith's Family, 1851:[{\"n\":1}]"),
             Json("exportCollectionToExisting", "Census:{\"b\":2}"),
+            Json("exportCollectionToExisting", "Census:{\"b\":2}"),
             Json("exportCollectionToExisting", "Census:{\"b\":2}"));
         string created = Directory.GetFiles(Path.Combine(AppFolder, "Settings")).Single(f => Path.GetFileName(f).StartsWith("Smith's Family, 1851"));
         Assert.Equal("[{\"n\":1}]", File.ReadAllText(created));
         Assert.Equal("[{\"a\":1},\n{\"b\":2}]", File.ReadAllText(Settings("existing.ora-collection")));
+        Assert.Equal("[\n{\"b\":2}]", File.ReadAllText(Settings("empty.ora-collection")));
         Assert.Contains("'bad.ora-collection' is not in expected format", Log);
     }
 

@@ -56,8 +56,8 @@ sealed class ExportCollection : ICommandHandler
 
             if (json[^1] == ']')
             {
-                json = json[..^1];
-                json += ",\n" + data + "]";
+                json = json[..^1].TrimEnd();
+                json += (json.EndsWith('[') ? "\n" : ",\n") + data + "]";
                 File.WriteAllText(filePath, json);
             }
             else
