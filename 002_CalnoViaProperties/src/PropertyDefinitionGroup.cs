@@ -70,21 +70,21 @@ public sealed class PropertyDefinitionGroup : PropertyDefinition
         {
             // An already registered definition with the same key is reused instead of being
             // created again.
-            PropertyDefinition hed = LoadChild((XmlElement)node, _definitions);
+            PropertyDefinition definition = LoadChild((XmlElement)node, _definitions);
             try
             {
-                Properties.Add(hed.Key, hed);
+                Properties.Add(definition.Key, definition);
             }
             catch (ArgumentException)
             {
-                log.Error("Duplicate property key '{0}'", hed.Key);
+                log.Error("Duplicate property key '{0}'", definition.Key);
                 continue;
             }
 
-            if (hed is PropertyDefinitionGroup group)
-                Groups.Add(hed.Key, group);
+            if (definition is PropertyDefinitionGroup group)
+                Groups.Add(definition.Key, group);
             else if (string.IsNullOrEmpty(_titlePropertyKey))
-                _titlePropertyKey = hed.Key;
+                _titlePropertyKey = definition.Key;
         }
 
         // An explicit title-property attribute overrides the first-member default, even when it is

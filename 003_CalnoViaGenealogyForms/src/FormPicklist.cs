@@ -86,12 +86,12 @@ public partial class FormPicklist : Form
         listName.Columns.Add(_pc.GetName("ui.picklist-death-column-label"),   50, HorizontalAlignment.Right);
         ResizeListViewColumns();
         listName.VirtualMode = true;
-        listName.RetrieveVirtualItem += ListView1_RetrieveVirtualItem;
+        listName.RetrieveVirtualItem += ListName_RetrieveVirtualItem;
         listName.MouseDoubleClick    += ListName_MouseDoubleClick;
-        listName.SelectedIndexChanged += ListView1_SelectedIndexChanged;
+        listName.SelectedIndexChanged += ListName_SelectedIndexChanged;
     }
 
-    private void ListView1_SelectedIndexChanged(object? sender, EventArgs e)
+    private void ListName_SelectedIndexChanged(object? sender, EventArgs e)
     {
         EnableControls();
     }
@@ -238,7 +238,7 @@ public partial class FormPicklist : Form
         listName.Refresh();
     }
 
-    private void ListView1_RetrieveVirtualItem(object sender, RetrieveVirtualItemEventArgs e)
+    private void ListName_RetrieveVirtualItem(object sender, RetrieveVirtualItemEventArgs e)
     {
         if (_currentItems == null)
         {

@@ -205,9 +205,9 @@ public sealed partial class PropertyControlBoundList : PropertyControl {
             if (valueElement == null) {
                 // Creating the empty value element is not an edit, so the file's Changed flag is
                 // restored afterwards.
-                var nh = this._pc.File.Changed;
+                var changedPreviously = this._pc.File.Changed;
                 valueElement = this._pc.File.SetPropertyValue(this._pc.ParentElement, this._pd.Key, string.Empty);
-                this._pc.File.Changed = nh;
+                this._pc.File.Changed = changedPreviously;
             }
             return valueElement;
         }

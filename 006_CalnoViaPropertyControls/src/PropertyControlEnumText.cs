@@ -174,7 +174,7 @@ public class PropertyControlEnumText : PropertyControl
 		_textChanging = false;
 	}
 
-	private void ComboBox1_TextChanged( object sender, EventArgs e )
+	private void ComboBox_TextChanged( object sender, EventArgs e )
 	{
 		_textChanging = true;
 		DoPropertyValueChanged();
@@ -221,7 +221,7 @@ public class PropertyControlEnumText : PropertyControl
 		this.comboBox.Size = new Size( 200, 28 );
 		this.comboBox.TabIndex = 2;
 		this.comboBox.SelectedIndexChanged += ComboBox_SelectedIndexChanged;
-		this.comboBox.TextChanged += ComboBox1_TextChanged;
+		this.comboBox.TextChanged += ComboBox_TextChanged;
 		// 
 		// label
 		// 

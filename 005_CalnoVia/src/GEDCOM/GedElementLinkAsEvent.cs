@@ -9,10 +9,10 @@ public class GedElementLinkAsEvent : GedElementEvent
         // before the base event processing runs.
         if (ValueIsPointer())
         {
-            GedElementParticipant widow = new GedElementParticipant() { Tag = TagWitness, Parent = this, Value = Value };
+            GedElementParticipant witness = new GedElementParticipant() { Tag = TagWitness, Parent = this, Value = Value };
             Value = string.Empty;
-            AddChild(widow);
-            widow.Loaded();
+            AddChild(witness);
+            witness.Loaded();
         }
         base.Loaded();
     }

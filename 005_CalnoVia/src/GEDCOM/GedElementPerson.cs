@@ -70,12 +70,12 @@ public class GedElementPerson : GedElementRecord, IIsEventHost, IHasNamedParts
     {
         // Every SOUR child is moved under one new element built from the "@SOUR" path, and that
         // element is loaded once they are all in place.
-        List<GedElement> souren = GetChildren(SourceElement);
-        if (souren.Count > 0)
+        List<GedElement> sources = GetChildren(SourceElement);
+        if (sources.Count > 0)
         {
             GedElement n = Root.ElementFactory.NewElement(this, indiSour);
             AddChild(n);
-            foreach (GedElement s in souren)
+            foreach (GedElement s in sources)
             {
                 MoveChild(s, this, n);
             }

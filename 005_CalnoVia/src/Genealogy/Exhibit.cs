@@ -502,19 +502,19 @@ public class Exhibit : IComparable<Exhibit>
             return false;
         }
 
-        var keeper = keyword.Length;
+        var removeLength = keyword.Length;
 
         // remove a CR if present
-        if (index + keeper < description.Length && description[index + keeper] == '\r') {
-            ++keeper;
+        if (index + removeLength < description.Length && description[index + removeLength] == '\r') {
+            ++removeLength;
         }
 
         // remove a LF if present
-        if (index + keeper < description.Length && description[index + keeper] == '\n') {
-            ++keeper;
+        if (index + removeLength < description.Length && description[index + removeLength] == '\n') {
+            ++removeLength;
         }
 
-        description = description.Remove(index, keeper);
+        description = description.Remove(index, removeLength);
         return true;
     }
 

@@ -61,8 +61,8 @@ namespace CalnoVia.Genealogy.Criteria
                 return new TermFalse();
             }
 
-            AncestorsAtGeneration aancestors = new AncestorsAtGeneration(subject, _generations, true);
-            var ancestors = aancestors.GetAncestors();
+            AncestorsAtGeneration ancestorsAtGeneration = new AncestorsAtGeneration(subject, _generations, true);
+            var ancestors = ancestorsAtGeneration.GetAncestors();
             foreach (var a in ancestors)
             {
                 log.Info("Anc = {0} {1}", a.ID, a.Name.Format());
