@@ -65,8 +65,7 @@ namespace CalnoVia.Logger
             string OldName = Path.GetFileNameWithoutExtension(fileName);
             string OldExtension = Path.GetExtension(fileName);
             int ProcessId = Environment.ProcessId;
-            string NewName = Path.Combine(OutDirectory!, $"{OldName}-p{ProcessId}{OldExtension}");
-            return NewName;
+            return Path.Combine(OutDirectory!, $"{OldName}-p{ProcessId}{OldExtension}");
         }
 
         protected override void SafeOpenFile(string fileName, bool append)

@@ -1066,7 +1066,7 @@ namespace CalnoVia.Genealogy
 		{
 			var full = parts["@Full"];
 			// A short place name equal to the full name, ignoring case, is cleared.
-			if (((string)parts["@Short"]).EqualsIgnoreCase(full))
+			if (parts["@Short"].EqualsIgnoreCase(full))
 			{
 				parts["@Short"] = string.Empty;
 			}

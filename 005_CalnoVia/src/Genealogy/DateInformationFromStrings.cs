@@ -107,8 +107,7 @@ namespace CalnoVia.Genealogy
 				// A lookup that returns the key itself means the resource is missing; it is
 				// treated as empty so the key text never appears in a date.
 				if (value.Equals(key)) value = string.Empty;
-				string item = GetPart(value, part);
-				strings[i] = item;
+				strings[i] = GetPart(value, part);
 			}
 			return strings;
 		}
@@ -116,8 +115,7 @@ namespace CalnoVia.Genealogy
 		{
 			string value = propertiesContext.GetStringsValue(key);
 			if (value.Equals(key)) value = string.Empty;
-			string item = GetPart(value, part);
-			return item;
+			return GetPart(value, part);
 		}
 
 		private static string GetPart(string value, int part)

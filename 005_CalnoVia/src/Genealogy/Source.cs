@@ -105,8 +105,7 @@ public sealed class Source : IHasNamedParts, IHasExhibits
 
     public override string ToString()
     {
-        var formatted = Format();
-        return formatted;
+        return Format();
     }
     
     public string GetContextString() => $"Source {ID}";

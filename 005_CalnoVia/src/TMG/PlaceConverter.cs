@@ -107,7 +107,6 @@ public sealed class PlaceConverter {
 
     private int GetStyleID(Place place) {
         var tmgPlace = _project.PlaceTable[place.ID];
-        int styleID = tmgPlace.StyleID;
-        return styleID;
+        return tmgPlace.StyleID;
     }
 }

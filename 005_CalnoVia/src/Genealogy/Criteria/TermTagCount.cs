@@ -69,8 +69,7 @@ namespace CalnoVia.Genealogy.Criteria
     private static TermAndOr InitializeAndTerm(PropertiesContext propertiesContext, XmlElement valueElement)
       {
       // The sub-tree is always combined with AND.
-      var andTerm = new TermAndOr(propertiesContext, valueElement, true) { IsAnd = true };
-      return andTerm;
+      return new TermAndOr(propertiesContext, valueElement, true) { IsAnd = true };
       }
 
     #endregion // Operations

@@ -219,8 +219,7 @@ namespace CalnoVia.Genealogy.Criteria
 
   private static GenDateRange GetDate(Tag tag)
     {
-    GenDateRange? eDate = tag.Date;
-    return eDate;
+    return tag.Date;
     }
 
   }

@@ -82,8 +82,8 @@ namespace CalnoVia.Genealogy.FamilyHistorian.FTF
         {
             // Determine Close and Open changes
             int xor = (int)priorState.ParametersOn ^ (int)ParametersOn;
-            StyleProperties closeChgs = (StyleProperties)((int)xor & (int)priorState.ParametersOn);
-            StyleProperties openChgs = (StyleProperties)((int)xor & (int)ParametersOn);
+            StyleProperties closeChgs = (StyleProperties)(xor & (int)priorState.ParametersOn);
+            StyleProperties openChgs = (StyleProperties)(xor & (int)ParametersOn);
             // Force tags to close and reopen for CSS parameters that are reset
             StyleProperties resets = GetResets(priorState);
             // A span style that stays on but changes value, such as a color changing from red to
