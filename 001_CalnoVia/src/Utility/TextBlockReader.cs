@@ -199,7 +199,7 @@ public sealed class TextBlockReader : IDisposable
             {
                 // The range check keeps the eols lookup inside its 14 slots. Codes 14 and above
                 // are never line ends.
-                if (text[Position] < kCrAsciiPlusOne && eols[text[Position]] != '\0')
+                if (text[Position] < kCrAsciiPlusOne && eols[text[Position]] != kNullChar)
                 {
                     return true;
                 }
@@ -210,7 +210,7 @@ public sealed class TextBlockReader : IDisposable
         public char Peek()
         {
             // Returns '\0' at or past Length.
-            return (Position < this.Length) ? text[Position] : '\0';
+            return (Position < this.Length) ? text[Position] : kNullChar;
         }
         #endregion Private Methods/Functions
 
@@ -221,7 +221,7 @@ public sealed class TextBlockReader : IDisposable
         #region Private Data
 
         private readonly char[] text;
-        private readonly char[] eols = new char[14];
+        private readonly char[] eols = new char[kCrAsciiPlusOne];
         private readonly TextBlockReader parent;
         private readonly object readPendingLock = new object();
         private bool readPending;

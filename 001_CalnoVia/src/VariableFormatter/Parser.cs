@@ -313,7 +313,7 @@ public class Parser : IParser
                     // Note: '<' is only valid as the first symbol in a conditional
                     // expression. Thus, this should only be done at the handling
                     // of the beginning part of an expression.
-                    if ( conditionalStart == '<' && HandleHtml( index ) )
+                    if ( conditionalStart == kHtmlTagStartCharacter && HandleHtml( index ) )
                     {
                         break;
                     }

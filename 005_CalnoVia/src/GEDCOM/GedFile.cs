@@ -40,7 +40,7 @@ namespace CalnoVia.GEDCOM
 			private set => _filePath = value;
 		}
 
-		public void Load(string filePath, Encoding fileEncoding, int bufferSize = 32768)
+		public void Load(string filePath, Encoding fileEncoding, int bufferSize = kBufferSize)
 		{
 			log.ResetCounts();
 			log.Info("Reading GEDCOM file '{0}'", filePath);

@@ -111,13 +111,13 @@ public sealed class JsonBuilder
 			{
 				for (int i = 0; i < otherNames.Count; i++)
 				{
-					stringBuilder.Append(',');
+					stringBuilder.Append(kComma);
 					AppendName(stringBuilder, otherNames[i]);
 				}
 			}
 			if (stringBuilder.Length > 0)
 			{
-				sb.Append('n').Append(":[");
+				sb.Append(kNameVariable).Append(":[");
 				sb.Append(stringBuilder);
 				sb.Append(']');
 			}
@@ -152,12 +152,12 @@ public sealed class JsonBuilder
 				sb.JsonAppend(value);
 				break;
 			case 1:
-				sb.JsonAppend(',', value);
+				sb.JsonAppend(kComma, value);
 				break;
 			default:
 				if (value != 0)
 				{
-					sb.JsonAppend(',', value);
+					sb.JsonAppend(kComma, value);
 				}
 				break;
 			}
@@ -174,15 +174,15 @@ public sealed class JsonBuilder
 		emit.Append(name.Parts["Title"]);
 		emit.AppendMissing(" ", name.Parts["Given"], MissingGiven);
 		emit.Append(" ", FormatNameStandard.GetPartWithDelimiters("(\"", name.Parts["Nickname"], "\")"));
-		array[1] = emit.ToString();
+		array[kGivenPart] = emit.ToString();
 		emit.Clear();
 		emit.Append(name.Parts["PreSurname"]);
 		emit.AppendMissing(" ", name.Parts["Surname"], MissingSurname);
-		array[0] = emit.ToString();
+		array[kSurnamePart] = emit.ToString();
 		emit.Clear();
 		emit.Append(name.Parts["Suffix"]);
 		emit.Append(" ", FormatNameStandard.GetPartWithDelimiters("(", name.Parts["Other"], ")"));
-		array[2] = emit.ToString();
+		array[kOtherPart] = emit.ToString();
 		return array;
 	}
 
@@ -192,34 +192,34 @@ public sealed class JsonBuilder
 		Emit emit = new Emit();
 		emit.Append(name.Parts["PreSurname"]);
 		emit.AppendMissing(" ", name.Parts["Surname"], MissingSurname);
-		array[0] = emit.ToString();
+		array[kSurnamePart] = emit.ToString();
 		emit.Clear();
 		emit.AppendMissing(string.Empty, name.Parts["Given"], MissingGiven);
-		array[1] = emit.ToString();
+		array[kGivenPart] = emit.ToString();
 		emit.Clear();
 		emit.Append(" ", string.Empty, name.Parts["Suffix"], string.Empty);
 		emit.Append(" ", string.Empty, FormatNameStandard.GetPartWithDelimiters("(\"", name.Parts["Nickname"], "\")"), string.Empty);
 		emit.Append(" ", "(", name.Parts["Title"], ")");
 		emit.Append(" ", string.Empty, FormatNameStandard.GetPartWithDelimiters("(", name.Parts["Other"], ")"), string.Empty);
-		array[2] = emit.ToString();
+		array[kOtherPart] = emit.ToString();
 		return array;
 	}
 
 	public StringBuilder AppendIdentity(StringBuilder sb, Person person, PersonGroupAndPage groupAndPage)
 	{
-		sb.Append('u').Append(":[");
+		sb.Append(kIdentityVariable).Append(":[");
 		// Only fully included persons get group and page. Otherwise the lone comma leaves both
 		// slots empty before the ID.
 		if (person.Included == PersonIncluded.Included)
 		{
 			sb.JsonAppend(groupAndPage.Group);
-			sb.JsonAppend(',', groupAndPage.Page);
+			sb.JsonAppend(kComma, groupAndPage.Page);
 		}
 		else
 		{
-			sb.Append(',');
+			sb.Append(kComma);
 		}
-		sb.JsonAppend(',', person.ID);
+		sb.JsonAppend(kComma, person.ID);
 		AppendYears(sb, person);
 		sb.Append(']');
 		return sb;
@@ -238,14 +238,14 @@ public sealed class JsonBuilder
 		// ",,200".
 		if (year.Length > 0 || year2.Length > 0)
 		{
-			sb.Append(',');
+			sb.Append(kComma);
 			if (year.Length > 0)
 			{
 				sb.Append(year);
 			}
 			if (year2.Length > 0)
 			{
-				sb.Append(',').Append(year2);
+				sb.Append(kComma).Append(year2);
 			}
 		}
 		return sb;
@@ -257,7 +257,7 @@ public sealed class JsonBuilder
 		if (tagEvent?.Date != null && tagEvent.Date.RangeType != GenDateRangeType.Unassigned)
 		{
 			int year = tagEvent.Date.Year;
-			year = 2100 - year;
+			year = kYearConstant - year;
 			return year.ToString("d");
 		}
 		return string.Empty;
@@ -265,7 +265,7 @@ public sealed class JsonBuilder
 
 	public StringBuilder AppendGender(StringBuilder sb, Person person)
 	{
-		sb.Append('g').Append(':');
+		sb.Append(kGenderVariable).Append(':');
 		sb.JsonAppend(char.ToLower(person.Gender));
 		return sb;
 	}

@@ -129,7 +129,7 @@ public struct TmgStringValue
 		value = RemoveBracedText(value);
 		// RawValue keeps the leading dashes but not the braced text.
 		this.RawValue = value;
-		if (string.IsNullOrEmpty(value) || value[0] != '-')
+		if (string.IsNullOrEmpty(value) || value[0] != kExcludeChar)
 		{
 			this.Value = value;
 			Exclusion = TextExclusion.None;
@@ -163,7 +163,7 @@ public struct TmgStringValue
 	private static (string text, TextExclusion whichExclusion) RemoveExcludedTextInt(
 		string value, bool excludeSingleExcluded, bool excludeDoubleExcluded)
 	{
-		if (value.Length > 1 && value[0] == '-' && value[1] == '-')
+		if (value.Length > 1 && value[0] == kExcludeChar && value[1] == kExcludeChar)
 		{
 			if (excludeDoubleExcluded)
 				return (string.Empty, TextExclusion.Double);
@@ -171,7 +171,7 @@ public struct TmgStringValue
 			return (value[2..], TextExclusion.Double);
 		}
 
-		if (value[0] == '-')
+		if (value[0] == kExcludeChar)
 		{
 			if (excludeSingleExcluded)
 				return (string.Empty, TextExclusion.Single);
@@ -186,12 +186,12 @@ public struct TmgStringValue
 	public static string RemoveExcludedText(
 		string text, bool excludeSingleExcluded, bool excludeDoubleExcluded)
 	{
-		if (string.IsNullOrEmpty(text) || text[0] != '-')
+		if (string.IsNullOrEmpty(text) || text[0] != kExcludeChar)
 			return text;
 
 		// Only the first two characters are checked: "-x" gives "x", "--x" gives "x", "---x" gives
 		// "-x".
-		if (text.Length > 1 && text[1] == '-')
+		if (text.Length > 1 && text[1] == kExcludeChar)
 		{
 			if (excludeDoubleExcluded)
 				return string.Empty;
