@@ -223,14 +223,9 @@ public class AlternateFile : IAlternateFile
 				{
 					return Path.Combine(Folder, tp.Substring(startpos));
 				}
-				tp.MoveAhead();
-				startpos = tp.Position;
 			}
-			else
-			{
-				tp.MoveAhead();
-				startpos = tp.Position;
-			}
+			tp.MoveAhead();
+			startpos = tp.Position;
 		}
 		return string.Empty;
 	}
