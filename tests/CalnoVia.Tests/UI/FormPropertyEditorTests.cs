@@ -157,15 +157,19 @@ public class FormPropertyEditorTests
         Ui.Click(form, "buttonOk");
     }
 
-    [Fact]
-    public void EnumRow_RefreshesAfterItsSourceListShrank()
+    [Theory]
+    [InlineData("enum")]
+    [InlineData("enum-text")]
+    public void EnumRows_RefreshAfterTheirSourceListShrank(string type)
     {
         var pc = Ui.LoadContext("rows");
         var doc = new XmlDocument();
-        doc.LoadXml("<p k='rows.kind' name='Kind' type='enum' source='kinds'/>");
-        var pd = (PropertyDefinitionEnum)pc.Definitions.NewProperty(doc.DocumentElement!);
+        doc.LoadXml($"<p k='rows.kind' name='Kind' type='{type}' source='kinds'/>");
+        var pd = pc.Definitions.NewProperty(doc.DocumentElement!);
         pc.AddDataList("kinds", [new PropertySourceListItem("a", "A"), new PropertySourceListItem("b", "B")]);
-        using var row = new PropertyControlEnum(pc, pd) { PropertyValue = "b" };
+        using PropertyControl row = pd is PropertyDefinitionEnumText enumText
+            ? new PropertyControlEnumText(pc, enumText) { PropertyValue = "b" }
+            : new PropertyControlEnum(pc, (PropertyDefinitionEnum)pd) { PropertyValue = "b" };
         pc.AddDataList("kinds", [new PropertySourceListItem("a", "A")]);
         row.RefreshUserInterface();
         Assert.Single(Ui.Find<FlatComboBox>(row).Single().Items);
@@ -281,20 +285,6 @@ public class FormPropertyEditorTests
         tree.AddItem("person");
         Assert.Equal(["John Smyth", "Mary Jones", "New person"], Titles(pc));
         Ui.Click(form, "buttonOk");
-    }
-
-    [Fact]
-    public void EnumTextRow_RefreshesAfterItsSourceListShrank()
-    {
-        var pc = Ui.LoadContext("rows");
-        var doc = new XmlDocument();
-        doc.LoadXml("<p k='rows.kind' name='Kind' type='enum-text' source='kinds'/>");
-        var pd = (PropertyDefinitionEnumText)pc.Definitions.NewProperty(doc.DocumentElement!);
-        pc.AddDataList("kinds", [new PropertySourceListItem("a", "A"), new PropertySourceListItem("b", "B")]);
-        using var row = new PropertyControlEnumText(pc, pd) { PropertyValue = "b" };
-        pc.AddDataList("kinds", [new PropertySourceListItem("a", "A")]);
-        row.RefreshUserInterface();
-        Assert.Single(Ui.Find<FlatComboBox>(row).Single().Items);
     }
 
     [Fact]
