@@ -410,12 +410,12 @@ namespace CalnoVia.Genealogy
         /// <returns><see cref="HtmlImage"/> equivalent to this exhibit.</returns>
         public HtmlImage ToHtmlImage(ImageCaptionPreference captionPreference)
         {
-            // Height and Width give the cropped size when a crop is set. Caption can trigger Load
-            // first.
+            // Height and Width give the cropped size when a crop is set. Caption can trigger Load,
+            // so it comes before AltText, which Load fills.
             return new HtmlImage()
             {
-                AltAttribute = AltText,
                 Caption = Caption(captionPreference),
+                AltAttribute = AltText,
                 Height = Height(),
                 Map = Map,
                 Note = Note,

@@ -48,11 +48,11 @@ namespace CalnoVia.Imaging
         }
 
         /// <summary>
-        /// True when the input path equals its own cache path, compared case-insensitively.
+        /// True when the input lies in the cache directory, compared case-insensitively.
         /// </summary>
         private bool FileIsInCache(string inputFilePath)
         {
-            return GetCachePath(inputFilePath).EqualsIgnoreCase(inputFilePath);
+            return Path.Combine(CacheDirectory, Path.GetFileName(inputFilePath)).EqualsIgnoreCase(inputFilePath);
         }
 
         private OptimizeResults OptimizeWithCache(string inputFilePath, string outputFileName)
@@ -174,8 +174,8 @@ namespace CalnoVia.Imaging
         }
 
         /// <summary>
-        /// The cache name is the input base name plus .jpg, so inputs that differ only by extension
-        /// share one entry.
+        /// The cache name is the input base name, a checksum of the input's full path and .jpg, so
+        /// inputs from different folders or with different extensions have their own entries.
         /// </summary>
         private string GetCachePath(string inputFilePath)
         {
@@ -183,7 +183,7 @@ namespace CalnoVia.Imaging
             {
                 throw new InvalidOperationException("CacheDirectory not set; no cache path available.");
             }
-            var cachedFilePath = Path.GetFileNameWithoutExtension(inputFilePath);
+            var cachedFilePath = Path.GetFileNameWithoutExtension(inputFilePath) + "-" + Crc32.Compute(System.Text.Encoding.UTF8.GetBytes(Path.GetFullPath(inputFilePath))).ToString("x8");
             return Path.Combine(CacheDirectory, cachedFilePath + ".jpg");
         }
 

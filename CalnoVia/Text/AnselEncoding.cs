@@ -208,8 +208,18 @@ public sealed class AnselEncoding : Encoding
                 EncodingChar index = AnselEncoding.GetUCSIndex(ch);
                 if (index != -1)
                 {
-                    // Finds ch in UCS and writes the ANSEL byte at the same position in marc8.
-                    bytes[byteIndex++] = (EncodingByte)AnselEncoding.marc8[index];
+                    // Finds ch in UCS and writes the ANSEL byte at the same position in marc8. A
+                    // combining char goes before (to the left of) the char it follows.
+                    if (index >= kMarc8CombinerStart)
+                    {
+                        EncodingByte lastValue = bytes[byteIndex - 1];
+                        bytes[byteIndex - 1] = (EncodingByte)AnselEncoding.marc8[index];
+                        bytes[byteIndex++] = lastValue;
+                    }
+                    else
+                    {
+                        bytes[byteIndex++] = (EncodingByte)AnselEncoding.marc8[index];
+                    }
                 }
                 else
                 {

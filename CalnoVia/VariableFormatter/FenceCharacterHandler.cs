@@ -27,12 +27,12 @@ namespace CalnoVia.VariableFormatter
         }
 
         /// <summary>
-        /// Places a fence only at the very start of the output; anywhere else it reports failure,
-        /// so it acts as a condition in a block.
+        /// Places a fence only at the very start of this call's output; anywhere else it reports
+        /// failure, so it acts as a condition in a block.
         /// </summary>
         public bool Emit(FormatterContext context, string parameters)
         {
-            if (context.StringBuilder.Length == 0)
+            if (context.StringBuilder.Length == context.StartPositionByDepth(0))
             {
                 context.StringBuilder.Append(kFenceCharacter);
                 return true;

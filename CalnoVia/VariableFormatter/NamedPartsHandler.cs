@@ -130,7 +130,7 @@ public sealed class NamedPartsHandler : IVariableHandler
         // If there is an unknown part value, then say that this variable was handled 
         // when not within a comparison in a sub-context.
 
-        if ( context.Depth < 2 && !string.IsNullOrEmpty( _unknownValue ) )
+        if ( context.Depth < 2 && !context.InComparison && !string.IsNullOrEmpty( _unknownValue ) )
         {
             sb.Append( _unknownValue );
             return true;

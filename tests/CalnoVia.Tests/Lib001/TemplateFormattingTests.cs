@@ -70,5 +70,9 @@ public class TemplateFormattingTests
         Assert.Equal("yes", Format("<[IF:Given;John;yes;no]>", true, ("Given", "John")));
         Assert.Equal("x<b>y</b> <em>z</em>H<sub>2</sub>", Format("x[BOLD]y[/BOLD] [EM]z[/EM]H[SUB]2[/SUB]", true));
         Assert.Equal("a:b", Format("[LIT:a:b]", true));
+        // Formatting after earlier text: the fence still stands at the start of this call's output.
+        var dispatcher = new RegisteringDispatcher();
+        StandardHandlers.Register(dispatcher);
+        Assert.Equal("Earlier. first", new Formatter().Format(dispatcher, new Parser().ParseFormat("<[FENCE]first>"), new StringBuilder("Earlier. ")).ToString());
     }
 }

@@ -50,6 +50,7 @@ public class TextTests
         var text = ansel.GetString(bytes);
         Assert.Equal("Müller Æ", text.Normalize());
         Assert.Equal(bytes, ansel.GetBytes(text));
+        Assert.Equal(bytes, ansel.GetBytes(text.ToCharArray()));
         // A combining acute before the non-ASCII base o-slash keeps its mark: "ǿr".
         Assert.Equal("\u01FFr", ansel.GetString(new byte[] { 0xE2, 0xB2, 0x72 }).Normalize());
     }

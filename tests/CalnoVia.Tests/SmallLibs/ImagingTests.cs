@@ -83,6 +83,9 @@ public class ImagingTests
         Assert.Equal(("Ann Author", "A caption", new DateTime(2020, 5, 17)), (exif.Author, exif.Caption, exif.Date));
         Assert.Equal(("XMP caption", "Alt words", new DateTime(2019, 3, 4), true), (xmp.Caption, xmp.AltText, xmp.Date, xmp.DateAssigned));
         Assert.Equal((12, 8, MetadataExtractor.Util.FileType.Png, false), (png.Width, png.Height, png.FileType, png.DateAssigned));
+        // An exhibit's first HTML image already carries the file's alt text.
+        var exhibit = new CalnoVia.Genealogy.ImageExhibit { IsExternal = true, FilePath = xmpFile };
+        Assert.Equal("Alt words", exhibit.ToHtmlImage(CalnoVia.Genealogy.ImageCaptionPreference.FavorImageFile).AltAttribute);
         System.IO.Directory.Delete(folder, true);
     }
 
@@ -109,14 +112,20 @@ public class ImagingTests
         string cache = Path.Combine(folder, "cache");
         System.IO.Directory.CreateDirectory(cache);
         string input = MakeImage(Path.Combine(folder, "photo.jpg"), 300, 200, ImageFormat.Jpeg);
+        System.IO.Directory.CreateDirectory(Path.Combine(folder, "other"));
+        string sameName = MakeImage(Path.Combine(folder, "other", "photo.jpg"), 300, 150, ImageFormat.Jpeg);
         string cached = MakeImage(Path.Combine(cache, "small.jpg"), 30, 20, ImageFormat.Jpeg);
         var optimize = new OptimizeImage(folder) { TargetWidth = 150, CacheDirectory = cache };
 
         OptimizeResults results = optimize.Optimize(input, "out.jpg");
         OptimizeResults fromCache = optimize.Optimize(cached, "out2.jpg");
+        optimize.Optimize(sameName, "out3.jpg");
 
         Assert.Equal((true, 150, 100), (results.Modified, results.Width, results.Height));
-        Assert.True(File.Exists(Path.Combine(cache, "photo.jpg")) && File.Exists(Path.Combine(folder, "out.jpg")));
+        Assert.True(File.Exists(Path.Combine(folder, "out.jpg")));
+        // An image of the same name from another folder has its own cache entry.
+        Assert.Equal(2, System.IO.Directory.GetFiles(cache, "photo-*.jpg").Length);
+        Assert.Equal(75, new ImageMetadata(Path.Combine(folder, "out3.jpg")).Height);
         Assert.False(fromCache.Modified);
         Assert.True(File.Exists(cached), "the input in the cache was deleted");
         System.IO.Directory.Delete(folder, true);

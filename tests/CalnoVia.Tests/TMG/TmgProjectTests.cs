@@ -106,7 +106,7 @@ public class TmgProjectTests : IDisposable
                 [1, 3, 1, 2, "1192506150619260000", Date("19250615"), 0, "", 2, ""],
                 [1, 2, 99, 0, Date("19100101"), Date("19100101"), 0, "Nobody's note", 3, ""]], // person #99 doesn't exist
             ["E"] = [[1, 1, 1, "00001", true, 1, "", "", 0], [1, 1, 2, "00001", true, 1, "", "", 0], [1, 2, 2, "00001", true, 2, "", "", 0]],
-            ["A"] = [[1, 3, 1, 0, "Book", "[AUTHOR], [TITLE], [EDITOR]<, [VOLUME]>", "[TITLE]", "[TITLE]", "", "", "", true]],
+            ["A"] = [[1, 3, 1, 0, "Book", "[AUTHOR], [TITLE], [EDITOR]<, [VOLUME]>", "[TITLE]", "[TITLE][IF:EDITOR;; (no editor);]", "", "", "", true]],
             ["U"] = [[1, "[AUTHOR]", 6], [1, "[TITLE]", 1]],
             ["M"] = [[1, 1, 7, "Parish register", 0, "", "$!&$!&$!&$!&$!&J. Clerk" + string.Concat(Enumerable.Repeat("$!&", 27)) + "x", "", "", "", 0, 0, 0, 0, 0, 0, ""]],
             ["S"] = [[1, 'E', 1, 1, "page 12", 1, "", false, 1, ""]],
@@ -141,6 +141,8 @@ public class TmgProjectTests : IDisposable
         var source = Assert.Single(project.SourceConverter.Sources);
         // The source type's footnote template; a missing element outside a conditional is named.
         Assert.Equal("J. Clerk, Parish register, unknown editor.", source.Formatter.Format(source.Parts, PartsFormatType.FullFootnote));
+        // A comparison sees a missing element as empty, not as its "unknown" text.
+        Assert.Equal("Parish register (no editor).", source.Formatter.Format(source.Parts, PartsFormatType.Bibliography));
         // One separator more than the 32 groups stays in the last group's text.
         Assert.Equal("$!&x", source.Parts["RM"]);
         var citation = Assert.Single(birth.Citations);
